@@ -1,0 +1,106 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps an orthographic camera inside a rectangle on the X/Z plane around an offset.
+/// </summary>
+[RequireComponent(typeof(Camera))]
+public class CameraBounds : MonoBehaviour
+{
+	private Vector3 _cameraExtent;
+
+	private Vector3 _minPosition;
+
+	private Vector3 _maxPosition;
+
+	private Camera _camera;
+
+	private Transform _transform;
+
+	[SerializeField]
+	[Tooltip("The bounds in which the camera should be constrained")]
+	private Vector3 _cameraBounds = new Vector3(56f, 0f, 30f);
+
+	[SerializeField]
+	private Vector3 _offset = default(Vector3);
+
+	private void Awake()
+	{
+		_camera = GetComponent<Camera>();
+		_transform = base.transform;
+	}
+
+	private void Start()
+	{
+		CalculateCameraBounds();
+	}
+
+	public void Clamp()
+	{
+		CalculateCameraBounds();
+		ClampCamera();
+	}
+
+	public void SetBounds(Vector3 bounds)
+	{
+		_cameraBounds = bounds;
+		// Invalid size forces the early-exit check below to recalculate.
+		_cameraExtent.y = -1f;
+		CalculateCameraBounds();
+	}
+
+	public void CalculateCameraBounds()
+	{
+		// Skips work while the orthographic size is unchanged since the last calculation.
+		if (_cameraExtent.y == _camera.orthographicSize)
+		{
+			return;
+		}
+		_cameraExtent = new Vector3(_camera.orthographicSize * _camera.aspect, 0f, _camera.orthographicSize);
+		// With bounds 56 wide and extent 10, X ranges from -18 to 18 around the offset.
+		_minPosition.x = _offset.x + (0f - _cameraBounds.x) / 2f + _cameraExtent.x;
+		_maxPosition.x = _offset.x + _cameraBounds.x / 2f - _cameraExtent.x;
+		_minPosition.z = _offset.z + (0f - _cameraBounds.z) / 2f + _cameraExtent.z;
+		_maxPosition.z = _offset.z + _cameraBounds.z / 2f - _cameraExtent.z;
+	}
+
+	private void ClampCamera()
+	{
+		Vector3 position = _transform.position;
+		// When the view is wider than the bounds, it is centered on the offset instead of clamped.
+		position.x = ((_cameraExtent.x > _cameraBounds.x / 2f) ? _offset.x : Mathf.Clamp(position.x, _minPosition.x, _maxPosition.x));
+		position.z = ((_cameraExtent.z > _cameraBounds.z / 2f) ? _offset.z : Mathf.Clamp(position.z, _minPosition.z, _maxPosition.z));
+		_transform.position = position;
+	}
+
+	private void OnDrawGizmosSelected()
+	{
+		if (!base.enabled)
+		{
+			return;
+		}
+		Camera component = GetComponent<Camera>();
+		if (!component)
+		{
+			return;
+		}
+		Vector3 vector = component.ViewportToWorldPoint(new Vector3(0f, 1f, 10f));
+		Vector3 vector2 = component.ViewportToWorldPoint(new Vector3(1f, 1f, 10f));
+		Vector3 vector3 = component.ViewportToWorldPoint(new Vector3(0f, 0f, 10f));
+		Vector3 vector4 = component.ViewportToWorldPoint(new Vector3(1f, 0f, 10f));
+		vector.y = (vector2.y = (vector3.y = (vector4.y = 10f)));
+		Gizmos.color = Color.red;
+		Gizmos.DrawLine(vector, vector2);
+		Gizmos.DrawLine(vector2, vector4);
+		Gizmos.DrawLine(vector4, vector3);
+		Gizmos.DrawLine(vector3, vector);
+		Vector3 vector5 = new Vector3((0f - _cameraBounds.x) / 2f, 10f, _cameraBounds.z / 2f) + _offset;
+		Vector3 vector6 = new Vector3(_cameraBounds.x / 2f, 10f, _cameraBounds.z / 2f) + _offset;
+		Vector3 vector7 = new Vector3((0f - _cameraBounds.x) / 2f, 10f, (0f - _cameraBounds.z) / 2f) + _offset;
+		Vector3 vector8 = new Vector3(_cameraBounds.x / 2f, 10f, (0f - _cameraBounds.z) / 2f) + _offset;
+		Gizmos.color = Color.green;
+		Gizmos.DrawLine(vector5, vector6);
+		Gizmos.DrawLine(vector6, vector8);
+		Gizmos.DrawLine(vector8, vector7);
+		Gizmos.DrawLine(vector7, vector5);
+	}
+}

@@ -1,0 +1,17 @@
+using Zenject;
+using Common.Content;
+
+namespace Common.Signals
+{
+	/// <summary>
+	/// These signals are declared without an installer in this file.
+	/// </summary>
+	public class TrophyCompleteSignal : Signal<Trophy>
+	{
+		public class Trigger : TriggerBase {}
+	}
+	public class AchievementCompleteSignal : Signal<Achievement>
+	{
+		public class Trigger : TriggerBase {}
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UnityEngine.EventSystems.EventSystem))]
+public class DragThreshold : MonoBehaviour
+{
+	[SerializeField]
+	[Tooltip("The drag threshold in pixels based upon the target resolution")]
+	private float _cmDragThreshold = 0.2f;
+
+	private void Awake()
+	{
+		// Converts centimetres to pixels: 0.2 cm at 254 dpi rounds to 20. When dpi is unknown, it
+		// reads 0 and the threshold becomes 0.
+		GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold = Mathf.RoundToInt(_cmDragThreshold * (Screen.dpi / 2.54f));
+	}
+}

@@ -1,0 +1,110 @@
+using TelmeRix;
+using UnityEngine;
+
+public class Simulator : MonoBehaviour
+{
+	[SerializeField]
+	private bool _healthRestore;
+
+	[SerializeField]
+	private bool _optimalSelect;
+
+	/// <summary>
+	/// Debug helper picking a target; optimal mode maximises the element multiplier over every
+	/// sword and enemy pair.
+	/// </summary>
+	public EncounterPawn SelectEnemy(CombatManager combatManager, EncounterHero encounterHero, Hero hero)
+	{
+		EncounterPawn result = null;
+		if (_optimalSelect)
+		{
+			int heroSwordIndex = 0;
+			int enemyIndex = 0;
+			float num2 = 0f;
+			int[] swordIndices = hero.SwordIndices;
+			for (int i = 0; i < swordIndices.Length; i++)
+			{
+				for (int j = 0; j < combatManager.AliveEnemies.Count; j++)
+				{
+					Sword sword = SwordCollection.Instance.GetSword(swordIndices[i]);
+					float multiplier = Element.GetMultiplier(sword.ElementType, combatManager.AliveEnemies[j].CurrentForm.ElementType);
+					// Strictly greater keeps the first pair found on ties.
+					if (multiplier > num2)
+					{
+						heroSwordIndex = i;
+						enemyIndex = j;
+						num2 = multiplier;
+					}
+				}
+			}
+			// With no positive multiplier, null is returned rather than falling back to the normal
+			// selection.
+			if (num2 > 0f)
+			{
+				// Only two slots are considered, so sword 1 winning means swapping it to primary.
+				if (heroSwordIndex == 1)
+				{
+					encounterHero.SwapSwords();
+				}
+				result = combatManager.AliveEnemies[enemyIndex];
+			}
+		}
+		else
+		{
+			result = combatManager.SelectEnemy();
+		}
+		return result;
+	}
+
+	public void HeroesWin()
+	{
+		TelmeRix.Player instance = TelmeRix.Player.Instance;
+		Party party = instance.Party;
+		if (_healthRestore)
+		{
+			for (int i = 0; i < party.Heroes.Length; i++)
+			{
+				party.Heroes[i].HitPoints.Current = party.Heroes[i].HitPoints.Maximum;
+			}
+		}
+		int swordIndex = -1;
+		int heroIndex = -1;
+		// Finds the sword across the whole party with the lowest LevelSplints cost to level up.
+		float num = float.MaxValue;
+		for (int j = 0; j < party.Heroes.Length; j++)
+		{
+			Hero hero = party.Heroes[j];
+			Sword[] array = new Sword[2]
+			{
+				hero.GetSword(0),
+				hero.GetSword(1)
+			};
+			for (int k = 0; k < array.Length; k++)
+			{
+				float levelSplints = array[k].LevelSplints;
+				if (levelSplints < num)
+				{
+					num = levelSplints;
+					heroIndex = j;
+					swordIndex = k;
+				}
+			}
+		}
+		Sword[] array2 = new Sword[2]
+		{
+			party.Heroes[heroIndex].GetSword(0),
+			party.Heroes[heroIndex].GetSword(1)
+		};
+		// Levels only when the player holds enough splints; nothing is deducted here.
+		if (instance.Splints >= array2[swordIndex].LevelSplints)
+		{
+			array2[swordIndex].LevelUp();
+			Debug.LogFormat(" Hero {5} Sword {6} at {0}: {7} - {1} {2} {3} {4}", TelmeRix.Player.Instance.EncountersWon, heroIndex, array2[swordIndex].Name, array2[swordIndex].Level);
+		}
+	}
+
+	public void EnemiesWin()
+	{
+		Debug.Log("Encounter: " + TelmeRix.Player.Instance.EncountersWon);
+	}
+}

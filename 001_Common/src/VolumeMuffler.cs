@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Disables audio source when the object is active in the hierarchy
+/// </summary>
+public class VolumeMuffler : MonoBehaviour
+{
+    [SerializeField]
+    private bool _enableMusic;
+    [SerializeField]
+    private bool _enableVoice = true;
+    [SerializeField]
+    private bool _enableSfx = true;
+
+    private bool _defaultMusicMute;
+    private bool _defaultVoiceMute;
+    private bool _defaultSfxMute;
+
+    /// <summary>
+    /// Snapshots the saved preferences, not the live mute state, and restores them on disable.
+    /// Music stays muted unless _enableMusic is set.
+    /// </summary>
+    private void OnEnable()
+    {
+        _defaultMusicMute = SoundManager.IsMusicMuted();
+        _defaultVoiceMute = SoundManager.IsVoiceMuted();
+        _defaultSfxMute = SoundManager.IsSfxMuted();
+
+        SoundManager.MuteMusic(!_enableMusic);
+        SoundManager.MuteSfx(!_enableSfx);
+        SoundManager.MuteVoice(!_enableVoice);
+    }
+
+    private void OnDisable()
+    {
+        SoundManager.MuteMusic(_defaultMusicMute);
+        SoundManager.MuteSfx(_defaultSfxMute);
+        SoundManager.MuteVoice(_defaultVoiceMute);
+    }
+}
