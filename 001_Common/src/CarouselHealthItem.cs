@@ -1,5 +1,4 @@
 using TelmeRix;
-using TelmeRix.Singleton;
 using TMPro;
 using UnityEngine;
 

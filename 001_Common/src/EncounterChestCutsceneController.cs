@@ -1,8 +1,6 @@
-using SelvaLia;
 using System;
 using System.Collections;
 using TelmeRix;
-using TelmeRix.Sword.Model;
 using SVGImporter;
 using UnityEngine;
 using UnityEngine.UI;

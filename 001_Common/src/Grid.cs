@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum MapShape { Rectangle, Hexagon, Parrallelogram, Triangle }
 
 /// <summary>
 /// Holds the map's tiles keyed by cube index. Tiles come from the Generate methods or, in

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using System.Collections;
-using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.UI;
 
-using TelmeRix.CMS;
 using Zenject;
 
 /// <summary>
