@@ -3,6 +3,27 @@ using Zenject;
 
 namespace Common.Signals
 {
+	/// <summary>
+	/// Fired once the start chain has initialized the backend, before login.
+	/// </summary>
+	public class AppDidInitializeSignal : Signal
+	{
+		public class Trigger : TriggerBase {}
+	}
+
+	/// <summary>
+	/// Fired when the game's main scenes have loaded after login.
+	/// </summary>
+	public class AppDidStartSignal : Signal
+	{
+		public class Trigger : TriggerBase {}
+	}
+
+	public class AppDidPauseSignal : Signal
+	{
+		public class Trigger : TriggerBase {}
+	}
+
 	public class AppDidResumeSignal : Signal
 	{
 		public class Trigger : TriggerBase {}
