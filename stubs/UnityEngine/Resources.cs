@@ -1,12 +1,13 @@
 // Stand-in for UnityEngine.Resources: files of the project's Resources folders, copied next to the program.
 // A TextAsset is a text file; a ScriptableObject or a component asset is "<path>.json" filled by the
-// JsonUtility rules; art (sprites, textures, sounds, fonts, a prefab with no data) is a blank placeholder
+// JsonUtility rules (a prefab's further components, by type name, under "$components"); art (sprites, textures, sounds, fonts, a prefab with no data) is a blank placeholder
 // named after its path.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -58,7 +59,20 @@ namespace UnityEngine
 			var prefab = GameObject.CreateAsset(name);
 			var component = prefab.AddComponent(type);
 			JsonConvert.PopulateObject(json, component, JsonUtility.Settings);
+			var others = JObject.Parse(json)["$components"] as JObject;
+			if (others != null)
+				foreach (var other in others.Properties())
+				{
+					var c = prefab.GetComponent(FindType(other.Name)) ?? prefab.AddComponent(FindType(other.Name));
+					JsonConvert.PopulateObject(other.Value.ToString(), c, JsonUtility.Settings);
+				}
 			return component;
+		}
+
+		private static Type FindType(string name)
+		{
+			return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+				.First(t => t.FullName == name || t.Name == name);
 		}
 
 		private static Object Placeholder(Type type, string name)
