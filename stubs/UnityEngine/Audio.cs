@@ -10,12 +10,28 @@ namespace UnityEngine
 		public int frequency { get; private set; } = 44100;
 		public int channels { get; private set; } = 1;
 		public int samples => (int)(length * frequency);
+		public bool preloadAudioData { get; set; } = true;
+		public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
+
+		public bool LoadAudioData()
+		{
+			loadState = AudioDataLoadState.Loaded;
+			return true;
+		}
+
+		public bool UnloadAudioData()
+		{
+			loadState = AudioDataLoadState.Unloaded;
+			return true;
+		}
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
 			return new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
 		}
 	}
+
+	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 
 	public sealed class AudioSource : Behaviour
 	{
