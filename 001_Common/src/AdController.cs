@@ -180,6 +180,7 @@ public class AdController : MonoBehaviour
                 Resolve(false);
                 break;
             case "SLOT_LOADED":
+                FreeWheel.ShowAds();
                 break;
             case "ERROR":
                 Resolve(false);

@@ -158,7 +158,7 @@ public class SoundManager : MonoBehaviour
     /// <param name="audioClip">New audio clip</param>
     /// <param name="duration">Crossfade duration</param>
     /// <param name="keepPlaying">Returns to previous audio after completion</param>
-    public static void CrossFadeMusic(AudioClip audioClip, float duration, bool keepPlaying)
+    public static void CrossFadeMusic(AudioClip audioClip, float duration, bool keepPlaying = false)
     {
         if (audioClip == null)
         {

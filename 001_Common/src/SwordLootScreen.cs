@@ -7,7 +7,6 @@ using TelmeRix;
 using Zenject;
 using GalnoRex;
 using GalnoRex.Response;
-using GalnoRex.EventsResponseVO;
 using Miteza.Analytics;
 using Common.Repositories;
 

@@ -127,3 +127,9 @@ namespace UnityEngine
 		public static int vSyncCount { get; set; }
 	}
 }
+
+namespace UnityEngine.SocialPlatforms
+{
+	/// <summary>Unity's social platform API; the game imports the namespace and uses none of its types.</summary>
+	internal static class SocialPlatformsNamespace { }
+}

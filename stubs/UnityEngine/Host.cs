@@ -47,13 +47,15 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) RunFrame(deltaTime);
 		}
 
-		/// <summary>Runs frames until the condition holds; false if it still does not after maxFrames.</summary>
+		/// <summary>Runs frames until the condition holds; false if it still does not after maxFrames. Each frame
+		/// also lets a millisecond of real time pass, so that answers coming from other threads arrive.</summary>
 		public static bool RunUntil(Func<bool> condition, int maxFrames = 3600, float deltaTime = 1f / 60f)
 		{
 			for (int i = 0; i < maxFrames; i++)
 			{
 				if (condition()) return true;
 				RunFrame(deltaTime);
+				System.Threading.Thread.Sleep(1);
 			}
 			return condition();
 		}
@@ -75,6 +77,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			PlayerLoop.Reset();
+			UnityToolbag.Dispatcher.Clear();
 			Scenes.Reset();
 			Resources.Clear();
 			Time.Reset();

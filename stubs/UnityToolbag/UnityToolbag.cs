@@ -15,6 +15,11 @@ namespace UnityToolbag
 			lock (Queued) Queued.Enqueue(action);
 		}
 
+		internal static void Clear()
+		{
+			lock (Queued) Queued.Clear();
+		}
+
 		private void Update()
 		{
 			while (true)

@@ -187,6 +187,26 @@ namespace GalnoRex
             return promise;
         }
 
+        /// <summary>
+        /// The identity token (kept, or from the login scene), then the backend token, then the content and
+        /// the player's state; then the login is done.
+        /// </summary>
+        private IPromise StartLoginChain()
+        {
+            var loggedInPromise = _loggedInPromise;
+            return GetMelveviaToken()
+                .Then(melveviaToken => GetGalnoRexToken(melveviaToken))
+                .Then(() => _contentManager.SyncAllContent())
+                .Then(() => _playerController.LoadPlayer())
+                .Then(() =>
+                {
+                    if (loggedInPromise.CurState == PromiseState.Pending)
+                    {
+                        loggedInPromise.Resolve();
+                    }
+                });
+        }
+
         private bool IsLoginInProgress()
         {
             return _melveviaLoggedInPromise != null

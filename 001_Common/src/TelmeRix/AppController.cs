@@ -14,7 +14,6 @@ using UnityEngine.Serialization;
 using RSG.Promises;
 using Miteza.Analytics;
 using Zenject;
-using Common.Logging;
 using Common.User;
 
 namespace TelmeRix

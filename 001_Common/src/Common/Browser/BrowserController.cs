@@ -95,6 +95,20 @@ namespace Common.Browser
 		}
 
 		#region private
+		/// <summary>
+		/// Loads the browser scene additively once; later calls get the same load until Close.
+		/// </summary>
+		private IPromise LoadBrowserScene ()
+		{
+			if (_scenePromise == null)
+			{
+				var promise = new Promise ();
+				_scenePromise = promise;
+				_sceneLoader.LoadScene (_browserSceneName, LoadSceneMode.Additive).Done (promise.Resolve);
+			}
+			return _scenePromise;
+		}
+
 
 		private void OpenInlineBrowser (string url)
 		{

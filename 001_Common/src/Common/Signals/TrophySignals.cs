@@ -1,5 +1,6 @@
 using Zenject;
 using Common.Content;
+using TelmeRix;
 
 namespace Common.Signals
 {

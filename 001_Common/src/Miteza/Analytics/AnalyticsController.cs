@@ -1,6 +1,5 @@
 using TallaVex.Client.Utils;
 using Common.Repositories;
-using Common.Services;
 using Common.User;
 using Common.Signals;
 using CalvaVan.Utils;
