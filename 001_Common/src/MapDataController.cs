@@ -287,6 +287,8 @@ public class MapDataController : MonoBehaviour, IArchivable
 
     private CubeIndex StringToCubeIndex(string value)
     {
+        if (string.IsNullOrEmpty(value))
+            return new CubeIndex();
         string[] values = value.Split(new string[] { "|" }, StringSplitOptions.None);
         int[] intValues = new int[values.Length];
         for (int i = 0; i < values.Length; i++)
