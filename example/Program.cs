@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using Common.Signals;
+using GalnoRex.Signals;
+using TelmeRix;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+	/// <summary>
+	/// Starts the game as the device would and runs it until it waits for the player, printing each scene
+	/// that loads and each step of the start.
+	///   --accept-terms         taps Accept on the terms screen
+	///   --offline              starts with the game backend down; brings it up and taps Retry when asked
+	///   --require-version V    the backend demands app version V
+	///   --reset                forgets what earlier runs saved
+	/// </summary>
+	public static class Program
+	{
+		private static readonly string[] WaitingScenes = { "Terms", "Login", "UpdateRequired", "Error", "Main" };
+
+		public static int Main(string[] args)
+		{
+			var dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-example");
+			if (args.Contains("--reset") && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+			int versionIndex = Array.IndexOf(args, "--require-version");
+
+			using (var run = new GameRun(dataPath))
+			{
+				if (versionIndex >= 0) run.Backend.AppVersion = args[versionIndex + 1];
+				run.StartServers();
+				if (args.Contains("--offline")) run.Backend.Stop();
+
+				string waitingIn = null;
+				SceneManager.sceneLoaded += (scene, mode) =>
+				{
+					Console.WriteLine("scene: " + scene.name);
+					if (WaitingScenes.Contains(scene.name)) waitingIn = scene.name;
+				};
+				run.Boot();
+				run.Container.Resolve<SplashDoneSignal>().Event += () => Console.WriteLine("step: splash videos played");
+				run.Container.Resolve<AppDidInitializeSignal>().Event += () => Console.WriteLine("step: backend ready, version accepted");
+				run.Container.Resolve<LoggedInSignal>().Event += () => Console.WriteLine("step: logged in");
+				run.Container.Resolve<AppDidStartSignal>().Event += () => Console.WriteLine("step: game started");
+
+				for (int frame = 0; frame < 3600; frame++)
+				{
+					Host.RunFrame();
+					System.Threading.Thread.Sleep(2);
+					if (waitingIn == "Terms" && args.Contains("--accept-terms"))
+					{
+						Console.WriteLine("player: accepts the terms");
+						SceneKit.Click(GameObject.Find("Accept").GetComponent<UnityEngine.UI.Button>());
+						waitingIn = null;
+					}
+					else if (waitingIn == null && SceneManager.GetActiveScene().name == "RequireInternet" && !run.Backend.IsRunning)
+					{
+						Console.WriteLine("player: back online, taps Retry");
+						run.StartServers();
+						SceneKit.Click(GameObject.Find("Retry").GetComponent<UnityEngine.UI.Button>());
+					}
+					else if (waitingIn != null)
+					{
+						break;
+					}
+				}
+				Console.WriteLine("waiting for the player in: " + SceneManager.GetActiveScene().name);
+			}
+			return 0;
+		}
+	}
+}
