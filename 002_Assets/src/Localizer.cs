@@ -136,7 +136,9 @@ public class Localizer : ScriptableObject
 
     public static bool HasTag(string tag)
     {
-        return Strings.ContainsKey(GetTag(tag));
+        // The tag is read first: reading it may load the language, which replaces the table.
+        var key = GetTag(tag);
+        return Strings.ContainsKey(key);
     }
 
     private static string GetString(string tag)

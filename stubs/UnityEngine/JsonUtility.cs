@@ -75,6 +75,18 @@ namespace UnityEngine
 
 			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 			{
+				if (writer.WriteState == WriteState.Start)
+				{
+					// The object itself (ToJson of a ScriptableObject or component): its fields.
+					writer.WriteStartObject();
+					foreach (var f in SerializedFields(value.GetType()))
+					{
+						writer.WritePropertyName(f.Name);
+						serializer.Serialize(writer, f.GetValue(value));
+					}
+					writer.WriteEndObject();
+					return;
+				}
 				var o = value as Object;
 				if (o == null) writer.WriteNull();
 				else writer.WriteValue(o.name);

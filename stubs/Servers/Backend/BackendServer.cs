@@ -37,7 +37,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Servers
 {
-	public sealed class BackendServer : IDisposable
+	public sealed class BackendServer : LoopbackServer
 	{
 		private const string FallbackCountry = "fallback";
 		private const string ContentResourcePrefix = "Servers.Backend.Content.";
@@ -52,9 +52,6 @@ namespace Servers
 		private readonly List<string> _requests = new List<string>();
 		private uint _lastPlayerId;
 
-		private HttpListener _listener;
-		private string _basePath;
-
 		public BackendServer()
 		{
 			SetCountryConfig(FallbackCountry, "127.0.0.1", "fallback-access-key", "fallback-access-secret");
@@ -66,12 +63,7 @@ namespace Servers
 			}
 		}
 
-		/// <summary>The URL the server answers on, ending with '/': what BackendSettings' URL must be.</summary>
-		public string BaseUrl { get; private set; }
-
-		public bool IsRunning => _listener != null && _listener.IsListening;
-
-		/// <summary>The version the config requires: a game whose BackendSettings.AppVersion is lower must update.</summary>
+		/// <summary>The app version the config demands.</summary>
 		public string AppVersion { get; set; } = "1.0.0";
 
 		/// <summary>The country of a device that sends no region.</summary>
@@ -133,115 +125,23 @@ namespace Servers
 			}
 		}
 
-		/// <summary>Starts on a free port of 127.0.0.1.</summary>
-		public void Start() { Start("http://127.0.0.1:0/"); }
-
-		/// <summary>Starts on the given port of 127.0.0.1 (0: a free one).</summary>
-		public void Start(int port) { Start("http://127.0.0.1:" + port + "/"); }
-
-		/// <summary>Starts on the given http URL of 127.0.0.1 or localhost (port 0: a free one); it may have a path.</summary>
-		public void Start(string url)
-		{
-			if (_listener != null) throw new InvalidOperationException("The backend server is already running on " + BaseUrl);
-			var uri = new Uri(url);
-			if (uri.Scheme != Uri.UriSchemeHttp || !(uri.Host == "127.0.0.1" || uri.Host == "localhost"))
-				throw new ArgumentException("The backend server listens on http://127.0.0.1 only, not on " + url);
-			var path = uri.AbsolutePath.EndsWith("/") ? uri.AbsolutePath : uri.AbsolutePath + "/";
-
-			for (int attempt = 0; ; attempt++)
-			{
-				var port = uri.Port != 0 ? uri.Port : FreePort();
-				var listener = new HttpListener();
-				listener.Prefixes.Add("http://127.0.0.1:" + port + path);
-				try
-				{
-					listener.Start();
-				}
-				catch (HttpListenerException) when (uri.Port == 0 && attempt < 5)
-				{
-					listener.Close();
-					continue;
-				}
-				_listener = listener;
-				_basePath = path;
-				BaseUrl = "http://127.0.0.1:" + port + path;
-				break;
-			}
-			Task.Run(() => Serve(_listener));
-		}
-
-		public void Stop()
-		{
-			var listener = _listener;
-			_listener = null;
-			if (listener == null) return;
-			listener.Stop();
-			listener.Close();
-		}
-
-		public void Dispose() { Stop(); }
-
-		private static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
-		private async Task Serve(HttpListener listener)
-		{
-			while (true)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = await listener.GetContextAsync().ConfigureAwait(false);
-				}
-				catch (Exception)
-				{
-					return; // stopped
-				}
-				_ = Task.Run(() => Answer(context));
-			}
-		}
-
-		private void Answer(HttpListenerContext context)
+		protected override void Answer(HttpListenerContext context, string body)
 		{
 			Reply reply;
 			try
 			{
-				string body;
-				using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
 				reply = Route(context.Request, body);
 			}
 			catch (Exception e)
 			{
 				reply = Error(500, "error.internal", e.Message);
 			}
-
-			try
-			{
-				var response = context.Response;
-				response.StatusCode = reply.Status;
-				var bytes = Encoding.UTF8.GetBytes(reply.Body);
-				response.ContentType = "application/json";
-				response.ContentLength64 = bytes.Length;
-				response.OutputStream.Write(bytes, 0, bytes.Length);
-				response.Close();
-			}
-			catch (Exception)
-			{
-				// The client went away.
-			}
+			Send(context.Response, reply.Status, "application/json", reply.Body);
 		}
 
 		private Reply Route(HttpListenerRequest request, string body)
 		{
-			var path = request.Url.AbsolutePath;
-			path = path.StartsWith(_basePath) ? path.Substring(_basePath.Length) : path.TrimStart('/');
-			var route = string.Join("/", path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString));
+			var route = string.Join("/", Segments(request));
 			var method = request.HttpMethod;
 			var parameters = Parameters(request, body);
 

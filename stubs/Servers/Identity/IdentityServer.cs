@@ -34,7 +34,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Servers
 {
-	public sealed class IdentityServer : IDisposable
+	public sealed class IdentityServer : LoopbackServer
 	{
 		private const string Namespace = "telmerixs";
 		private const string AuthScope = Namespace + ".authn";
@@ -50,14 +50,6 @@ namespace Servers
 		private readonly Dictionary<string, string> _resetCodes = new Dictionary<string, string>(StringComparer.Ordinal);
 		private readonly List<IdentityMail> _mails = new List<IdentityMail>();
 
-		private HttpListener _listener;
-		private string _basePath;
-
-		/// <summary>The URL the server answers on, ending with '/': what MelveviaSettings' URL must be.</summary>
-		public string BaseUrl { get; private set; }
-
-		public bool IsRunning => _listener != null && _listener.IsListening;
-
 		/// <summary>The mails sent so far, oldest first.</summary>
 		public IReadOnlyList<IdentityMail> Mails
 		{
@@ -69,54 +61,6 @@ namespace Servers
 		{
 			get { lock (_lock) return _users.Values.Select(u => u.Copy()).ToList(); }
 		}
-
-		/// <summary>Starts on a free port of 127.0.0.1.</summary>
-		public void Start() { Start("http://127.0.0.1:0/"); }
-
-		/// <summary>Starts on the given port of 127.0.0.1 (0: a free one).</summary>
-		public void Start(int port) { Start("http://127.0.0.1:" + port + "/"); }
-
-		/// <summary>Starts on the given http URL of 127.0.0.1 or localhost (port 0: a free one); it may have a path.</summary>
-		public void Start(string url)
-		{
-			if (_listener != null) throw new InvalidOperationException("The identity server is already running on " + BaseUrl);
-			var uri = new Uri(url);
-			if (uri.Scheme != Uri.UriSchemeHttp || !(uri.Host == "127.0.0.1" || uri.Host == "localhost"))
-				throw new ArgumentException("The identity server listens on http://127.0.0.1 only, not on " + url);
-			var path = uri.AbsolutePath.EndsWith("/") ? uri.AbsolutePath : uri.AbsolutePath + "/";
-
-			for (int attempt = 0; ; attempt++)
-			{
-				var port = uri.Port != 0 ? uri.Port : FreePort();
-				var listener = new HttpListener();
-				listener.Prefixes.Add("http://127.0.0.1:" + port + path);
-				try
-				{
-					listener.Start();
-				}
-				catch (HttpListenerException) when (uri.Port == 0 && attempt < 5)
-				{
-					listener.Close();
-					continue;
-				}
-				_listener = listener;
-				_basePath = path;
-				BaseUrl = "http://127.0.0.1:" + port + path;
-				break;
-			}
-			Task.Run(() => Serve(_listener));
-		}
-
-		public void Stop()
-		{
-			var listener = _listener;
-			_listener = null;
-			if (listener == null) return;
-			listener.Stop();
-			listener.Close();
-		}
-
-		public void Dispose() { Stop(); }
 
 		/// <summary>Creates an account with a PIN and a profile (contact e-mail, country), as a finished registration
 		/// would; it can log in at once.</summary>
@@ -131,68 +75,24 @@ namespace Servers
 			}
 		}
 
-		private static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
-		}
-
-		private async Task Serve(HttpListener listener)
-		{
-			while (true)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = await listener.GetContextAsync().ConfigureAwait(false);
-				}
-				catch (Exception)
-				{
-					return; // stopped
-				}
-				_ = Task.Run(() => Answer(context));
-			}
-		}
-
-		private void Answer(HttpListenerContext context)
+		protected override void Answer(HttpListenerContext context, string body)
 		{
 			Reply reply;
 			try
 			{
-				string body;
-				using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
 				reply = Route(context.Request, body);
 			}
 			catch (Exception e)
 			{
 				reply = Reply.Json(500, ErrorBody("internal.error", null, e.Message));
 			}
-
-			try
-			{
-				var response = context.Response;
-				response.StatusCode = reply.Status;
-				if (reply.Token != null) response.AddHeader("X-Auth-Token", reply.Token);
-				var bytes = Encoding.UTF8.GetBytes(reply.Body ?? "");
-				if (bytes.Length > 0) response.ContentType = reply.ContentType;
-				response.ContentLength64 = bytes.Length;
-				response.OutputStream.Write(bytes, 0, bytes.Length);
-				response.Close();
-			}
-			catch (Exception)
-			{
-				// The client went away.
-			}
+			if (reply.Token != null) context.Response.AddHeader("X-Auth-Token", reply.Token);
+			Send(context.Response, reply.Status, reply.ContentType, reply.Body);
 		}
 
 		private Reply Route(HttpListenerRequest request, string body)
 		{
-			var path = request.Url.AbsolutePath;
-			path = path.StartsWith(_basePath) ? path.Substring(_basePath.Length) : path.TrimStart('/');
-			var segments = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
+			var segments = Segments(request);
 			var method = request.HttpMethod;
 			var route = string.Join("/", segments);
 

@@ -6,18 +6,18 @@ using Zenject;
 namespace Common.Download
 {
 	/// <summary>
-	/// Downloads images into sprites the size of the image, pivoted at the centre. Each address is
-	/// downloaded once; a failed download is dropped from the cache so that a later request tries again.
+	/// Makes downloaded images into sprites the size of the image, pivoted at the centre. Each address
+	/// is made once; a failed download is dropped from the cache so that a later request tries again.
 	/// </summary>
 	public sealed class SpriteDownloader : IAssetDownloader<Sprite>
 	{
-		private readonly IFileDownloader _fileDownloader;
+		private readonly IAssetDownloader<Texture2D> _textureDownloader;
 		private readonly UriAssetCache<Promise<Sprite>> _cache;
 
 		[Inject]
-		public SpriteDownloader(IFileDownloader fileDownloader, UriAssetCache<Promise<Sprite>> cache)
+		public SpriteDownloader(IAssetDownloader<Texture2D> textureDownloader, UriAssetCache<Promise<Sprite>> cache)
 		{
-			_fileDownloader = fileDownloader;
+			_textureDownloader = textureDownloader;
 			_cache = cache;
 		}
 
@@ -37,12 +37,10 @@ namespace Common.Download
 			promise = new Promise<Sprite>();
 			_cache.Add(uri, promise);
 			var pending = promise;
-			_fileDownloader.Fetch(uri, false).Done(result =>
+			_textureDownloader.Download(uri).Done(texture =>
 			{
-				var texture = new Texture2D(2, 2);
-				texture.LoadImage(result.Bytes);
 				var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-				sprite.name = uri.AbsoluteUri;
+				sprite.name = texture.name;
 				pending.Resolve(sprite);
 			}, ex =>
 			{
