@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AndroidPlugins;
 using Common;
 using Common.Browser;
@@ -64,6 +65,7 @@ namespace Example
 				method == "getDefault" ? new AndroidJavaObject("java.util.Locale") : method == "getCountry" ? DeviceCountry : null);
 			Ads = FreeWheelPlugin.Register();
 			StartScenes.Register();
+			GameScenes.Register();
 
 			ProjectContext.Create(
 				Resources.Load<CommonInstaller>("Installers/CommonInstaller"),
@@ -73,6 +75,14 @@ namespace Example
 				Resources.Load<MitezaInstaller>("Installers/MitezaInstaller"));
 			App = Container.InstantiatePrefab(Resources.Load<AppController>("Prefabs/AppController")).GetComponent<AppController>();
 			return App;
+		}
+
+		/// <summary>What the login screen does with a name and PIN, for an account the identity stand-in is given
+		/// first if it lacks it.</summary>
+		public void LogIn(string username, string pin)
+		{
+			if (!Identity.Users.Any(u => u.Username == username)) Identity.CreateUser(username, pin, username + "@example.org", DeviceCountry);
+			Container.Resolve<LoginController>().ExecuteLoginRequest(new LoginRequest { Username = username, Pin = pin });
 		}
 
 		/// <summary>Ends the run as the device does: the app hears that it quits, the servers stop.</summary>

@@ -14,18 +14,21 @@ namespace Example
 	/// that loads and each step of the start.
 	///   --accept-terms         taps Accept on the terms screen
 	///   --offline              starts with the game backend down; brings it up and taps Retry when asked
+	///   --login NAME PIN       on the login screen, logs in (making the account on the identity stand-in first)
+	///   --play                 taps Play on the start screen
 	///   --require-version V    the backend demands app version V
 	///   --reset                forgets what earlier runs saved
 	/// </summary>
 	public static class Program
 	{
-		private static readonly string[] WaitingScenes = { "Terms", "Login", "UpdateRequired", "Error", "Main" };
+		private static readonly string[] WaitingScenes = { "Terms", "Login", "UpdateRequired", "Error", "Main", "Intro", "HQ" };
 
 		public static int Main(string[] args)
 		{
 			var dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-example");
 			if (args.Contains("--reset") && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 			int versionIndex = Array.IndexOf(args, "--require-version");
+			int loginIndex = Array.IndexOf(args, "--login");
 
 			using (var run = new GameRun(dataPath))
 			{
@@ -61,8 +64,23 @@ namespace Example
 						run.StartServers();
 						SceneKit.Click(GameObject.Find("Retry").GetComponent<UnityEngine.UI.Button>());
 					}
-					else if (waitingIn != null)
+					else if (waitingIn == "Login" && loginIndex >= 0)
 					{
+						Console.WriteLine("player: logs in as " + args[loginIndex + 1]);
+						run.LogIn(args[loginIndex + 1], args[loginIndex + 2]);
+						waitingIn = null;
+					}
+					else if (waitingIn == "Main" && GameObject.Find("Canvas").GetComponent<CanvasGroup>().interactable)
+					{
+						Console.WriteLine("step: start screen ready");
+						if (!args.Contains("--play")) break;
+						Console.WriteLine("player: taps Play");
+						SceneKit.Click(GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>());
+						waitingIn = null;
+					}
+					else if (waitingIn != null && waitingIn != "Main")
+					{
+						Host.RunFrames(60);
 						break;
 					}
 				}

@@ -110,9 +110,16 @@ namespace UnityEngine.Audio
 		public bool ClearFloat(string name) { return _values.Remove(name); }
 	}
 
-	public class AudioMixerGroup : Object
+	/// <summary>A group of a mixer asset; a group loaded from Resources is a blank placeholder with a mixer of its own.</summary>
+	public class AudioMixerGroup : Object, IPlaceholderAsset
 	{
-		public AudioMixer audioMixer { get; set; }
+		private AudioMixer _audioMixer;
+
+		public AudioMixer audioMixer
+		{
+			get { return _audioMixer ?? (_audioMixer = new AudioMixer { name = name + " Mixer" }); }
+			set { _audioMixer = value; }
+		}
 	}
 
 	public class AudioMixerSnapshot : Object

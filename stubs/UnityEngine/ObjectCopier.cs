@@ -11,7 +11,35 @@ namespace UnityEngine
 	{
 		private static readonly object Skip = new object();
 
-		internal static object NewInstance(Type type) { return Activator.CreateInstance(type, true); }
+		/// <summary>A new object; a Unity object gets Unity's serialized defaults: empty strings, arrays and lists,
+		/// and instances of serializable classes (such as events) where its fields hold null.</summary>
+		internal static object NewInstance(Type type)
+		{
+			var o = Activator.CreateInstance(type, true);
+			if (o is Object) FillSerializedDefaults(o, 0);
+			return o;
+		}
+
+		private static void FillSerializedDefaults(object target, int depth)
+		{
+			if (depth > 7) return;
+			foreach (var f in JsonUtility.SerializedFields(target.GetType()))
+			{
+				if (f.GetValue(target) != null) continue;
+				var t = f.FieldType;
+				object value = null;
+				if (t == typeof(string)) value = "";
+				else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
+				else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+					&& t.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				{
+					value = Activator.CreateInstance(t, true);
+					FillSerializedDefaults(value, depth + 1);
+				}
+				if (value != null) f.SetValue(target, value);
+			}
+		}
 
 		internal static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map)
 		{

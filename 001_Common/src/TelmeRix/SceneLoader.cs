@@ -97,10 +97,10 @@ namespace TelmeRix
 			{
 				_transitionCanvas.SetActive(true);
 				_loadSceneEnumerator = DoLoadScene(_previousScene, _transitionCanvas);
-				StartCoroutine(_loadSceneEnumerator);
 				// Cleared so the same previous scene is not loaded twice; DoLoadScene then records
 				// the scene being left.
 				_previousScene = null;
+				StartCoroutine(_loadSceneEnumerator);
 			}
 		}
 

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using TelmeRix;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEventExt;
+using static Example.SceneKit;
+
+namespace Example
+{
+	/// <summary>
+	/// The scenes after login: "Managers" (the game's singletons, kept while the game scenes come and go),
+	/// "Main" (the start screen), and the scenes Play leads to.
+	/// </summary>
+	public static class GameScenes
+	{
+		/// <summary>The scenes whose progress is saved when the player leaves them.</summary>
+		public static readonly List<string> SaveAfterScenes = new List<string>
+		{
+			"HQ", "PlayerMenu", "LootScreen", "Encounter", "Worldmap",
+			"Rhyboflaven", "DinosaurKingdom", "Transylbria", "BarrenFaceland", "KeelhaulCove"
+		};
+
+		public static void Register()
+		{
+			Host.RegisterScene("Managers", Managers);
+			Host.RegisterScene("Main", StartScreen);
+			Host.RegisterScene("Intro", () => { });
+			Host.RegisterScene("HQ", () => { });
+		}
+
+		private static void Managers()
+		{
+			Context();
+			Add<SoundManager>("SoundManager").Set("_soundSettings", Resources.Load<SoundSettings>("Settings/SoundSettings"));
+			UnityEngine.Object.Instantiate(Resources.Load<Player>("Prefabs/Player"));
+			UnityEngine.Object.Instantiate(Resources.Load<SwordCollection>("Prefabs/SwordCollection"));
+			UnityEngine.Object.Instantiate(Resources.Load<HealthCollection>("Prefabs/HealthCollection"));
+			UnityEngine.Object.Instantiate(Resources.Load<TrophyController>("Prefabs/TrophyController"));
+			Add<MapDataController>("MapDataController");
+			Add<WorldLoader>("WorldLoader");
+
+			var transition = Object("TransitionCanvas", null, typeof(RectTransform), typeof(Canvas));
+			Add<SceneLoader>("SceneLoader")
+				.Set("_transitionCanvas", transition)
+				.Set("_colorTransition", Add<Image>("ColorTransition", transition.transform))
+				.Set("_transitionVoice", Resources.Load<SoundGroup>("Sounds/Transition"))
+				.Set("_saveAfterScenes", new List<string>(SaveAfterScenes))
+				.Set("_onLevelLoaded", new StringEvent());
+
+			var modal = Object("ModalWindow", null, typeof(RectTransform), typeof(Canvas));
+			var window = Object("Window", modal.transform, typeof(RectTransform));
+			window.SetActive(false);
+			modal.AddComponent<ModalWindow>()
+				.Set("_window", window)
+				.Set("_text", Add<TextMeshProUGUI>("ModalText", window.transform))
+				.Set("_okButton", Button("ModalOk", window.transform))
+				.Set("_cancelButton", Button("ModalCancel", window.transform));
+		}
+
+		private static void StartScreen()
+		{
+			Context();
+			var canvas = Object("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
+			Add<global::Main>("Main", canvas.transform)
+				.Set("_canvasGroup", canvas.GetComponent<CanvasGroup>())
+				.Set("_logoutButton", Button("Logout", canvas.transform))
+				.Set("_playGameButton", Button("Play", canvas.transform))
+				.Set("_spinner", Object("Spinner", canvas.transform));
+		}
+	}
+}
