@@ -77,12 +77,12 @@ namespace Example
 			return App;
 		}
 
-		/// <summary>What the login screen does with a name and PIN, for an account the identity stand-in is given
-		/// first if it lacks it.</summary>
-		public void LogIn(string username, string pin)
+		/// <summary>Logs in on the login screen as a player would, with an account the identity stand-in is
+		/// given first if it lacks it.</summary>
+		public bool LogIn(string username, string pin)
 		{
 			if (!Identity.Users.Any(u => u.Username == username)) Identity.CreateUser(username, pin, username + "@example.org", DeviceCountry);
-			Container.Resolve<LoginController>().ExecuteLoginRequest(new LoginRequest { Username = username, Pin = pin });
+			return PlayerHands.LogIn(username, pin);
 		}
 
 		/// <summary>Ends the run as the device does: the app hears that it quits, the servers stop.</summary>

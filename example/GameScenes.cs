@@ -61,7 +61,7 @@ namespace Example
 		private static void StartScreen()
 		{
 			Context();
-			var canvas = Object("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
+			var canvas = Object("StartScreen", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
 			Add<global::Main>("Main", canvas.transform)
 				.Set("_canvasGroup", canvas.GetComponent<CanvasGroup>())
 				.Set("_logoutButton", Button("Logout", canvas.transform))

@@ -70,7 +70,7 @@ namespace Example
 						run.LogIn(args[loginIndex + 1], args[loginIndex + 2]);
 						waitingIn = null;
 					}
-					else if (waitingIn == "Main" && GameObject.Find("Canvas").GetComponent<CanvasGroup>().interactable)
+					else if (waitingIn == "Main" && GameObject.Find("StartScreen").GetComponent<CanvasGroup>().interactable)
 					{
 						Console.WriteLine("step: start screen ready");
 						if (!args.Contains("--play")) break;

@@ -9,7 +9,7 @@ namespace Example
 {
 	/// <summary>
 	/// The scenes of the start, with just the objects the code needs: terms, offline, update, error,
-	/// browser and (empty until its views come) login.
+	/// browser; and the login scene.
 	/// </summary>
 	public static class StartScenes
 	{
@@ -20,7 +20,7 @@ namespace Example
 			Host.RegisterScene("UpdateRequired", () => Object("UpdateRequiredMessage"));
 			Host.RegisterScene("Error", Error);
 			Host.RegisterScene("Browser", Browser);
-			Host.RegisterScene("Login", () => { });
+			LoginScene.Register();
 		}
 
 		private static void Terms()

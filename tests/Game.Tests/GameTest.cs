@@ -19,7 +19,7 @@ namespace Game.Tests
 			{
 				Run.LogIn("hero1", "1234");
 			}
-			Host.RunUntil(() => GameObject.Find("Canvas") != null && GameObject.Find("Canvas").GetComponent<CanvasGroup>().interactable);
+			Host.RunUntil(() => GameObject.Find("StartScreen") != null && GameObject.Find("StartScreen").GetComponent<CanvasGroup>().interactable);
 		}
 	}
 }

@@ -73,7 +73,7 @@ namespace Common.Login {
 			_melveviaService.EnsureEmailExists(_emailField.text)
 				.Catch(ex =>
 				{
-					_errorPage.ShowError("error_failed_email");
+					_errorPage.ShowError(Localizer.Localize("[error_failed_email]"));
 				})
 				.Then(() => _melveviaService.RequestPasswordResetToken(_emailField.text))
 				.Done(() => 
@@ -112,7 +112,7 @@ namespace Common.Login {
 		{
 			_passwordButton.interactable = false;
 			// Without a username typed on the login page there is no account to update.
-			if (_username == null)
+			if (string.IsNullOrEmpty(_username))
 			{
 				_errorPage.ShowError(Localizer.Localize("[reset_passcode_incorrect_username_error]"));
 			}

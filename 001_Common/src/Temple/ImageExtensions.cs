@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Temple
+{
+	public static class ImageExtensions
+	{
+		/// <summary>
+		/// Shows the sprite at its own size.
+		/// </summary>
+		public static void SetNativeSprite(this Image image, Sprite sprite)
+		{
+			image.sprite = sprite;
+			image.SetNativeSize();
+		}
+	}
+}

@@ -1,0 +1,68 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+	/// <summary>
+	/// What a player does on the screens: taps what is shown and tappable, types into fields, enters a
+	/// PIN on the keypad. Each action lets a few frames pass, as a player's hand takes time.
+	/// </summary>
+	public static class PlayerHands
+	{
+		/// <summary>The shown object of that name, or null.</summary>
+		public static T Shown<T>(string name) where T : Component
+		{
+			return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name);
+		}
+
+		/// <summary>Taps the shown button of that name once it can be tapped; false if it never can.</summary>
+		public static bool Tap(string name)
+		{
+			Button button = null;
+			if (!Host.RunUntil(() => (button = Shown<Button>(name)) != null && button.IsInteractable(), 600)) return false;
+			SceneKit.Click(button);
+			Host.RunFrames(20);
+			return true;
+		}
+
+		public static void Type(string field, string text)
+		{
+			TMP_InputField input = null;
+			Host.RunUntil(() => (input = Shown<TMP_InputField>(field)) != null, 600);
+			input.ActivateInputField();
+			input.text = text;
+			input.DeactivateInputField();
+			Host.RunFrames(5);
+		}
+
+		public static void EnterPin(string pin)
+		{
+			foreach (var digit in pin) Tap("Key" + digit);
+		}
+
+		/// <summary>From the welcome page: the login overlay, the name, Next, the PIN, Log in.</summary>
+		public static bool LogIn(string username, string pin)
+		{
+			if (!Tap("ToLogin")) return false;
+			Type("Username", username);
+			Tap("Next");
+			EnterPin(pin);
+			return Tap("LogIn");
+		}
+
+		/// <summary>From the welcome page: the name (claimed), the e-mail, the PIN, then Confirm.</summary>
+		public static bool Register(string username, string email, string pin)
+		{
+			if (!Tap("ToRegistration")) return false;
+			Type("Username", username);
+			if (!Tap("Claim")) return false;
+			Type("Email", email);
+			Tap("Next");
+			EnterPin(pin);
+			Tap("Next");
+			return Tap("Confirm");
+		}
+	}
+}
