@@ -55,6 +55,8 @@ namespace Example
 			On(Button("ToRegistration", welcome.transform), mainView.ShowRegistrationPages);
 			On(Button("ToReset", login.transform), mainView.ShowResetPages);
 			On(Button("ToLostUsername", login.transform), mainView.ShowLostUsernamePages);
+			On(Button("Done", reset.GetComponentInChildren<ResetPasswordViewController>(true).transform.Find("ResetPages/ResetSuccessPage")), mainView.ShowLoginPages);
+			On(Button("Done", lost.transform.Find("LostUsernamePages/LostEmailSentPage")), mainView.ShowWelcomePages);
 		}
 
 		private static Page LoginOverlay(Transform content, LoginMainView mainView, ResetPasswordViewController reset)

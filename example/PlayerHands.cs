@@ -27,14 +27,16 @@ namespace Example
 			return true;
 		}
 
-		public static void Type(string field, string text)
+		/// <summary>Types into the shown field of that name once it shows; false if it never does.</summary>
+		public static bool Type(string field, string text)
 		{
 			TMP_InputField input = null;
-			Host.RunUntil(() => (input = Shown<TMP_InputField>(field)) != null, 600);
+			if (!Host.RunUntil(() => (input = Shown<TMP_InputField>(field)) != null, 600)) return false;
 			input.ActivateInputField();
 			input.text = text;
 			input.DeactivateInputField();
-			Host.RunFrames(5);
+			Host.RunFrames(30);
+			return true;
 		}
 
 		public static void EnterPin(string pin)
@@ -45,8 +47,7 @@ namespace Example
 		/// <summary>From the welcome page: the login overlay, the name, Next, the PIN, Log in.</summary>
 		public static bool LogIn(string username, string pin)
 		{
-			if (!Tap("ToLogin")) return false;
-			Type("Username", username);
+			if (!Tap("ToLogin") || !Type("Username", username)) return false;
 			Tap("Next");
 			EnterPin(pin);
 			return Tap("LogIn");
@@ -55,10 +56,7 @@ namespace Example
 		/// <summary>From the welcome page: the name (claimed), the e-mail, the PIN, then Confirm.</summary>
 		public static bool Register(string username, string email, string pin)
 		{
-			if (!Tap("ToRegistration")) return false;
-			Type("Username", username);
-			if (!Tap("Claim")) return false;
-			Type("Email", email);
+			if (!Tap("ToRegistration") || !Type("Username", username) || !Tap("Claim") || !Type("Email", email)) return false;
 			Tap("Next");
 			EnterPin(pin);
 			Tap("Next");

@@ -11,6 +11,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Example.PlayerHands;
 
 namespace Game.Tests
 {

@@ -3,6 +3,7 @@ using TelmeRix;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Example.PlayerHands;
 
 namespace Game.Tests
 {

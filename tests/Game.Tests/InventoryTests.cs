@@ -7,6 +7,7 @@ using TelmeRix;
 using UnityEngine;
 using Player = TelmeRix.Player;
 using Xunit;
+using static Example.PlayerHands;
 
 namespace Game.Tests
 {

@@ -3,7 +3,6 @@ using System.IO;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 namespace Game.Tests
 {
@@ -38,11 +37,6 @@ namespace Game.Tests
 		protected static bool RunUntilScene(string scene)
 		{
 			return Host.RunUntil(() => SceneManager.GetActiveScene().name == scene || SceneManager.GetSceneByName(scene).isLoaded);
-		}
-
-		protected static void Tap(string objectName)
-		{
-			SceneKit.Click(GameObject.Find(objectName).GetComponent<Button>());
 		}
 
 		public void Dispose()
