@@ -89,9 +89,11 @@ namespace Example
 		public void Dispose()
 		{
 			Host.Quit();
-			Host.Reset();
 			Backend.Stop();
 			Identity.Stop();
+			// Requests still on their way fail now; their answers are dropped with the run.
+			System.Threading.Thread.Sleep(100);
+			Host.Reset();
 		}
 	}
 }
