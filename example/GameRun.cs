@@ -35,6 +35,7 @@ namespace Example
 		{
 			Host.Reset();
 			Host.PersistentDataPath = dataPath;
+			Prime31.EtceteraAndroid.inlineWebViewClose();
 		}
 
 		/// <summary>Starts the servers that are not running where the shipped settings point.</summary>

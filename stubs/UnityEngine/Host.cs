@@ -79,6 +79,7 @@ namespace UnityEngine
 			PlayerLoop.Reset();
 			UnityToolbag.Dispatcher.Clear();
 			Scenes.Reset();
+			SceneManager.Reset();
 			Resources.Clear();
 			Time.Reset();
 			PlayerPrefs.Unload();

@@ -145,6 +145,13 @@ namespace UnityEngine.SceneManagement
 			return true;
 		}
 
+		/// <summary>Forgets the loads asked for in a run that has ended.</summary>
+		internal static void Reset()
+		{
+			Pending.Clear();
+			PendingOps.Clear();
+		}
+
 		internal static void RunPendingLoads()
 		{
 			while (Pending.Count > 0)
