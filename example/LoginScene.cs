@@ -42,7 +42,7 @@ namespace Example
 			installer.Set("_mainView", mainView);
 
 			var reset = ResetOverlay(content.transform);
-			var login = LoginOverlay(content.transform, mainView, reset.GetComponentInChildren<ResetPasswordViewController>(true));
+			var login = LoginOverlay(content.transform, mainView, reset.GetComponent<ResetPasswordViewController>());
 			var registration = RegistrationOverlay(content.transform, mainView);
 			var lost = LostUsernameOverlay(content.transform);
 
@@ -55,7 +55,7 @@ namespace Example
 			On(Button("ToRegistration", welcome.transform), mainView.ShowRegistrationPages);
 			On(Button("ToReset", login.transform), mainView.ShowResetPages);
 			On(Button("ToLostUsername", login.transform), mainView.ShowLostUsernamePages);
-			On(Button("Done", reset.GetComponentInChildren<ResetPasswordViewController>(true).transform.Find("ResetPages/ResetSuccessPage")), mainView.ShowLoginPages);
+			On(Button("Done", reset.transform.Find("ResetPages/ResetSuccessPage")), mainView.ShowLoginPages);
 			On(Button("Done", lost.transform.Find("LostUsernamePages/LostEmailSentPage")), mainView.ShowWelcomePages);
 		}
 
