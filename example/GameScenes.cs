@@ -26,7 +26,7 @@ namespace Example
 			Host.RegisterScene("Managers", Managers);
 			Host.RegisterScene("Main", StartScreen);
 			Host.RegisterScene("Intro", () => { });
-			Host.RegisterScene("HQ", () => { });
+			HqScenes.Register();
 		}
 
 		private static void Managers()

@@ -86,10 +86,10 @@ public class CarouselSword : CarouselItem
             return;
         }
 
-        // With a null sword the card is blanked and its info button disabled. _sword keeps its
-        // previous value here.
+        // With a null sword the card is blanked, holds no sword and its info button is disabled.
         if (sword == null)
         {
+            _sword = null;
             _item.vectorGraphics = null;
             _background.vectorGraphics = null;
             if (_swordName != null)

@@ -32,7 +32,7 @@ public class CarouselSwordItemDrop : MonoBehaviour, IDropHandler, IPointerExitHa
         // The dragged object is not null-checked, so this assumes every drop comes from a drag; a
         // drop from a sword carousel item swaps the two swords in place.
         CarouselSword draggingSword = data.pointerDrag.GetComponent<CarouselSword>();
-        if (draggingSword) {
+        if (draggingSword && draggingSword.GetSword()) {
 
             // Only swap when the drag actually produced a drag object, so a click or a cancelled
             // drag changes nothing.

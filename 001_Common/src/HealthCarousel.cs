@@ -91,8 +91,8 @@ public class HealthCarousel : Carousel {
 
         if (_combatManager == null) return;
 
-        // Any type other than HEALTH, such as a revive item, highlights dead heroes instead.
-        if (healthType == HealthType.HEALTH) {
+        // Any type other than Heal, such as a revive item, highlights dead heroes instead.
+        if (healthType == HealthType.Heal) {
             _combatManager.ShowAliveHeroIndicators();
         } else {
             _combatManager.ShowDeadHeroIndicators();

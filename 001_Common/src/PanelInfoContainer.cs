@@ -44,7 +44,7 @@ public class PanelInfoContainer : MonoBehaviour {
 
     public void HideAll() {
         // HideAll assumes _levelLocalizer is set, unlike UpdateSword, which checks it first.
-        ChangeText(_levelLocalizer.GetComponent<Text>(), string.Empty);
+        _levelLocalizer.Text = string.Empty;
         ChangeText(_header, string.Empty);
         ChangeText(_primaryAbilityText, string.Empty);
 

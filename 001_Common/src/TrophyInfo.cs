@@ -36,9 +36,8 @@ public class TrophyInfo : MonoBehaviour, IPointerClickHandler
     {
         _header.LocalizeTag(trophy.Title);
         _progress.text = TrophyController.Instance.GetProgress(trophy);
-        // The two descriptions are picked crosswise by completion state, so text and flag must be
-        // changed together.
-        String description = trophy.IsCompleted ? trophy.UncompleteDescription : trophy.CompleteDescription;
+        // A completed trophy shows its completed text, an open one how to earn it.
+        String description = trophy.IsCompleted ? trophy.CompleteDescription : trophy.UncompleteDescription;
         _description.LocalizeTag(description);
         // Unfinished trophies show the empty graphic.
         _icon.vectorGraphics = trophy.IsCompleted ? trophy.Graphic : _emptyGraphic;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI graphics: Graphic (colour), Image, RawImage, Text, mesh effects. Nothing is drawn.
+// Stand-in for UnityEngine.UI graphics: Graphic (colour), Image, RawImage, Text, mesh effects, layout elements. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -98,6 +98,14 @@ namespace UnityEngine.UI
 	}
 
 	public class GraphicRaycaster : BaseRaycaster { }
+
+	/// <summary>Sizes a layout asks of its element; nothing is laid out.</summary>
+	public class LayoutElement : UIBehaviour
+	{
+		[SerializeField] private float m_MinWidth = -1f;
+
+		public float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
+	}
 
 	public static class LayoutRebuilder
 	{
