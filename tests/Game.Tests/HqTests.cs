@@ -45,9 +45,36 @@ namespace Game.Tests
 			return active;
 		}
 
-		private static T Shown<T>(string name) where T : Component
+		/// <summary>In HQ, with an ad loaded (an earlier screen asked whether one is ready), the wheel is opened.</summary>
+		private void ToUpgradeWheel()
 		{
-			return Example.PlayerHands.Shown<T>(name);
+			ToHq();
+			Run.Ads.AdSeconds = 2f;
+			Run.Container.Resolve<AdController>().IsReadyForAd();
+			Assert.True(Host.RunUntil(() => Run.Ads.Messages.Last() == "SLOT_LOADED"));
+			Tap("FreeUpgrade");
+		}
+
+		/// <summary>A finger on the object: pressed at `from`, moved to `to` over a few frames, lifted there.</summary>
+		private static void Drag(GameObject item, Vector2 from, Vector2 to, GameObject dropOn = null)
+		{
+			var finger = new PointerEventData(EventSystem.current) { position = from, pointerDrag = item };
+			ExecuteEvents.Execute(item, finger, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(item, finger, ExecuteEvents.beginDragHandler);
+			for (int i = 1; i <= 5; i++)
+			{
+				finger.position = Vector2.Lerp(from, to, i / 5f);
+				ExecuteEvents.Execute(item, finger, ExecuteEvents.dragHandler);
+				Host.RunFrames(6);
+			}
+			if (dropOn != null) ExecuteEvents.Execute(dropOn, finger, ExecuteEvents.dropHandler);
+			ExecuteEvents.Execute(item, finger, ExecuteEvents.endDragHandler);
+			Host.RunFrames(30);
+		}
+
+		private static string Text(string name)
+		{
+			return Shown<TMPro.TMP_Text>(name).text;
 		}
 
 		[Fact]
@@ -81,6 +108,209 @@ namespace Game.Tests
 			Assert.True(Host.RunUntil(() => Shown<Button>("Left") != null));
 			Tap("Door");
 			Assert.True(Active(MapDataController.Instance.LastVisitedKingdom.ToString()));
+		}
+
+		[Fact]
+		public void TheCollectionScrollsSnapsAndCentresSwordsAndShowsTheDetailsOfOne()
+		{
+			var details = new List<Sword>();
+			Run.Container.Resolve<SwordDetailSignal>().Event += (sword, page) => details.Add(sword);
+			ToHq();
+			Tap("Right");
+			var carousel = Object.FindObjectOfType<SwordCarousel>();
+			var cards = Object.FindObjectsOfType<CarouselSwordHq>();
+			Assert.Equal(SwordCollection.Instance.GetAllSwordsList(false).Count, cards.Length);
+			Assert.Equal(new[] { "bubble", "dolphin", "rocket" }, cards.Where(c => c.transform.Find("Sword").GetComponent<SVGImporter.SVGImage>().color == Color.white)
+				.Select(c => c.GetSword().Tag).OrderBy(t => t));
+			Assert.Equal("bubble", carousel.GetSelectedSword().Tag);
+
+			var centre = cards.Single(c => c.IsSelected);
+			Drag(centre.gameObject, new Vector2(500, 100), new Vector2(220, 100));
+			Assert.Equal("rocket", carousel.GetSelectedSword().Tag);
+			Assert.Equal(-300f, ((RectTransform)carousel.Container).anchoredPosition.x, 3);
+
+			Example.SceneKit.Click(cards.Single(c => c.GetSword().Tag == "dolphin"));
+			Host.RunFrames(30);
+			Assert.Equal("dolphin", carousel.GetSelectedSword().Tag);
+
+			Tap("SwordInfo");
+			var dolphin = SwordCollection.Instance.GetSwordByTag("dolphin");
+			Assert.Equal(new[] { "Dolphin Sword", "Soaks one enemy.", dolphin.Attack.FormatBigNumber() }, new[] { Text("InfoName"), Text("InfoAbility"), Text("InfoAttack") });
+			Assert.Equal(new[] { dolphin }, details);
+			Tap("CloseInfo");
+			Assert.Null(GameObject.Find("SwordInfoPanel"));
+		}
+
+		[Fact]
+		public void HeroesSwapAndASwordDraggedOntoASlotIsEquippedByThatHeroAndNoSwordTwice()
+		{
+			SwordCollection.Instance.AddSwordToInventory("cactus");
+			ToPlayerMenu();
+			var heroes = Player.Instance.Party.Heroes;
+			var card = Object.FindObjectOfType<EquipSwordCarousel>().Container.GetComponentInChildren<CarouselSword>();
+			Assert.Equal("cactus", card.GetSword().Tag);
+			Assert.Equal("bubble", Shown<CarouselSword>("Inventory0Primary").GetSword().Tag);
+
+			Tap("Swap");
+			Assert.Equal("dolphin", Shown<CarouselSword>("Inventory0Primary").GetSword().Tag);
+			Assert.True(Shown<Animator>("Vambre").GetBool("Active"));
+			Tap("Swap");
+			Assert.Equal("bubble", Shown<CarouselSword>("Inventory0Primary").GetSword().Tag);
+
+			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory0Primary").gameObject);
+			Assert.Equal("cactus", heroes[0].GetSword(heroes[0].PrimarySword).Tag);
+			Assert.Equal("bubble", card.GetSword().Tag);
+
+			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory1Secondary").gameObject);
+			Assert.Equal(new[] { "dolphin", "bubble" }, new[] { 0, 1 }.Select(slot => heroes[1].GetSword(slot).Tag));
+			Assert.Null(card.GetSword());
+
+			// The emptied card has no sword left to give.
+			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory0Secondary").gameObject);
+			Assert.Equal(new[] { "cactus", "rocket" }, new[] { 0, 1 }.Select(slot => heroes[0].GetSword(slot).Tag));
+		}
+
+		[Fact]
+		public void AnUpgradeSpendsTheSplintsItCostsAndIsRefusedWithoutThem()
+		{
+			var bubble = SwordCollection.Instance.GetSwordByTag("bubble");
+			float cost = bubble.LevelSplints;
+			Player.Instance.Splints = cost + 10;
+			ToPlayerMenu();
+			var upgrade = Shown<Button>("Inventory0UpgradePrimary");
+			Assert.True(upgrade.interactable);
+			Assert.Equal(cost.FormatCurrency(), Text("Inventory0UpgradePrimaryCost"));
+			Assert.Equal((bubble.GetUpgradedAttackValue() - bubble.Attack).FormatBigNumber(), Text("Inventory0UpgradePrimaryAttack"));
+
+			Tap("Inventory0UpgradePrimary");
+			Assert.Equal(1, bubble.Level);
+			Assert.Equal(10, Player.Instance.Splints, 3);
+			var slot = Shown<CarouselSword>("Inventory0Primary").transform;
+			Assert.Equal(new[] { "Level 2", bubble.Attack.FormatBigNumber() }, new[] { "Level", "Attack" }.Select(t => slot.Find(t).GetComponent<TMPro.TMP_Text>().text));
+			Assert.False(upgrade.interactable);
+			Assert.False(Shown<Button>("Inventory0UpgradeSecondary").interactable);
+
+			Example.SceneKit.Click(upgrade);
+			Assert.Equal(1, bubble.Level);
+			Assert.Equal(10, Player.Instance.Splints, 3);
+		}
+
+		[Fact]
+		public void AHealItemHealsAWoundedHeroAndAReviveItemOnlyAFallenOne()
+		{
+			var heroes = Player.Instance.Party.Heroes;
+			heroes[1].HitPoints.Current = 30;
+			ToPlayerMenu();
+			var heal = Shown<CarouselHealthItem>("Heal");
+			var revive = Shown<CarouselHealthItem>("Revive");
+			Assert.Equal("30/120", Shown<Text>("VambreHealthText").text);
+
+			Drag(heal.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Vambre").gameObject);
+			Assert.Equal(90, heroes[1].HitPoints.Current);
+			Assert.Equal(2, heal.GetHealthItem().CarryAmount);
+			Assert.Equal("x2", Text("HealAmount"));
+			Assert.Equal(new[] { "90/120", "0.75" }, new[] { Shown<Text>("VambreHealthText").text, Shown<Image>("VambreHealthFill").fillAmount.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+
+			Drag(revive.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Vambre").gameObject);
+			Assert.Equal(90, heroes[1].HitPoints.Current);
+			Assert.Equal(1, revive.GetHealthItem().CarryAmount);
+
+			heroes[0].HitPoints.Current = 0;
+			Drag(revive.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Prohyas").gameObject);
+			Assert.Equal(50, heroes[0].HitPoints.Current);
+			Assert.Equal(0, revive.GetHealthItem().CarryAmount);
+			Assert.Equal("50/100", Shown<Text>("ProhyasHealthText").text);
+		}
+
+		[Fact]
+		public void ExperienceFillsTheBarAndPastTheNextLevelShowsTheLevelUpBanner()
+		{
+			ToHq();
+			var bar = Object.FindObjectOfType<ExperienceBar>();
+			var fill = Shown<Image>("ExperienceFill");
+			Assert.Equal(new[] { "Level 1", "0" }, new[] { Text("PartyLevel"), fill.fillAmount.ToString() });
+
+			Player.Instance.Party.Experience = 50;
+			bar.UpdateProgress();
+			Host.RunFrames(60);
+			Assert.Equal(0.5f, fill.fillAmount, 3);
+
+			// Level 1 takes 100 experience, level 2 another 120.
+			Player.Instance.Party.Experience = 150;
+			bar.UpdateProgress();
+			Assert.True(Host.RunUntil(() => Shown<RewardBanner>("RewardBanner") != null, 120));
+			Assert.Equal(new[] { "Level 2!", "Level 2" }, new[] { Text("BannerText"), Text("PartyLevel") });
+			Assert.True(bar.GetComponent<Animator>().GetBool("LevelUp"));
+			Host.RunFrames(240);
+			Assert.Equal(50f / 120f, fill.fillAmount, 3);
+			Assert.Null(Shown<RewardBanner>("RewardBanner"));
+		}
+
+		[Fact]
+		public void TheTrophyBoardShowsEachTrophyFilledOrEmptyAndItsInfoForItsState()
+		{
+			var trophies = TrophyController.Instance;
+			trophies.SetValue("MaxSwordLevel", 5);
+			ToHq();
+			Tap("Left");
+			var items = Object.FindObjectOfType<TrophyBoard>().GetComponentsInChildren<TrophyBoardItem>();
+			Assert.Equal(new[] { "TrophyItem(Clone)", "EmptyTrophyItem(Clone)", "EmptyTrophyItem(Clone)" }, items.Select(i => i.name));
+			Assert.Equal(trophies.Trophies.Select(trophies.GetProgress), items.Select(i => i.transform.Find("Progress").GetComponent<TMPro.TMP_Text>().text));
+
+			var info = Object.FindObjectOfType<TrophyInfo>();
+			var icon = Shown<SVGImporter.SVGImage>("TrophyIcon");
+			Example.SceneKit.Click(items[0]);
+			Assert.Equal(new[] { "Sword Master", "Completed!", "5/5" }, new[] { Text("TrophyTitle"), Text("TrophyDescription"), Text("TrophyProgress") });
+			Assert.Same(trophies.Trophies[0].Graphic, icon.vectorGraphics);
+			Assert.Equal(1f, info.GetComponent<CanvasGroup>().alpha);
+
+			Example.SceneKit.Click(info);
+			Assert.Equal(0f, info.GetComponent<CanvasGroup>().alpha);
+			Example.SceneKit.Click(items[1]);
+			Assert.Equal(new[] { "Sword Collector", "Own 6 swords." }, new[] { Text("TrophyTitle"), Text("TrophyDescription") });
+			Assert.NotSame(trophies.Trophies[1].Graphic, icon.vectorGraphics);
+		}
+
+		[Fact]
+		public void ClosingTheMenuDuringTheTutorialLeadsToTheTutorialKingdom()
+		{
+			ToPlayerMenu(1);
+			Tap("CloseMenu");
+			Assert.True(Active("KingdomTutorial"));
+			Assert.Equal(2, Player.Instance.TutorialIndex);
+		}
+
+		[Fact]
+		public void AfterAnAdTheWheelUpgradesTheSwordItStopsOnAndTheLootScreenShowsIt()
+		{
+			ToUpgradeWheel();
+			var wheelSwords = new[] { "bubble", "dolphin", "rocket" }.Select(SwordCollection.Instance.GetSwordByTag).ToArray();
+			int adsPlayed = Run.Ads.AdsPlayed.Count;
+
+			Tap("WatchAd");
+			Assert.True(Host.RunUntil(() => Shown<RectTransform>("WheelScreen") != null));
+			Assert.Equal(adsPlayed + 1, Run.Ads.AdsPlayed.Count);
+			Assert.True(Active("LootScreen"));
+			var upgraded = wheelSwords.Single(s => s.Level > 0);
+			Assert.True(upgraded.Level >= 3);
+			Assert.True(Player.Instance.IncentifiedAds.PreviousSwordUpgradeTime > System.DateTime.UtcNow.AddMinutes(-5));
+			Assert.Equal(new[] { upgraded.Name + " Upgrade", upgraded.Attack.FormatBigNumber() }, new[] { Text("MergedSwordName"), Text("MergedSwordAttack") });
+		}
+
+		[Fact]
+		public void WithoutAConnectionTheWheelAsksForOneAndDoesNotSpin()
+		{
+			ToUpgradeWheel();
+			int adsPlayed = Run.Ads.AdsPlayed.Count;
+			Host.InternetReachability = NetworkReachability.NotReachable;
+
+			Tap("WatchAd");
+			Assert.Equal("You need a connection to the internet to watch a video.", Text("ModalText"));
+			Tap("ModalOk");
+			Host.RunFrames(60);
+			Assert.NotNull(Shown<RectTransform>("AdScreen"));
+			Assert.Null(Shown<RectTransform>("WheelScreen"));
+			Assert.Equal(adsPlayed, Run.Ads.AdsPlayed.Count);
 		}
 	}
 }
