@@ -24,7 +24,9 @@ namespace Example
 
 		public readonly BackendServer Backend = new BackendServer();
 		public readonly IdentityServer Identity = new IdentityServer();
+		public readonly VideoServer Videos = new VideoServer();
 		public FreeWheelPlugin Ads { get; private set; }
+		public AndroidActivity Device { get; private set; }
 		public AppController App { get; private set; }
 		public string DeviceCountry = "US";
 
@@ -65,6 +67,9 @@ namespace Example
 			Host.RegisterJavaClass("java.util.Locale", (self, method, args) =>
 				method == "getDefault" ? new AndroidJavaObject("java.util.Locale") : method == "getCountry" ? DeviceCountry : null);
 			Ads = FreeWheelPlugin.Register();
+			Device = AndroidActivity.Register();
+			Videos.Start();
+			Host.HostRedirects[VideoServer.SiteHost] = Videos.BaseUrl;
 			StartScenes.Register();
 			GameScenes.Register();
 
@@ -92,6 +97,7 @@ namespace Example
 			Host.Quit();
 			Backend.Stop();
 			Identity.Stop();
+			Videos.Stop();
 			// Requests still on their way fail now; their answers are dropped with the run.
 			System.Threading.Thread.Sleep(100);
 			Host.Reset();

@@ -27,6 +27,7 @@ namespace Example
 			Host.RegisterScene("Main", StartScreen);
 			Host.RegisterScene("Intro", () => { });
 			Host.RegisterScene("HQ", () => { });
+			ServiceScenes.Register();
 		}
 
 		private static void Managers()
@@ -67,6 +68,7 @@ namespace Example
 				.Set("_logoutButton", Button("Logout", canvas.transform))
 				.Set("_playGameButton", Button("Play", canvas.transform))
 				.Set("_spinner", Object("Spinner", canvas.transform));
+			ServiceScenes.StartScreen(canvas.transform);
 		}
 	}
 }

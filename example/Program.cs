@@ -16,6 +16,7 @@ namespace Example
 	///   --offline              starts with the game backend down; brings it up and taps Retry when asked
 	///   --login NAME PIN       on the login screen, logs in (making the account on the identity stand-in first)
 	///   --play                 taps Play on the start screen
+	///   --services             on the start screen, tries the services (see ServiceTour) and prints what they recorded
 	///   --require-version V    the backend demands app version V
 	///   --reset                forgets what earlier runs saved
 	/// </summary>
@@ -73,6 +74,7 @@ namespace Example
 					else if (waitingIn == "Main" && GameObject.Find("StartScreen").GetComponent<CanvasGroup>().interactable)
 					{
 						Console.WriteLine("step: start screen ready");
+						if (args.Contains("--services")) ServiceTour.Run(run);
 						if (!args.Contains("--play")) break;
 						Console.WriteLine("player: taps Play");
 						SceneKit.Click(GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>());

@@ -62,9 +62,8 @@ public class OpenExternalApp : MonoBehaviour
 			error = true;
 		}
 
-		// Only an exception from getLaunchIntentForPackage sends the user to the store page. A
-		// null intent (app not installed) still goes to startActivity.
-		if (error)
+		// An app that is not installed has no launch intent: the user goes to its store page.
+		if (error || intent == null)
 		{
 			Application.OpenURL("market://details?id=" + _androidUrl);
 		}

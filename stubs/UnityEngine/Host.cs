@@ -26,6 +26,10 @@ namespace UnityEngine
 		public static readonly InputState Input = new InputState();
 		public static MicrophoneState Microphone = new MicrophoneState();
 
+		/// <summary>Hosts that the device reaches at another address, by host name: WWW sends their requests to the base
+		/// URL given (a stand-in server on this machine), path and query kept.</summary>
+		public static readonly Dictionary<string, string> HostRedirects = new Dictionary<string, string>();
+
 		/// <summary>Stand-ins for Java classes of Android plug-ins, by class name.</summary>
 		public static readonly Dictionary<string, JavaStandIn> JavaClasses = new Dictionary<string, JavaStandIn>();
 
@@ -89,6 +93,7 @@ namespace UnityEngine
 			PlayedMovies.Clear();
 			QuitRequested = false;
 			JavaClasses.Clear();
+			HostRedirects.Clear();
 			Microphone = new MicrophoneState();
 			InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW: a real HTTP GET run in the background; a coroutine that yields it waits until it
-// is done.
+// is done. A request to a host in Host.HostRedirects goes to the address given there.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -22,7 +22,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				using (var response = await Client.GetAsync(url).ConfigureAwait(false))
+				using (var response = await Client.GetAsync(Route(url)).ConfigureAwait(false))
 				{
 					_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -32,6 +32,12 @@ namespace UnityEngine
 			{
 				error = e.Message;
 			}
+		}
+
+		private static string Route(string url)
+		{
+			var uri = new Uri(url);
+			return Host.HostRedirects.TryGetValue(uri.Host, out var target) ? target.TrimEnd('/') + uri.PathAndQuery : url;
 		}
 
 		public string url { get; }

@@ -3,6 +3,8 @@ using Common.Download;
 using Common.Json;
 using Common.Signals;
 using Common.User;
+using CalvaVan.Cheats;
+using CalvaVan.UI;
 using CalvaVan.Utils;
 using RSG;
 using UnityEngine;
@@ -45,6 +47,14 @@ namespace Common
 
 			Container.BindAllAsSingle<SceneLoader> ();
 			Container.BindAllAsSingle<TermsAndPrivacyController> ();
+			Container.BindAllAsSingle<AndroidBackButtonController> ();
+
+			Container.Bind<DebugConsole> ()
+				.ToSelf ()
+				.FromGameObject ()
+				.WithGameObjectName ("[DebugConsole]")
+				.AsSingle ();
+			Container.Bind<CheatInstaller> ().AsSingle ().NonLazy ();
 
 			Container.BindInstance (_termsAndPrivacySettings);
 

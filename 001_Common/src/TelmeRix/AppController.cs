@@ -375,7 +375,8 @@ namespace TelmeRix
 
         private void ResetNotification ()
         {
-            // Reminders are only managed once the tutorial reaches step 3 and a player exists.
+            // Reminders are only managed once the tutorial reaches step 3. At login the player is
+            // not loaded yet, and any reminder left by an earlier run is cancelled.
             if (Player.Instance != null)
             {
                 if (Player.Instance.TutorialIndex < 3)
@@ -383,14 +384,11 @@ namespace TelmeRix
                     return;
                 }
             }
-            else
+            if (_notifications == null)
             {
-                return;
+                _notifications = new NotificationScheduler ();
             }
-            if (_notifications != null)
-            {
-                _notifications.CancelAllNotifications ();
-            }
+            _notifications.CancelAllNotifications ();
         }
 
         private void ScheduleNotification (DateTime dateTime, string description, string title)

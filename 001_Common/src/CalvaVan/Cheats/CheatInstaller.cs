@@ -32,6 +32,9 @@ namespace CalvaVan.Cheats
 			// Shares the whole console text through the Android share sheet.
 			debugConsole.AddCommand("Send Debug", () => EtceteraAndroid.shareWithNativeShareIntent(debugConsole.Text, "Debug log", "Share debug log text", null));
 			debugConsole.AddCommand("Send Save", () => EtceteraAndroid.shareWithNativeShareIntent(SaveData.GetSaveData(), "Save Data", "Share save data", null));
+			debugConsole.AddCommand("All Towns", CheatAllTowns);
+			debugConsole.AddCommand("Fake Rewards", () => TriggerFakeRewards(backendEventResponse));
+			debugConsole.AddCommand("Pending Promises", LogPendingPromises);
 		}
 
 		/// <summary>

@@ -42,6 +42,7 @@ namespace CalvaVan.UI
                 return;
             }
 
+            _currentPriority = priority;
             _currentAction = () =>
             {
                 DoPointerClick(target);
@@ -55,6 +56,7 @@ namespace CalvaVan.UI
                 return;
             }
 
+            _currentPriority = priority;
             _currentAction = action;
         }
 
