@@ -14,7 +14,6 @@ namespace AndroidPlugins
 		public const string PlayerClassName = "com.unity3d.player.UnityPlayer";
 		private const string ActivityClassName = "android.app.Activity";
 		private const string PackageManagerClassName = "android.content.pm.PackageManager";
-		private const string IntentClassName = "android.content.Intent";
 
 		/// <summary>The package names of the apps installed on the device.</summary>
 		public readonly List<string> InstalledPackages = new List<string>();
@@ -38,14 +37,13 @@ namespace AndroidPlugins
 			});
 			Host.RegisterJavaClass(PackageManagerClassName, (self, method, args) =>
 				method == "getLaunchIntentForPackage" ? device.LaunchIntent((string)args[0]) : null);
-			Host.RegisterJavaClass(IntentClassName, (self, method, args) => null);
 			return device;
 		}
 
 		private AndroidJavaObject LaunchIntent(string packageName)
 		{
 			if (!InstalledPackages.Contains(packageName)) return null;
-			var intent = new AndroidJavaObject(IntentClassName);
+			var intent = new AndroidJavaObject("android.content.Intent");
 			_intentPackages[intent] = packageName;
 			return intent;
 		}
