@@ -100,12 +100,12 @@ public class CameraZoom : MonoBehaviour
 			_previousDistance = Vector3.Distance(a, a2);
 			_startZoom = _camera.orthographicSize;
 			_initialMidpoint = new Vector2((touch2.position.x + touch.position.x) / 2f - (float)Screen.width / 2f, (touch2.position.y + touch.position.y) / 2f - (float)Screen.height / 2f);
-			_initialSceenMidPoint = (Vector2)_transform.position + _initialMidpoint * num;
+			_initialSceenMidPoint = new Vector2(_transform.position.x, _transform.position.z) + _initialMidpoint * num;
 		}
 		Vector2 vector = new Vector2((touch2.position.x + touch.position.x) / 2f - (float)Screen.width / 2f, (touch2.position.y + touch.position.y) / 2f - (float)Screen.height / 2f);
 		Vector3 position = _transform.position;
 		position.x = _initialSceenMidPoint.x - vector.x * num;
-		position.y = _initialSceenMidPoint.y - vector.y * num;
+		position.z = _initialSceenMidPoint.y - vector.y * num;
 		_transform.position = position;
 		float num2 = Vector3.Distance(a, a2);
 		float num3 = _previousDistance - num2;

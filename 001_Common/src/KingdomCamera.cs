@@ -87,9 +87,10 @@ public class KingdomCamera : MonoBehaviour
 
     public void MoveCameraTo(Vector3 worldPoint, bool enableCamera, System.Action callback = null)
     {
-        // A move already running wins; later requests are ignored, and their callbacks never run.
+        // A new request replaces a move still running, so the latest request and its callback are
+        // carried out.
         if (_moveRoutine != null)
-            return;
+            StopCoroutine(_moveRoutine);
 
         _moveRoutine = StartCoroutine(MoveCamera(worldPoint, enableCamera, callback));
     }
@@ -203,9 +204,8 @@ public class KingdomCamera : MonoBehaviour
             yield return null;
         }
 
-        // Snaps back to _minZoom afterwards; ZoomtoWorld has already asked WorldLoader to load the
-        // world map by then.
-        _camera.orthographicSize = _minZoom;
+        // Ends fully zoomed out at _fromZoom, where the world map's own zoom-out takes over.
+        _camera.orthographicSize = _fromZoom;
         _bounds.Clamp();
     }
 }

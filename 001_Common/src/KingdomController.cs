@@ -334,9 +334,7 @@ public class KingdomController : MonoBehaviour
 
     private void InitializePlayer(MapTile playerOriginTile, MapTile focusTile)
     {
-        Vector3 startPosition = playerOriginTile.transform.position;
-
-        _player.Initialize(this, startPosition, focusTile, delegate
+        _player.Initialize(this, playerOriginTile, focusTile, delegate
         {
             OnPlayerInitializeComplete(focusTile);
         });

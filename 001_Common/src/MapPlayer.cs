@@ -61,17 +61,18 @@ public class MapPlayer : MonoBehaviour
         }
     }
 
-    public void Initialize(KingdomController kingdom, Vector3 startPosition, MapTile targetTile, Action onReachedDestination = null)
+    public void Initialize(KingdomController kingdom, MapTile startTile, MapTile targetTile, Action onReachedDestination = null)
     {
         _kingdomController = kingdom;
 
-        transform.position = startPosition;
+        transform.position = startTile.transform.position;
         // Position is saved as the target before walking, so the target is the stored spot even if
-        // the walk is interrupted.
+        // the walk is interrupted; the route is still plotted from the start tile.
         SavePosition(targetTile);
+        CurrentTile = startTile;
 
         // No walk happens when start and target coincide, so the callback is not called then.
-        if (targetTile.transform.position != startPosition)
+        if (targetTile != startTile)
         {
             StartCoroutine(DoMoveToTile(targetTile, onReachedDestination));
         }
@@ -167,10 +168,11 @@ public class MapPlayer : MonoBehaviour
 
         List<MapTile> path = PlotPath(targetTile);
 
-        // With no route the walk is abandoned; the canvas stays non-interactive and the callback
-        // is never called.
+        // With no route the walk is abandoned and the callback is never called; the canvas is
+        // usable again.
         if (path == null)
         {
+            _kingdomCanvas.interactable = true;
             MoveAnimators(false);
             Debug.LogError("No legit path to this tile");
             yield break;

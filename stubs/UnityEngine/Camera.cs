@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Camera: orthographic conversion between screen and world points.
+// Stand-in for UnityEngine.Camera: orthographic conversion between screen and world points, along the camera's
+// own axes (a camera turned to look down maps the screen's up to the world's z).
 namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
@@ -20,15 +21,16 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			float unitsPerPixel = 2f * orthographicSize / pixelHeight;
-			var c = transform.position;
-			return new Vector3(c.x + (p.x - pixelWidth / 2f) * unitsPerPixel, c.y + (p.y - pixelHeight / 2f) * unitsPerPixel, c.z + p.z);
+			var t = transform;
+			return t.position + t.right * ((p.x - pixelWidth / 2f) * unitsPerPixel) + t.up * ((p.y - pixelHeight / 2f) * unitsPerPixel) + t.forward * p.z;
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
 			float pixelsPerUnit = pixelHeight / (2f * orthographicSize);
-			var c = transform.position;
-			return new Vector3(pixelWidth / 2f + (p.x - c.x) * pixelsPerUnit, pixelHeight / 2f + (p.y - c.y) * pixelsPerUnit, p.z - c.z);
+			var t = transform;
+			var d = p - t.position;
+			return new Vector3(pixelWidth / 2f + Vector3.Dot(d, t.right) * pixelsPerUnit, pixelHeight / 2f + Vector3.Dot(d, t.up) * pixelsPerUnit, Vector3.Dot(d, t.forward));
 		}
 
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
