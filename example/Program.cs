@@ -18,6 +18,8 @@ namespace Example
 	///   --play                 taps Play on the start screen
 	///   --require-version V    the backend demands app version V
 	///   --reset                forgets what earlier runs saved
+	///   --kingdom              once the game waits in the intro or HQ, goes back to the last kingdom
+	///   --tap-town             in a kingdom, taps the nearest other town and waits until the player arrives
 	/// </summary>
 	public static class Program
 	{
@@ -40,7 +42,7 @@ namespace Example
 				SceneManager.sceneLoaded += (scene, mode) =>
 				{
 					Console.WriteLine("scene: " + scene.name);
-					if (WaitingScenes.Contains(scene.name)) waitingIn = scene.name;
+					if (WaitingScenes.Contains(scene.name) || Enum.IsDefined(typeof(Kingdom), scene.name)) waitingIn = scene.name;
 				};
 				run.Boot();
 				run.Container.Resolve<SplashDoneSignal>().Event += () => Console.WriteLine("step: splash videos played");
@@ -78,6 +80,19 @@ namespace Example
 						SceneKit.Click(GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>());
 						waitingIn = null;
 					}
+					else if ((waitingIn == "Intro" || waitingIn == "HQ") && args.Contains("--kingdom"))
+					{
+						Host.RunFrames(30);
+						Console.WriteLine("player: goes back to the last kingdom");
+						WorldLoader.Instance.LoadLastKingdom();
+						waitingIn = null;
+					}
+					else if (waitingIn != null && Enum.IsDefined(typeof(Kingdom), waitingIn))
+					{
+						Host.RunFrames(60);
+						TapTown(args.Contains("--tap-town"));
+						break;
+					}
 					else if (waitingIn != null && waitingIn != "Main")
 					{
 						Host.RunFrames(60);
@@ -87,6 +102,34 @@ namespace Example
 				Console.WriteLine("waiting for the player in: " + SceneManager.GetActiveScene().name);
 			}
 			return 0;
+		}
+
+		/// <summary>Tells where the player stands on the kingdom's map; with tap, taps the nearest other town
+		/// and tells how the player arrived.</summary>
+		private static void TapTown(bool tap)
+		{
+			var map = MapDataController.Instance;
+			var player = UnityEngine.Object.FindObjectOfType<MapPlayer>();
+			Func<int> revealed = () => UnityEngine.Object.FindObjectOfType<Grid>().Tiles.Values.Count(t => t.IsRevealed());
+			Console.WriteLine("step: the player stands on tile " + map.PlayerCubePosition + ", " + revealed() + " tiles revealed");
+			var town = UnityEngine.Object.FindObjectsOfType<MapTown>().Select(t => t.GetComponentInParent<MapTile>())
+				.Where(t => !t.index.Equals(map.PlayerCubePosition)).OrderBy(t => Vector3.Distance(t.transform.position, player.transform.position)).FirstOrDefault();
+			if (!tap || town == null) return;
+			Console.WriteLine("player: taps the town " + town.VillageName);
+			var hero = Player.Instance.Party.Heroes[0].HitPoints;
+			hero.Current = 1;
+			int steps = 0;
+			var last = player.transform.position;
+			KingdomScenes.TapOnMap(town.GetComponentInChildren<MapTown>());
+			Host.RunUntil(() =>
+			{
+				if (player.transform.position != last && UnityEngine.Object.FindObjectOfType<Grid>().Tiles.Values.Any(t => t.transform.position == player.transform.position)) steps++;
+				last = player.transform.position;
+				return map.PlayerCubePosition.Equals(town.index) && !player.IsMoving;
+			});
+			Host.RunFrames(30);
+			Console.WriteLine("step: the player arrived at " + town.VillageName + " (tile " + map.PlayerCubePosition + ") after " + steps + " step(s), the party healed (hero 1 at "
+				+ hero.Current + "/" + hero.Maximum + "), " + revealed() + " tiles revealed");
 		}
 	}
 }
