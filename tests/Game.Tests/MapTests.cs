@@ -256,7 +256,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AWarpTakesThePlayerToATownOfTheNextKingdomAndTheWorldMapLeadsBackOrToHQ()
+		public void AWarpTakesThePlayerToATownOfTheNextKingdomAndTheWorldMapLeadsBackToThePlayerOrToHQ()
 		{
 			Player.Instance.StoryIndex = 5;
 			ToKingdom();
@@ -273,7 +273,7 @@ namespace Game.Tests
 			Assert.True(Tap("Zoom"));
 			Assert.True(RunUntilScene("Worldmap"));
 			Assert.NotNull(Shown<WorldmapTown>("DinosaurKingdom Brookside"));
-			Assert.True(Tap("BackToKingdom"));
+			KingdomScenes.TapOnMap(Object.FindObjectOfType<WorldmapPlayer>());
 			InKingdom("DinosaurKingdom");
 			Assert.True(Tap("Zoom"));
 			Assert.True(RunUntilScene("Worldmap"));
