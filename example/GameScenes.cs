@@ -28,6 +28,7 @@ namespace Example
 			Host.RegisterScene("Intro", () => { });
 			HqScenes.Register();
 			ServiceScenes.Register();
+			KingdomScenes.Register();
 		}
 
 		private static void Managers()
