@@ -3,6 +3,7 @@ using System.Linq;
 using AndroidPlugins;
 using Common;
 using Common.Browser;
+using Common.RewardOverlay.Installers;
 using GalnoRex;
 using Melvevia;
 using Miteza;
@@ -73,7 +74,8 @@ namespace Example
 				Resources.Load<BrowserGlobalInstaller>("Installers/BrowserGlobalInstaller"),
 				Resources.Load<GalnoRexInstaller>("Installers/GalnoRexInstaller"),
 				Resources.Load<AnalyticsSignalsInstaller>("Installers/AnalyticsSignalsInstaller"),
-				Resources.Load<MitezaInstaller>("Installers/MitezaInstaller"));
+				Resources.Load<MitezaInstaller>("Installers/MitezaInstaller"),
+				Resources.Load<RewardGlobalInstaller>("Installers/RewardGlobalInstaller"));
 			App = Container.InstantiatePrefab(Resources.Load<AppController>("Prefabs/AppController")).GetComponent<AppController>();
 			return App;
 		}

@@ -27,6 +27,7 @@ namespace Example
 			Host.RegisterScene("Main", StartScreen);
 			Host.RegisterScene("Intro", () => { });
 			Host.RegisterScene("HQ", () => { });
+			RewardScenes.Register();
 		}
 
 		private static void Managers()

@@ -38,6 +38,9 @@ namespace DG.Tweening
 			return this;
 		}
 
+		/// <summary>Adds a callback after everything already in the sequence.</summary>
+		public Sequence AppendCallback(TweenCallback callback) { return Append(DOVirtual.DelayedCall(0f, callback)); }
+
 		/// <summary>Adds a pause after everything already in the sequence.</summary>
 		public Sequence AppendInterval(float interval)
 		{

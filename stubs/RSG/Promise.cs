@@ -13,8 +13,8 @@
 // - Reset password / lost username view controllers: .Catch(show error).Then(next request).Done(show "sent" page)
 //   must stop after showing the error;
 // - AppController.InitializeApp: a rejected step (CheckVersion) stops the chain before login; its Done() reports it.
-// The cost: ContentManager.SyncAllContent / SyncEarlyContent end in .Catch(Debug.LogException), so they log and
-// reject (not resolve, as their comments say) when a syncable fails; nothing in the first commit calls them.
+// ContentManager.SyncAllContent / SyncEarlyContent, which must resolve when a syncable fails, log the failure and
+// resolve through a promise of their own rather than through Catch.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -85,10 +85,14 @@ namespace Servers
 		/// <summary>Writes the answer; a client that went away is ignored.</summary>
 		protected static void Send(HttpListenerResponse response, int status, string contentType, string body)
 		{
+			Send(response, status, contentType, Encoding.UTF8.GetBytes(body ?? ""));
+		}
+
+		protected static void Send(HttpListenerResponse response, int status, string contentType, byte[] bytes)
+		{
 			try
 			{
 				response.StatusCode = status;
-				var bytes = Encoding.UTF8.GetBytes(body ?? "");
 				if (bytes.Length > 0) response.ContentType = contentType;
 				response.ContentLength64 = bytes.Length;
 				response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -1,5 +1,6 @@
-// Stand-in for Unity's Color, Color32, Rect and Bounds value types.
+// Stand-in for Unity's Color, Color32, Rect and Bounds value types, and ColorUtility's HTML colour reading.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -36,6 +37,22 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Color c && this == c; }
 		public override int GetHashCode() { return r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode() ^ a.GetHashCode(); }
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+	}
+
+	public static class ColorUtility
+	{
+		/// <summary>Reads "#RGB", "#RGBA", "#RRGGBB" or "#RRGGBBAA" (the colour names Unity also reads are left out).</summary>
+		public static bool TryParseHtmlString(string htmlString, out Color color)
+		{
+			color = default(Color);
+			if (string.IsNullOrEmpty(htmlString) || htmlString[0] != '#') return false;
+			var hex = htmlString.Substring(1);
+			if (hex.Length == 3 || hex.Length == 4) hex = string.Concat(hex.Select(c => new string(c, 2)));
+			if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out var v)) return false;
+			if (hex.Length == 6) v = (v << 8) | 0xFF;
+			color = new Color((v >> 24) / 255f, ((v >> 16) & 0xFF) / 255f, ((v >> 8) & 0xFF) / 255f, (v & 0xFF) / 255f);
+			return true;
+		}
 	}
 
 	public struct Color32

@@ -196,6 +196,7 @@ namespace GalnoRex
             var loggedInPromise = _loggedInPromise;
             return GetMelveviaToken()
                 .Then(melveviaToken => GetGalnoRexToken(melveviaToken))
+                .Then(() => _contentManager.SyncEarlyContent())
                 .Then(() => _contentManager.SyncAllContent())
                 .Then(() => _playerController.LoadPlayer())
                 .Then(() =>

@@ -13,5 +13,14 @@ namespace Temple
 			image.sprite = sprite;
 			image.SetNativeSize();
 		}
+
+		/// <summary>
+		/// Shows the texture at its own size.
+		/// </summary>
+		public static void SetNativeTexture(this RawImage image, Texture2D texture)
+		{
+			image.texture = texture;
+			image.SetNativeSize();
+		}
 	}
 }

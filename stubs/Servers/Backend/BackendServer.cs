@@ -10,15 +10,19 @@
 //   GET  config                             the remote config: app_version, countries/configs (audio recognition
 //                                           access by country, "fallback" for the rest), languages, and the urls
 //                                           base_url_api = <base>api/, base_url_uploads = <base>uploads/
-//   GET  uploads/content-api/<name>         a content file, e.g. "sword", "sword_es", "episode"
+//   GET  uploads/content-api/<name>         a content file, e.g. "sword", "sword_es", "episode", "reward_collection";
+//                                           its image fields ("image", "..._image") go out as addresses under uploads/
 //   GET  uploads/content-api/<name>_sync    {"last_updated": <unix seconds of the file's last change>}
+//   GET  uploads/<path>.png|.jpg            a blank 1x1 image (the art is not here)
+//                                           (uploads/ answers 503 while ContentReachable is false)
 //   GET  api/country?device_country=XX      {"country_code"}: the country of a device region
 //   POST api/auth/anonymous      uuid=      {"token","events"}; a new player gets the start credits (a credits event)
 //   POST api/auth/melvevia       melvevia_token=<uuid>|telmerixs.authn|...   the same for an identity service user
 //   GET  api/me                             {"id","name","state":{"xp","credits","swords":{"<id>":xp},"unlocked_items"}}
 //   POST api/commands/sword-external-unlock?swordId=N   unlocks the sword (XP 1): a swordUnlock event
 //   POST api/commands/episode-identify?episodeId=N      the episode's reward, once per its cool_down seconds:
-//                                           swordUnlock (the XP gained) and credits events
+//                                           swordUnlock (the XP gained), rewardCollection (its reward_collection_id
+//                                           at reward_collection_level), contentItemUnlock and credits events
 // Error codes: error.auth_token_not_found / error.auth_token_invalid / error.melvevia_general (401),
 // error.parameter_missing (400), error.sword_not_found / error.episode_not_found / error.command_not_found (404),
 // error.sword_already_unlocked (409), error.content_item_cool_down (429, message: the seconds left).
@@ -41,6 +45,8 @@ namespace Servers
 	{
 		private const string FallbackCountry = "fallback";
 		private const string ContentResourcePrefix = "Servers.Backend.Content.";
+		private static readonly byte[] BlankPng = Convert.FromBase64String(
+			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
 		private readonly object _lock = new object();
 		private readonly Dictionary<Guid, BackendPlayer> _players = new Dictionary<Guid, BackendPlayer>();
@@ -68,6 +74,9 @@ namespace Servers
 
 		/// <summary>The country of a device that sends no region.</summary>
 		public string DefaultCountryCode { get; set; } = "US";
+
+		/// <summary>False: the content host (uploads/) cannot be reached, while the API still answers.</summary>
+		public bool ContentReachable { get; set; } = true;
 
 		/// <summary>The credits a new player starts with.</summary>
 		public int StartCredits { get; set; } = 100;
@@ -136,7 +145,8 @@ namespace Servers
 			{
 				reply = Error(500, "error.internal", e.Message);
 			}
-			Send(context.Response, reply.Status, "application/json", reply.Body);
+			if (reply.Bytes != null) Send(context.Response, reply.Status, "image/png", reply.Bytes);
+			else Send(context.Response, reply.Status, "application/json", reply.Body);
 		}
 
 		private Reply Route(HttpListenerRequest request, string body)
@@ -151,7 +161,9 @@ namespace Servers
 
 				if (method == "GET" && route == "") return Reply.Json(200, new JObject { ["status"] = "ok" });
 				if (method == "GET" && route == "config") return Config();
+				if (method == "GET" && route.StartsWith("uploads/") && !ContentReachable) return Error(503, "error.http.service_unavailable", "The content host cannot be reached");
 				if (method == "GET" && route.StartsWith("uploads/content-api/")) return Content(route.Substring("uploads/content-api/".Length));
+				if (method == "GET" && route.StartsWith("uploads/") && (route.EndsWith(".png") || route.EndsWith(".jpg"))) return new Reply(200, BlankPng);
 				if (method == "GET" && route == "api/country") return Country(parameters.GetValueOrDefault("device_country"));
 				if (method == "POST" && route == "api/auth/anonymous") return AuthenticateAnonymous(parameters.GetValueOrDefault("uuid"));
 				if (method == "POST" && route == "api/auth/melvevia") return AuthenticateFromMelvevia(parameters.GetValueOrDefault("melvevia_token"));
@@ -194,8 +206,20 @@ namespace Servers
 		{
 			if (name.EndsWith("_sync") && _contentUpdated.TryGetValue(name.Substring(0, name.Length - "_sync".Length), out var updated))
 				return Reply.Json(200, new JObject { ["last_updated"] = updated });
-			if (_content.TryGetValue(name, out var json)) return new Reply(200, json);
+			if (_content.TryGetValue(name, out var json)) return new Reply(200, WithImageUrls(json));
 			return Error(404, "error.http.not_found", "No content " + name);
+		}
+
+		/// <summary>The content with its image fields that name a file under uploads/ given as that file's address.</summary>
+		private string WithImageUrls(string json)
+		{
+			var content = (JContainer)JToken.Parse(json);
+			foreach (var field in content.Descendants().OfType<JProperty>().Where(f => f.Name == "image" || f.Name.EndsWith("_image")))
+			{
+				if (field.Value.Type == JTokenType.String && !Uri.IsWellFormedUriString((string)field.Value, UriKind.Absolute))
+					field.Value = BaseUrl + "uploads/" + (string)field.Value;
+			}
+			return content.ToString(Formatting.None);
 		}
 
 		private Reply Country(string deviceCountry)
@@ -294,6 +318,13 @@ namespace Servers
 
 					var events = new List<JObject>();
 					if ((uint?)episode["sword_id"] is uint swordId && (int?)episode["xp"] is int xp && xp > 0) events.Add(GiveSwordXp(player, swordId, xp));
+					if ((uint?)episode["reward_collection_id"] is uint collectionId)
+						events.Add(Event("rewardCollection", new JObject { ["rewardCollectionId"] = collectionId, ["level"] = (int?)episode["reward_collection_level"] ?? 1, ["amount"] = 1 }));
+					if ((uint?)episode["content_item_id"] is uint itemId)
+					{
+						if (!player.UnlockedItems.Contains(itemId)) player.UnlockedItems.Add(itemId);
+						events.Add(Event("contentItemUnlock", new JObject { ["contentItemId"] = itemId, ["type"] = (string)episode["content_item_type"], ["amount"] = 1 }));
+					}
 					if ((int?)episode["credits"] is int credits && credits > 0)
 					{
 						player.Credits += credits;
@@ -372,8 +403,15 @@ namespace Servers
 				Body = body;
 			}
 
+			public Reply(int status, byte[] image)
+			{
+				Status = status;
+				Bytes = image;
+			}
+
 			public int Status { get; }
 			public string Body { get; }
+			public byte[] Bytes { get; }
 
 			public static Reply Json(int status, JObject body) { return new Reply(status, body.ToString(Formatting.None)); }
 		}

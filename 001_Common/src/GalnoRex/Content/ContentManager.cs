@@ -42,7 +42,7 @@ namespace GalnoRex.Content
             var syncContentPromises = _registeredSyncables.Select(syncable => syncable.SyncContent(this));
             var promise = Promise.All(syncContentPromises);
 
-            return promise.Catch(Debug.LogException);
+            return LogAndResolve(promise);
         }
 
         /// <summary>
@@ -56,7 +56,21 @@ namespace GalnoRex.Content
             var promise = PreCacheContentItems()
                 .ThenAll(() => syncPromises);
 
-            return promise.Catch(Debug.LogException);
+            return LogAndResolve(promise);
+        }
+
+        /// <summary>
+        /// Logs a failure and resolves all the same.
+        /// </summary>
+        private static IPromise LogAndResolve(IPromise promise)
+        {
+            var resolved = new Promise();
+            promise.Done(resolved.Resolve, ex =>
+            {
+                Debug.LogException(ex);
+                resolved.Resolve();
+            });
+            return resolved;
         }
 
         public IPromise<T> GetSingleContentItem<T>(ContentType contentType, string languageCodeOverride = null)

@@ -2,7 +2,7 @@ using Common;
 using Common.Content;
 using Common.Repositories;
 using Common.User;
-using GalnoRex.EventsResponseVO.Event;
+using static GalnoRex.EventsResponseVO.Event;
 using CalvaVan.Utils;
 using RSG;
 using Miteza.Analytics;
@@ -96,11 +96,10 @@ namespace SeldeTra.RewardsApp
                     }
                     else
                     {
-                        // An owned sword is added and then fused through ShowFuse; a new one is
+                        // An owned sword is fused through ShowFuse, which adds it; a new one is
                         // only added.
                         if (SwordCollection.Instance.ContainsSword(newMobileSword))
                         {
-                            SwordCollection.Instance.AddSwordToInventory(newMobileSword, false);
                             return _mainView.ShowFuse(newMobileSword);
                         }
 

@@ -152,9 +152,14 @@ namespace SeldeTra.RewardsApp
                 _startAnimator.SetInteger("Show", (int)previousLevel);
                 _startAnimator.SetTrigger("TransitionIn");
 
-                // The total wait is 1.6666666 + 2.5 seconds.
+                // The total wait is 1.6666666 + 2.5 seconds; the new level shows after the first part.
                 DG.Tweening.Sequence seq = DOTween.Sequence()
-                    .AppendInterval(1.6666666f);
+                    .AppendInterval(1.6666666f)
+                    .AppendCallback(() =>
+                    {
+                        _progressImage.fillAmount = currentLevel % 1;
+                        _level.text = Mathf.Floor(currentLevel).ToString("0");
+                    });
 
                 seq
                     .AppendInterval(2.5f)

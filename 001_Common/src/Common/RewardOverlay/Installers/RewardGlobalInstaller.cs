@@ -1,3 +1,5 @@
+using Common.Content;
+using Common.Repositories;
 using Common.RewardOverlay;
 using SeldeTra.RewardsApp.RewardViews;
 using UnityEngine;
@@ -13,6 +15,8 @@ namespace Common.RewardOverlay.Installers
 	public class RewardGlobalInstaller : ScriptableObjectInstaller
 	{
 		[SerializeField] SwordRewardView _swordRewardView;
+		[SerializeField] CreditsRewardView _creditsRewardView;
+		[SerializeField] RewardController.Settings _rewardSettings;
 
 		public override void InstallBindings()
 		{
@@ -23,6 +27,15 @@ namespace Common.RewardOverlay.Installers
 				Container.BindFactory<GalnoRex.EventsResponseVO.Event.SwordUnlockData, SwordRewardView, SwordRewardView.EventFactory>()
 						 .FromPrefab(_swordRewardView);
 			}
+			Container.BindFactory<GalnoRex.EventsResponseVO.Event.CreditsData, CreditsRewardView, CreditsRewardView.EventFactory>()
+					 .FromPrefab(_creditsRewardView);
+
+			Container.BindInstance(_rewardSettings);
+			Container.Bind<RewardController>().AsSingle();
+			// NonLazy, so they are registered for the content sync at login.
+			Container.Bind<RewardCollectionRepository>().AsSingle().NonLazy();
+			Container.Bind<RewardCollectionSkinRepository>().AsSingle().NonLazy();
+			Container.Bind<IContentItemFilter>().To<BasicFilter>().AsSingle();
 		}
 	}
 }

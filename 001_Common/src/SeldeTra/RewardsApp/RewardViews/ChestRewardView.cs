@@ -3,7 +3,7 @@ using Common.Download;
 using Common.Repositories;
 using DG.Tweening;
 using GalnoRex.Content;
-using GalnoRex.EventsResponseVO.Event;
+using static GalnoRex.EventsResponseVO.Event;
 using RSG;
 using System;
 using Temple;
@@ -124,7 +124,7 @@ namespace SeldeTra.RewardsApp.RewardViews
                 {
                     // A clamped skin from the downloaded set is applied first so the chest shows
                     // something even when no skin matches this level exactly.
-                    ApplySkin(skin.Skins.ElementAtClamped(level));
+                    ApplySkin(skin.Skins.ElementAtClamped(level - 1));
                     if (skin.HasSkinWithLevel(level))
                     {
                         ApplySkin(skin.GetSkinWithLevel(level));
@@ -133,9 +133,8 @@ namespace SeldeTra.RewardsApp.RewardViews
                 }
             }
 
-            // Unlike SetChestLevel, this indexes the default skins by level directly, without
-            // subtracting one, and clamps out-of-range levels.
-            var defaultSkin = _defaultSkins.ElementAtClamped(level);
+            // Levels are 1-based as in SetChestLevel; out-of-range levels are clamped.
+            var defaultSkin = _defaultSkins.ElementAtClamped(level - 1);
             ApplySkin(defaultSkin);
         }
 

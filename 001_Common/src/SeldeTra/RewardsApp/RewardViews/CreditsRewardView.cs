@@ -1,4 +1,4 @@
-using GalnoRex.EventsResponseVO.Event;
+using static GalnoRex.EventsResponseVO.Event;
 using TMPro;
 using UnityEngine;
 using Zenject;

@@ -1,6 +1,6 @@
 using Common.Download;
 using Common.Repositories;
-using GalnoRex.EventsResponseVO.Event;
+using static GalnoRex.EventsResponseVO.Event;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common.Repositories;
+using Common.RewardOverlay;
+using Common.Signals;
+using PlayerController = Common.User.PlayerController;
+using GalnoRex;
+using RSG;
+using SeldeTra.RewardsApp;
+using SeldeTra.RewardsApp.RewardViews;
+using TelmeRix;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The reward overlay: the rewards of backend commands shown one after another.</summary>
+	public class RewardTests : GameTest
+	{
+		private static void Wait(IPromise<EventsResponseVO> promise)
+		{
+			bool settled = false;
+			promise.Done(r => settled = true, e => settled = true);
+			Assert.True(Host.RunUntil(() => settled));
+		}
+
+		private static string Text(string path)
+		{
+			return Object.FindObjectOfType<RewardMainView>().transform.parent.Find(path).GetComponent<TMP_Text>().text;
+		}
+
+		[Fact]
+		public void CommandRewardsShowOneAfterAnotherAndLandInTheSavedGame()
+		{
+			var controller = Run.Container.Resolve<RewardController>();
+			var backend = Run.Container.Resolve<BackendService>();
+			var swords = Run.Container.Resolve<SwordRepository>();
+			var shown = new List<string>();
+			controller.OnSwordUnlock += d => shown.Add("sword " + swords.GetSwordById(d.swordId).Slug);
+			controller.OnCredits += d => shown.Add("credits " + d.amount + ", level shown " + Text("SwordAnimations/SwordPanel/Level"));
+			controller.OnChest += d => shown.Add("chest " + d.rewardCollectionId);
+			controller.OnContentItem += d => shown.Add("item " + d.contentItemId + ", chest shown "
+				+ Object.FindObjectOfType<ChestRewardView>().transform.Find("Bottom").GetComponent<RawImage>().texture.name);
+			var viewed = new List<uint>();
+			Run.Container.Resolve<RewardViewedSignal>().Event += viewed.Add;
+			var rocket = SwordCollection.Instance.GetSwordByTag("rocket");
+			int rocketLevel = rocket.Level;
+			float splints = Player.Instance.Splints;
+
+			controller.StartListeningToRewardEvents();
+			Wait(backend.SwordExternalUnlock(swords.GetSwordBySlug("anchor").Id));
+			var closed = false;
+			controller.WaitUntilOverlayIsClosed().Done(() => closed = true);
+			Wait(backend.SwordExternalUnlock(swords.GetSwordBySlug("rocket").Id));
+			Wait(backend.EpisodeIdentify(101));
+			Wait(backend.EpisodeIdentify(104));
+			Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<CreditsRewardView>().Any(v => v.GetComponent<TMP_Text>().text == "50"), 6000));
+			Assert.Equal((Player.Instance.Splints - splints).FormatCurrency(), Text("RewardPage/CurrencyText"));
+			Assert.True(Host.RunUntil(() => closed));
+
+			Assert.Equal(new[] { "sword anchor", "sword rocket", "sword anchor", "credits 10, level shown 2", "sword harpoon", "chest 8",
+				"item 31, chest shown " + Run.Backend.BaseUrl + "uploads/chests/harbour/bottom_2.png", "credits 50, level shown 1" }, shown);
+			Assert.Equal(new uint[] { 1, 4, 1, 6 }, viewed);
+			Assert.False(SceneManager.GetSceneByName("RewardOverlay").isLoaded);
+			Assert.True(Run.Container.Resolve<PlayerController>().IsItemUnlocked(31));
+			Assert.True(SwordCollection.Instance.ContainsSword("anchor"));
+			Assert.Equal(rocketLevel + 1, rocket.Level);
+			splints = Player.Instance.Splints;
+			Assert.True(splints > 0);
+
+			NewRun();
+			ToStartScreen();
+			Assert.Equal(splints, Player.Instance.Splints);
+			Assert.Equal(rocketLevel + 1, SwordCollection.Instance.GetSwordByTag("rocket").Level);
+		}
+	}
+}
