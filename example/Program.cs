@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using Common.Repositories;
+using Common.RewardOverlay;
 using Common.Signals;
+using GalnoRex;
 using GalnoRex.Signals;
 using TelmeRix;
 using UnityEngine;
@@ -18,6 +21,8 @@ namespace Example
 	///   --play                 taps Play on the start screen
 	///   --require-version V    the backend demands app version V
 	///   --reset                forgets what earlier runs saved
+	///   --content-offline      the backend's content files cannot be reached: the stored copy serves
+	///   --rewards              on the start screen, the rewards of backend commands show in the reward overlay
 	/// </summary>
 	public static class Program
 	{
@@ -35,6 +40,7 @@ namespace Example
 				if (versionIndex >= 0) run.Backend.AppVersion = args[versionIndex + 1];
 				run.StartServers();
 				if (args.Contains("--offline")) run.Backend.Stop();
+				if (args.Contains("--content-offline")) run.Backend.ContentReachable = false;
 
 				string waitingIn = null;
 				SceneManager.sceneLoaded += (scene, mode) =>
@@ -46,6 +52,8 @@ namespace Example
 				run.Container.Resolve<SplashDoneSignal>().Event += () => Console.WriteLine("step: splash videos played");
 				run.Container.Resolve<AppDidInitializeSignal>().Event += () => Console.WriteLine("step: backend ready, version accepted");
 				run.Container.Resolve<LoggedInSignal>().Event += () => Console.WriteLine("step: logged in");
+				run.Container.Resolve<LoggedInSignal>().Event += () => Console.WriteLine("step: content files asked of the backend: "
+					+ string.Join(", ", run.Backend.Requests.Where(r => r.StartsWith("GET /uploads/content-api/") && !r.EndsWith("_sync")).Select(r => r.Substring(25)).DefaultIfEmpty("none")));
 				run.Container.Resolve<AppDidStartSignal>().Event += () => Console.WriteLine("step: game started");
 
 				for (int frame = 0; frame < 3600; frame++)
@@ -73,6 +81,7 @@ namespace Example
 					else if (waitingIn == "Main" && GameObject.Find("StartScreen").GetComponent<CanvasGroup>().interactable)
 					{
 						Console.WriteLine("step: start screen ready");
+						if (args.Contains("--rewards")) ShowRewards(run);
 						if (!args.Contains("--play")) break;
 						Console.WriteLine("player: taps Play");
 						SceneKit.Click(GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>());
@@ -87,6 +96,34 @@ namespace Example
 				Console.WriteLine("waiting for the player in: " + SceneManager.GetActiveScene().name);
 			}
 			return 0;
+		}
+
+		/// <summary>
+		/// Listens for rewards as the episode listener does, unlocks the anchor (new to the player) and rocket (owned)
+		/// swords at the backend and reports the episodes 101 and 104, then lets the overlay show every reward.
+		/// </summary>
+		private static void ShowRewards(GameRun run)
+		{
+			var rewards = run.Container.Resolve<RewardController>();
+			var backend = run.Container.Resolve<BackendService>();
+			var swords = run.Container.Resolve<SwordRepository>();
+			rewards.OnSwordUnlock += d => Console.WriteLine("reward: " + swords.GetSwordById(d.swordId).Name + ", " + d.amount + " XP");
+			rewards.OnCredits += d => Console.WriteLine("reward: " + d.amount + " credits");
+			rewards.OnChest += d => Console.WriteLine("reward: chest " + d.rewardCollectionId + " of level " + d.level);
+			rewards.OnContentItem += d => Console.WriteLine("reward: " + d.type + " " + d.contentItemId);
+			rewards.StartListeningToRewardEvents();
+
+			Console.WriteLine("game: unlocks the anchor and rocket swords, reports the episodes 101 and 104");
+			bool closed = false;
+			backend.SwordExternalUnlock(swords.GetSwordBySlug("anchor").Id)
+				.Then(r => backend.SwordExternalUnlock(swords.GetSwordBySlug("rocket").Id))
+				.Then(r => backend.EpisodeIdentify(101))
+				.Then(r => backend.EpisodeIdentify(104))
+				.Then(r => rewards.WaitUntilOverlayIsClosed())
+				.Done(() => closed = true, e => Console.WriteLine("error: " + e.Message));
+			Host.RunUntil(() => closed, 6000);
+			Console.WriteLine("step: overlay closed; swords: " + string.Join(", ", SwordCollection.Instance.GetAllSwords().Select(s => s.Tag + " " + (s.Level + 1)))
+				+ "; splints: " + Player.Instance.Splints);
 		}
 	}
 }

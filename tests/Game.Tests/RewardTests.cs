@@ -76,5 +76,22 @@ namespace Game.Tests
 			Assert.Equal(splints, Player.Instance.Splints);
 			Assert.Equal(rocketLevel + 1, SwordCollection.Instance.GetSwordByTag("rocket").Level);
 		}
+
+		[Fact]
+		public void AChestLevelShowsTheSameDefaultSkinWhetherSetOrFromARewardCollectionWithoutSkin()
+		{
+			SceneManager.LoadScene("RewardOverlay", LoadSceneMode.Additive);
+			Assert.True(RunUntilScene("RewardOverlay"));
+			var chest = Object.FindObjectOfType<RewardMainView>().transform.parent.Find("Chest").GetComponent<ChestRewardView>();
+			var bottom = chest.transform.Find("Bottom").GetComponent<RawImage>();
+
+			foreach (var level in new[] { 1, 2, 3 })
+			{
+				chest.SetChestLevel(level);
+				var skin = bottom.texture;
+				chest.UpdateChestGraphics(new EventsResponseVO.Event.RewardCollectionData { rewardCollectionId = 9, level = level });
+				Assert.Same(skin, bottom.texture);
+			}
+		}
 	}
 }
