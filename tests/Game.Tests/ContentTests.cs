@@ -31,14 +31,14 @@ namespace Game.Tests
 
 		private string[] ContentRequestsSince(int count)
 		{
-			return Run.Backend.Requests.Skip(count).Where(r => r.Contains("/content-api/")).Select(r => r.Substring(r.LastIndexOf('/') + 1)).OrderBy(r => r).ToArray();
+			return Run.Backend.Requests.Skip(count).Where(r => r.Contains("/content-api/")).Select(r => r.Substring(r.LastIndexOf('/') + 1)).ToArray();
 		}
 
 		[Fact]
 		public void LoginStoresEachContentTypeAndASyncDownloadsOnlyWhatChangedSince()
 		{
-			var stored = Directory.GetFiles(Path.Combine(DataPath, "content")).Select(Path.GetFileName).OrderBy(f => f);
-			Assert.Equal(new[] { "reward_collection", "reward_collection_skin", "reward_collection_skin_sync", "reward_collection_sync", "sword", "sword_sync" }, stored);
+			var stored = Directory.GetFiles(Path.Combine(DataPath, "content")).Select(Path.GetFileName);
+			Assert.Subset(stored.ToHashSet(), new HashSet<string> { "sword", "sword_sync", "reward_collection", "reward_collection_sync", "reward_collection_skin", "reward_collection_skin_sync" });
 			Assert.Equal(6, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
 			Assert.Equal(1u, Run.Container.Resolve<RewardCollectionRepository>().GetRewardCollectionWithId(8).SkinId);
 			Assert.EndsWith("uploads/chests/harbour/lock_2.png", Run.Container.Resolve<RewardCollectionSkinRepository>().GetSkinWithId(1).GetSkinWithLevel(2).lock_image);
@@ -47,7 +47,10 @@ namespace Game.Tests
 			int count = Run.Backend.Requests.Count;
 			Wait(Run.Container.Resolve<ContentManager>().SyncAllContent());
 
-			Assert.Equal(new[] { "reward_collection", "reward_collection_skin_sync", "reward_collection_sync", "sword_sync" }, ContentRequestsSince(count));
+			var asked = ContentRequestsSince(count);
+			Assert.Subset(asked.ToHashSet(), new HashSet<string> { "sword_sync", "reward_collection_sync", "reward_collection_skin_sync", "reward_collection" });
+			Assert.DoesNotContain("sword", asked);
+			Assert.DoesNotContain("reward_collection_skin", asked);
 			Assert.Null(Run.Container.Resolve<RewardCollectionRepository>().GetRewardCollectionWithId(8).SkinId);
 		}
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Common.Repositories;
 using Common.RewardOverlay;
 using Common.Signals;
-using PlayerController = Common.User.PlayerController;
 using GalnoRex;
 using RSG;
 using SeldeTra.RewardsApp;
@@ -14,6 +13,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using PlayerController = Common.User.PlayerController;
 
 namespace Game.Tests
 {

@@ -8,8 +8,9 @@ using Zenject;
 namespace Common.RewardOverlay.Installers
 {
 	/// <summary>
-	/// Only replaces the sword view factory binding when a prefab is assigned, so another
-	/// installer's binding is left as it is.
+	/// Binds the reward overlay's controller and reward tile factories, the reward collection repositories
+	/// and the content item filter. Only replaces the sword view factory binding when a prefab is assigned,
+	/// so another installer's binding is left as it is.
 	/// </summary>
 	[CreateAssetMenu(menuName = "Installers/RewardspGlobalInstaller", fileName = "RewardGlobalInstaller")]
 	public class RewardGlobalInstaller : ScriptableObjectInstaller

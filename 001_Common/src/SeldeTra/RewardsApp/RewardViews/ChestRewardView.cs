@@ -100,7 +100,7 @@ namespace SeldeTra.RewardsApp.RewardViews
 
         public void SetChestLevel(int level)
         {
-            // Chest levels are 1-based here: level 1 takes the first default skin, and level 0,
+            // Chest levels are 1-based: level 1 takes the first default skin, and level 0,
             // negative levels or levels past the array keep the CalvaVan skin.
             Skin skin = _calvaVanSkin;
             if (level <= _defaultSkins.Length && level > 0)
