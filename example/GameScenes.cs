@@ -29,6 +29,7 @@ namespace Example
 			HqScenes.Register();
 			ServiceScenes.Register();
 			KingdomScenes.Register();
+			RewardScenes.Register();
 		}
 
 		private static void Managers()
