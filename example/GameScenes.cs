@@ -35,7 +35,9 @@ namespace Example
 		private static void Managers()
 		{
 			Context();
-			Add<SoundManager>("SoundManager").Set("_soundSettings", Resources.Load<SoundSettings>("Settings/SoundSettings"));
+			var sound = Add<SoundManager>("SoundManager").Set("_soundSettings", Resources.Load<SoundSettings>("Settings/SoundSettings"));
+			// The start screen's music: this scene loads with it, and after it, so the sound manager is there.
+			SoundLanguageScenes.Music(sound.gameObject, "Theme");
 			UnityEngine.Object.Instantiate(Resources.Load<Player>("Prefabs/Player"));
 			UnityEngine.Object.Instantiate(Resources.Load<SwordCollection>("Prefabs/SwordCollection"));
 			UnityEngine.Object.Instantiate(Resources.Load<HealthCollection>("Prefabs/HealthCollection"));
@@ -67,8 +69,8 @@ namespace Example
 			var canvas = Object("StartScreen", null, typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
 			Add<global::Main>("Main", canvas.transform)
 				.Set("_canvasGroup", canvas.GetComponent<CanvasGroup>())
-				.Set("_logoutButton", Button("Logout", canvas.transform))
-				.Set("_playGameButton", Button("Play", canvas.transform))
+				.Set("_logoutButton", Button("Logout", canvas.transform).Clicks("UI_click_backward"))
+				.Set("_playGameButton", Button("Play", canvas.transform).Clicks("UI_click_forward"))
 				.Set("_spinner", Object("Spinner", canvas.transform));
 			ServiceScenes.StartScreen(canvas.transform);
 		}

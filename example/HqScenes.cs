@@ -34,8 +34,9 @@ namespace Example
 			var collection = SwordRoom(rooms[2].transform, prefabs);
 
 			var navigation = Object("Navigation", null, typeof(RectTransform), typeof(Canvas)).transform;
-			var left = Button("Left", navigation);
-			var right = Button("Right", navigation);
+			var left = Button("Left", navigation).Clicks("UI_click_backward");
+			var right = Button("Right", navigation).Clicks("UI_click_forward");
+			SoundLanguageScenes.Music(navigation.gameObject, "Hq");
 			var hq = Add<HqController>("HqController")
 				.Set("_cameraTransform", camera.transform)
 				.Set("_buttons", new[] { left.gameObject, right.gameObject })

@@ -139,7 +139,7 @@ namespace Example
 			var town = Host.CreatePrefab("Town", typeof(MapTown));
 			var townCanvas = Object("TownCanvas", town.transform, typeof(RectTransform), typeof(Canvas));
 			town.GetComponent<MapTown>().Set("_townCanvas", townCanvas.GetComponent<Canvas>())
-				.Set("_villageNameText", Add<TextMeshProUGUI>("VillageName", townCanvas.transform));
+				.Set("_villageNameText", Add<TextMeshProUGUI>("VillageName", townCanvas.transform).TitleFont());
 			var warp = Host.CreatePrefab("Warp", typeof(WarpTile));
 			warp.GetComponent<WarpTile>().Set("_warpCanvas", WarpCanvas());
 
@@ -180,9 +180,9 @@ namespace Example
 				.Set("_camera", camera.GetComponent<Camera>()).Set("_TransitionCanvas", menuTransition).Set("_scene", "PlayerMenu")
 				.Set("_newNotification", Object("NewSword", canvas.transform));
 			var collect = Button("Collect", canvas.transform).gameObject.AddComponent<SceneSelect>().Set("_scene", CollectScene);
-			var settingsPanel = Object("SettingsPanel", canvas.transform, typeof(RectTransform));
-			settingsPanel.SetActive(false);
-			var settings = Button("Settings", canvas.transform).gameObject.AddComponent<SettingPanelToggle>().Set("_settingsPanel", settingsPanel);
+			var settingsPanel = SoundLanguageScenes.SettingsPanel(canvas.transform);
+			SoundLanguageScenes.Music(canvas, "Kingdom");
+			var settings = Button("Settings", canvas.transform).Clicks("UI_click_forward").gameObject.AddComponent<SettingPanelToggle>().Set("_settingsPanel", settingsPanel);
 			var onZoomOut = new UnityEvent();
 			onZoomOut.AddListener(kingdomCamera.ZoomtoWorld);
 			canvas.AddComponent<KingdomCanvas>()

@@ -1,3 +1,5 @@
+using Common;
+using Common.Browser;
 using GalnoRex;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,6 +11,8 @@ public class SettingsPanel : MonoBehaviour
     [SerializeField] private Button _faqButton;
 
     [Inject] private LoginController _loginController;
+    [Inject] private CountryHelper _countryHelper;
+    [Inject] private BrowserController _browserController;
 
     private void Start()
     {
@@ -38,7 +42,13 @@ public class SettingsPanel : MonoBehaviour
         _loginController.Logout(true).Done();
     }
 
+    /// <summary>
+    /// Opens the FAQ page of the detected country in the in-app browser, as the terms and privacy
+    /// buttons open theirs.
+    /// </summary>
     private void HandleFaq()
     {
+        _countryHelper.GetCurrentCountrySettings()
+            .Done(settings => _browserController.OpenWithCachedFallback(settings.FaqUrl));
     }
 }

@@ -18,7 +18,7 @@ public class VolumeMuffler : MonoBehaviour
 
     /// <summary>
     /// Snapshots the saved preferences, not the live mute state, and restores them on disable.
-    /// Music stays muted unless _enableMusic is set.
+    /// Music stays muted unless _enableMusic is set, and a channel the player muted stays muted.
     /// </summary>
     private void OnEnable()
     {
@@ -26,9 +26,9 @@ public class VolumeMuffler : MonoBehaviour
         _defaultVoiceMute = SoundManager.IsVoiceMuted();
         _defaultSfxMute = SoundManager.IsSfxMuted();
 
-        SoundManager.MuteMusic(!_enableMusic);
-        SoundManager.MuteSfx(!_enableSfx);
-        SoundManager.MuteVoice(!_enableVoice);
+        SoundManager.MuteMusic(!_enableMusic || _defaultMusicMute);
+        SoundManager.MuteSfx(!_enableSfx || _defaultSfxMute);
+        SoundManager.MuteVoice(!_enableVoice || _defaultVoiceMute);
     }
 
     private void OnDisable()

@@ -1,4 +1,5 @@
-// Stand-in for Unity's audio: an AudioSource plays its clip for the clip's length (real time); nothing is heard.
+// Stand-in for Unity's audio: an AudioSource plays its clip for the clip's length (real time), and the host keeps
+// the sounds played over it (PlayOneShot); nothing is heard.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -83,7 +84,7 @@ namespace UnityEngine
 			_pausedAt = -1f;
 		}
 
-		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
+		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { Host.OneShots.Add((this, oneShot)); }
 	}
 
 	public sealed class AudioListener : Behaviour

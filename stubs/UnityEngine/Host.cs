@@ -22,6 +22,8 @@ namespace UnityEngine
 		public static readonly List<string> LoadedScenes = new List<string>();
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static readonly List<string> PlayedMovies = new List<string>();
+		/// <summary>The sounds played over the others (AudioSource.PlayOneShot), by source, in order.</summary>
+		public static readonly List<(AudioSource Source, AudioClip Clip)> OneShots = new List<(AudioSource, AudioClip)>();
 		public static bool QuitRequested { get; private set; }
 		public static readonly InputState Input = new InputState();
 		public static MicrophoneState Microphone = new MicrophoneState();
@@ -91,6 +93,7 @@ namespace UnityEngine
 			LoadedScenes.Clear();
 			OpenedUrls.Clear();
 			PlayedMovies.Clear();
+			OneShots.Clear();
 			QuitRequested = false;
 			JavaClasses.Clear();
 			HostRedirects.Clear();

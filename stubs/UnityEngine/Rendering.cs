@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-	public class Material : Object
+	public class Material : Object, IPlaceholderAsset
 	{
 		public Material() { }
 		public Material(Material source) { color = source.color; name = source.name; }
