@@ -26,6 +26,7 @@ namespace Example
 	///   --tap-town             in a kingdom, taps the nearest other town and waits until the player arrives
 	///   --content-offline      the backend's content files cannot be reached: the stored copy serves
 	///   --rewards              on the start screen, the rewards of backend commands show in the reward overlay
+	///   --settings             in a kingdom, tries the settings panel (see SettingsTour): mutes, languages, FAQ, logout
 	/// </summary>
 	public static class Program
 	{
@@ -102,6 +103,7 @@ namespace Example
 					{
 						Host.RunFrames(60);
 						TapTown(args.Contains("--tap-town"));
+						if (args.Contains("--settings")) SettingsTour.Run(run);
 						break;
 					}
 					else if (waitingIn != null && waitingIn != "Main")
