@@ -36,7 +36,7 @@ namespace Example
 		{
 			Context();
 			var sound = Add<SoundManager>("SoundManager").Set("_soundSettings", Resources.Load<SoundSettings>("Settings/SoundSettings"));
-			// The start screen's music: this scene loads with it, and after it, so the sound manager is there.
+			// The start screen's music starts with the sound manager: Main loads a frame before this scene.
 			SoundLanguageScenes.Music(sound.gameObject, "Theme");
 			UnityEngine.Object.Instantiate(Resources.Load<Player>("Prefabs/Player"));
 			UnityEngine.Object.Instantiate(Resources.Load<SwordCollection>("Prefabs/SwordCollection"));
