@@ -8,6 +8,7 @@ using GalnoRex;
 using Melvevia;
 using Miteza;
 using Miteza.Analytics;
+using SeldeTra.EpisodeListenerApp;
 using Servers;
 using TelmeRix;
 using UnityEngine;
@@ -26,6 +27,7 @@ namespace Example
 		public readonly BackendServer Backend = new BackendServer();
 		public readonly IdentityServer Identity = new IdentityServer();
 		public readonly VideoServer Videos = new VideoServer();
+		public readonly RecognitionServer Recognition;
 		public FreeWheelPlugin Ads { get; private set; }
 		public AndroidActivity Device { get; private set; }
 		public AppController App { get; private set; }
@@ -36,6 +38,7 @@ namespace Example
 		/// <summary>A new run: the engine starts afresh, with its saved data in the given folder.</summary>
 		public GameRun(string dataPath)
 		{
+			Recognition = new RecognitionServer(Backend);
 			Host.Reset();
 			Host.PersistentDataPath = dataPath;
 			Prime31.EtceteraAndroid.inlineWebViewClose();
@@ -71,6 +74,8 @@ namespace Example
 			Device = AndroidActivity.Register();
 			Videos.Start();
 			Host.HostRedirects[VideoServer.SiteHost] = Videos.BaseUrl;
+			Recognition.Start();
+			Backend.SetCountryConfig("fallback", Recognition.Host, "fallback-access-key", "fallback-access-secret");
 			StartScenes.Register();
 			GameScenes.Register();
 
@@ -80,7 +85,8 @@ namespace Example
 				Resources.Load<GalnoRexInstaller>("Installers/GalnoRexInstaller"),
 				Resources.Load<AnalyticsSignalsInstaller>("Installers/AnalyticsSignalsInstaller"),
 				Resources.Load<MitezaInstaller>("Installers/MitezaInstaller"),
-				Resources.Load<RewardGlobalInstaller>("Installers/RewardGlobalInstaller"));
+				Resources.Load<RewardGlobalInstaller>("Installers/RewardGlobalInstaller"),
+				Resources.Load<EpisodeListenerGlobalInstaller>("Installers/EpisodeListenerGlobalInstaller"));
 			App = Container.InstantiatePrefab(Resources.Load<AppController>("Prefabs/AppController")).GetComponent<AppController>();
 			return App;
 		}
@@ -100,6 +106,7 @@ namespace Example
 			Backend.Stop();
 			Identity.Stop();
 			Videos.Stop();
+			Recognition.Stop();
 			// Requests still on their way fail now; their answers are dropped with the run.
 			System.Threading.Thread.Sleep(100);
 			Host.Reset();

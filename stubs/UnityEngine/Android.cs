@@ -55,10 +55,14 @@ namespace UnityEngine
 
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
+			Host.Microphone.PermissionAsked = true;
 			Host.Microphone.Recording = true;
 			Host.Microphone.StartedAt = Time.realtimeSinceStartup;
 			Host.Microphone.Frequency = frequency;
-			return Host.Microphone.Clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+			var clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+			// A tone while the microphone hears a recording, silence otherwise.
+			clip.Source = i => string.IsNullOrEmpty(Host.Microphone.Hearing) ? 0f : 0.25f * (float)Math.Sin(2 * Math.PI * 440 * (i + 0.5) / frequency);
+			return Host.Microphone.Clip = clip;
 		}
 
 		public static void End(string deviceName) { Host.Microphone.Recording = false; }
@@ -74,11 +78,14 @@ namespace UnityEngine
 	/// <summary>The microphone's state and what it hears, as the host's part sets it.</summary>
 	public sealed class MicrophoneState
 	{
+		/// <summary>Whether the device has asked the player for the microphone (on the first Start).</summary>
+		public bool PermissionAsked;
 		public bool Recording;
 		public float StartedAt;
 		public int Frequency;
 		public AudioClip Clip;
-		/// <summary>What the microphone is hearing now (the host's part tags the recording it feeds).</summary>
+		/// <summary>What the microphone is hearing now: the host's part feeds it a recording tagged with the audio it
+		/// holds, as the audio recognition service knows it (e.g. "ep-102"; several joined by ','); null or "": silence.</summary>
 		public string Hearing;
 	}
 }

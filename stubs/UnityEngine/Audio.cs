@@ -29,6 +29,16 @@ namespace UnityEngine
 		{
 			return new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
 		}
+
+		/// <summary>Where the samples come from (the microphone's clip: what it hears); null: silence.</summary>
+		internal System.Func<int, float> Source;
+
+		/// <summary>Copies the samples from the offset on, wrapping at the clip's end.</summary>
+		public bool GetData(float[] data, int offsetSamples)
+		{
+			for (int i = 0; i < data.Length; i++) data[i] = Source == null ? 0f : Source((offsetSamples + i) % samples);
+			return true;
+		}
 	}
 
 	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }

@@ -6,6 +6,7 @@ using com.adobe.mobile;
 using Common;
 using Example;
 using Common.Repositories;
+using Common.RewardOverlay;
 using Common.Signals;
 using GalnoRex.Signals;
 using Helpshift;
@@ -88,8 +89,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FakeRewardsReachTheBackendEventSignalsInTheirOrderWhileAIsHeld()
+		public void FakeRewardsReachTheBackendEventSignalsInTheirOrderWhileAIsHeldAndTheOpenListenersRewardOverlay()
 		{
+			SceneLoader.Instance.LoadScene(KingdomScenes.CollectScene, true, true);
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == KingdomScenes.CollectScene));
+			var shown = new List<string>();
+			var overlay = Resolve<RewardController>();
+			overlay.OnCredits += d => shown.Add("credits " + d.amount);
+			overlay.OnContentItem += d => shown.Add("unlock " + d.contentItemId);
+			overlay.OnSwordUnlock += d => shown.Add("sword " + d.swordId);
+			overlay.OnChest += d => shown.Add("chest " + d.level);
 			var heard = new List<string>();
 			Resolve<CreditsEventSignal>().Event += d => heard.Add("credits " + d.amount);
 			Resolve<RewardCollectionUpgradeSignal>().Event += d => heard.Add("upgrade " + d.level);
@@ -103,6 +112,10 @@ namespace Game.Tests
 
 			Assert.Equal(new[] { "credits 9876", "upgrade 2", "unlock 312", "unlock 10", "sword 112", "sword 886", "sword 5",
 				"chest 1", "chest 2", "chest 3" }, heard);
+			// The overlay shows them one at a time, up to the first fake sword, which the backend's content lacks.
+			Assert.True(RunUntilScene("RewardOverlay"));
+			Assert.True(Host.RunUntil(() => shown.Count == 4));
+			Assert.Equal(new[] { "credits 9876", "unlock 312", "unlock 10", "sword 112" }, shown);
 		}
 
 		[Fact]

@@ -134,6 +134,12 @@ namespace Servers
 			}
 		}
 
+		/// <summary>A content file as it was set, e.g. "episode"; null if there is none.</summary>
+		public string GetContent(string name)
+		{
+			lock (_lock) return _content.GetValueOrDefault(name);
+		}
+
 		protected override void Answer(HttpListenerContext context, string body)
 		{
 			Reply reply;

@@ -16,6 +16,8 @@ namespace SeldeTra.EpisodeListenerApp
 			// NonLazy creates the permission helper at startup instead of on first use.
 			Container.BindAllAsSingle<AskMicrophonePermission>()
 			         .NonLazy();
+			// NonLazy, so the episodes are registered for the content sync at login.
+			Container.Bind<AcrEpisodeRepository>().AsSingle().NonLazy();
 
 			Container.BindSignal<EpisodeDetectedSignal>();
 			Container.BindTrigger<EpisodeDetectedSignal.Trigger>();

@@ -29,7 +29,7 @@ namespace SeldeTra.EpisodeListenerApp
 		[SerializeField] Page _failedPage;
 		[SerializeField] Page _rewardPage;
 		[SerializeField] Page _waitPage;
-		[SerializeField] CountDown _countdown;
+		[SerializeField] TimerView _countdown;
 		[SerializeField] RawImage _episodeThumbnail;
 
 		[Inject] EpisodeListenerController _controller;
@@ -49,7 +49,7 @@ namespace SeldeTra.EpisodeListenerApp
 			if (duration > 0)
 			{
 				ShowWaitPage();
-				_countdown.SetCountdown(duration);
+				_countdown.SetTimeState(duration, true, null);
 			}
 			else
 			{
@@ -95,7 +95,7 @@ namespace SeldeTra.EpisodeListenerApp
 			if (duration > 0)
 			{
 				ShowWaitPage();
-				_countdown.SetCountdown(duration);
+				_countdown.SetTimeState(duration, true, null);
 			}
 			else
 			{
