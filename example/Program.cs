@@ -26,6 +26,7 @@ namespace Example
 	///   --tap-town             in a kingdom, taps the nearest other town and waits until the player arrives
 	///   --content-offline      the backend's content files cannot be reached: the stored copy serves
 	///   --rewards              on the start screen, the rewards of backend commands show in the reward overlay
+	///   --listen RECORDING     in a kingdom, taps Collect while the microphone hears RECORDING (see EpisodeTour)
 	/// </summary>
 	public static class Program
 	{
@@ -37,6 +38,7 @@ namespace Example
 			if (args.Contains("--reset") && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 			int versionIndex = Array.IndexOf(args, "--require-version");
 			int loginIndex = Array.IndexOf(args, "--login");
+			int listenIndex = Array.IndexOf(args, "--listen");
 
 			using (var run = new GameRun(dataPath))
 			{
@@ -102,6 +104,7 @@ namespace Example
 					{
 						Host.RunFrames(60);
 						TapTown(args.Contains("--tap-town"));
+						if (listenIndex >= 0) EpisodeTour.Run(run, args[listenIndex + 1]);
 						break;
 					}
 					else if (waitingIn != null && waitingIn != "Main")
