@@ -82,7 +82,7 @@ namespace Game.Tests
 		public void SilenceSeveralEpisodesAnUnknownOneAndNothingRecognisedInTimeShowTheirFailure()
 		{
 			var failed = new List<string>();
-			void Listen(string hearing, string reason)
+			void Listen(string hearing)
 			{
 				Host.Microphone.Hearing = hearing;
 				if (Shown<Page>("FailedPage") != null)
@@ -99,13 +99,13 @@ namespace Game.Tests
 			Run.Backend.SetContent("episode", Run.Backend.GetContent("episode").TrimEnd().TrimEnd(']')
 				+ ", { \"id\": 105, \"name\": \"Aired After The Sync\", \"acr_code\": \"ep-105\" }]");
 			OpenListener();
-			Listen(null, "NoMic");
-			Listen("ep-101,ep-103", "Multiple");
+			Listen(null);
+			Listen("ep-101,ep-103");
 			var started = Time.time;
-			Listen("ep-105", "None");
+			Listen("ep-105");
 			Assert.True(Time.time - started < EpisodeScenes.ListenTime);
 			started = Time.time;
-			Listen("a talk show", "None");
+			Listen("a talk show");
 			Assert.True(Time.time - started >= EpisodeScenes.ListenTime);
 
 			Assert.Equal(new[]
