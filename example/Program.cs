@@ -27,6 +27,7 @@ namespace Example
 	///   --content-offline      the backend's content files cannot be reached: the stored copy serves
 	///   --rewards              on the start screen, the rewards of backend commands show in the reward overlay
 	///   --settings             in a kingdom, tries the settings panel (see SettingsTour): mutes, languages, FAQ, logout
+	///   --listen RECORDING     in a kingdom, taps Collect while the microphone hears RECORDING (see EpisodeTour)
 	/// </summary>
 	public static class Program
 	{
@@ -38,6 +39,7 @@ namespace Example
 			if (args.Contains("--reset") && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 			int versionIndex = Array.IndexOf(args, "--require-version");
 			int loginIndex = Array.IndexOf(args, "--login");
+			int listenIndex = Array.IndexOf(args, "--listen");
 
 			using (var run = new GameRun(dataPath))
 			{
@@ -104,6 +106,7 @@ namespace Example
 						Host.RunFrames(60);
 						TapTown(args.Contains("--tap-town"));
 						if (args.Contains("--settings")) SettingsTour.Run(run);
+						if (listenIndex >= 0) EpisodeTour.Run(run, args[listenIndex + 1]);
 						break;
 					}
 					else if (waitingIn != null && waitingIn != "Main")

@@ -39,7 +39,7 @@ namespace Game.Tests
 		{
 			var stored = Directory.GetFiles(Path.Combine(DataPath, "content")).Select(Path.GetFileName);
 			Assert.Subset(stored.ToHashSet(), new HashSet<string> { "sword", "sword_sync", "reward_collection", "reward_collection_sync", "reward_collection_skin", "reward_collection_skin_sync" });
-			Assert.Equal(6, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
+			Assert.Equal(8, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
 			Assert.Equal(1u, Run.Container.Resolve<RewardCollectionRepository>().GetRewardCollectionWithId(8).SkinId);
 			Assert.EndsWith("uploads/chests/harbour/lock_2.png", Run.Container.Resolve<RewardCollectionSkinRepository>().GetSkinWithId(1).GetSkinWithLevel(2).lock_image);
 
@@ -60,7 +60,7 @@ namespace Game.Tests
 			NewRun();
 			Run.Backend.ContentReachable = false;
 			ToStartScreen();
-			Assert.Equal(6, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
+			Assert.Equal(8, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
 			Assert.Equal(1u, Run.Container.Resolve<RewardCollectionRepository>().GetRewardCollectionWithId(8).SkinId);
 
 			Directory.Delete(Path.Combine(DataPath, "content"), true);
