@@ -25,7 +25,7 @@ namespace Example
 		{
 			Host.RegisterScene("Managers", Managers);
 			Host.RegisterScene("Main", StartScreen);
-			Host.RegisterScene("Intro", () => { });
+			IntroScenes.Register();
 			HqScenes.Register();
 			ServiceScenes.Register();
 			KingdomScenes.Register();

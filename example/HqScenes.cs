@@ -31,6 +31,7 @@ namespace Example
 			var rooms = new[] { Room("TrophyRoom"), Room("Hub"), Room("SwordRoom") };
 			TrophyRoom(rooms[0].transform, prefabs);
 			Hub(rooms[1].transform, camera);
+			Recap(rooms[1].transform);
 			var collection = SwordRoom(rooms[2].transform, prefabs);
 
 			var navigation = Object("Navigation", null, typeof(RectTransform), typeof(Canvas)).transform;
@@ -93,6 +94,22 @@ namespace Example
 				.Set("_rewardBanner", banner.AddComponent<RewardBanner>().Set("_text", Text("BannerText", banner.transform)));
 
 			UpgradeWheel(hub);
+		}
+
+		/// <summary>The recap of the hours away: while it talks the door is closed and the heroes are out; a tap
+		/// moves it on.</summary>
+		private static void Recap(Transform hub)
+		{
+			var recap = Object("Recap", hub, typeof(RectTransform));
+			var character = Object("RecapCharacter", recap.transform, typeof(RectTransform), typeof(Animator));
+			var dialogue = recap.AddComponent<DialogueRecapController>().Set("_character",
+				character.AddComponent<DialogueCharacter>().Set("_description", Add<Text>("RecapText", character.transform)));
+			Button("RecapContinue", recap.transform).onClick.AddListener(dialogue.Continue);
+			recap.SetActive(false);
+			Add<RecapController>("RecapController", hub)
+				.Set("_transitionCanvas", hub.Find("Transition").GetComponent<CanvasGroup>()).Set("_recap", dialogue)
+				.Set("_doorOpen", hub.Find("Door").gameObject).Set("_doorClosed", Object("DoorClosed", hub, typeof(RectTransform)))
+				.Set("_characters", Object("Characters", hub, typeof(RectTransform)));
 		}
 
 		/// <summary>A button opens the wheel popup (hidden while a won sword waits for the loot screen).</summary>

@@ -135,6 +135,7 @@ namespace Example
 			var health = Add<MapHealth>("MapHealth", canvas.transform)
 				.Set("_healthbarProhyas", HealthBar("ProhyasHealth", canvas.transform)).Set("_healthbarVambre", HealthBar("VambreHealth", canvas.transform));
 			KingdomButtons(canvas, camera, kingdomCamera);
+			StoryDialogue(quests, canvas, tutorial);
 
 			var town = Host.CreatePrefab("Town", typeof(MapTown));
 			var townCanvas = Object("TownCanvas", town.transform, typeof(RectTransform), typeof(Canvas));
@@ -188,6 +189,41 @@ namespace Example
 			canvas.AddComponent<KingdomCanvas>()
 				.Set("_equipButton", equip).Set("_collectButton", collect).Set("_settingsButton", settings)
 				.Set("_zoomButton", Object("Zoom", canvas.transform, typeof(RectTransform)).AddComponent<TextButton>()).Set("_onZoomOut", onZoomOut);
+		}
+
+		/// <summary>The story quest's dialogue: the balloon between the speakers' portraits, a tap anywhere moves
+		/// it on. On the tutorial map the menu button shows from the first sword on, and the ways off the map
+		/// open when the tutorial is over.</summary>
+		private static void StoryDialogue(QuestController quests, GameObject kingdomCanvas, bool tutorial)
+		{
+			var canvas = Object("DialogueCanvas", null, typeof(RectTransform), typeof(Canvas)).transform;
+			var balloon = Object("Balloon", canvas, typeof(RectTransform), typeof(Animator)).transform;
+			var dialogue = Add<DialogueController>("DialogueController", canvas)
+				.Set("_canvas", canvas.GetComponent<Canvas>()).Set("_questController", quests)
+				.Set("_leftCharacter", Speaker("LeftCharacter", canvas)).Set("_rightCharacter", Speaker("RightCharacter", canvas))
+				.Set("_balloon", balloon.gameObject.AddComponent<DialogueBalloon>().Set("_animator", balloon.GetComponent<Animator>())
+					.Set("_text", Add<TextMeshProUGUI>("BalloonText", balloon)).Set("_leftName", Add<TextMeshProUGUI>("LeftName", balloon))
+					.Set("_rightName", Add<TextMeshProUGUI>("RightName", balloon))
+					.Set("_leftPointer", Object("LeftPointer", balloon)).Set("_rightPointer", Object("RightPointer", balloon)))
+				.Set("_disableCanvas", kingdomCanvas.GetComponent<CanvasGroup>()).Set("_tapSfx", Resources.Load<AudioClip>("Sounds/Click"));
+			Button("DialogueContinue", canvas).onClick.AddListener(dialogue.Continue);
+			quests.Set("_storyDialogue", Add<DialogueQuestController>("StoryDialogue", canvas)
+				.Set("_dialogueController", dialogue).Set("_storyQuests", Resources.Load<StoryQuests>("Dialogues/StoryQuests")));
+
+			if (!tutorial) return;
+			kingdomCanvas.transform.Find("Equip").gameObject.AddComponent<HideDuringTutorial>().Set("tutorialIndex", 1);
+			kingdomCanvas.transform.Find("Zoom").gameObject.AddComponent<DisableButtonDuringTutorial>();
+			kingdomCanvas.transform.Find("Collect").gameObject.AddComponent<DisableButtonDuringTutorial>();
+		}
+
+		/// <summary>A side of the dialogue: the speaker's portrait in front of the background.</summary>
+		private static DialogueCharacterController Speaker(string name, Transform canvas)
+		{
+			var holder = Object(name, canvas, typeof(RectTransform), typeof(Animator));
+			var speaker = Object("Speaker", holder.transform, typeof(RectTransform), typeof(Animator));
+			return holder.AddComponent<DialogueCharacterController>()
+				.Set("_animator", speaker.GetComponent<Animator>()).Set("_holderAnimator", holder.GetComponent<Animator>())
+				.Set("_container", speaker.GetComponent<RectTransform>()).Set("_background", Add<Image>("Background", speaker.transform));
 		}
 
 		/// <summary>A screen-edge arrow; tapping it moves the camera to what it tracks.</summary>

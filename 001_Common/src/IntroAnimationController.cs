@@ -192,14 +192,10 @@ public class IntroAnimationController : MonoBehaviour
                 // The zoom step moves on by itself instead of waiting for a tap, and shows no
                 // dialogue.
                 _currentStep++;
-                // The new coroutine is stored before this one clears _stepCoroutine at the end, so
-                // set showDialogue false to skip that reset overwriting it... The outer coroutine
-                // still sets _stepCoroutine to null afterwards, which unblocks NextButton during
-                // step 0.
+                // Ends here, so _stepCoroutine keeps the new step and NextButton stays blocked
+                // until step 0 is done.
                 _stepCoroutine = StartCoroutine(PlayIntroStep());
-
-                showDialogue = false;
-                break;
+                yield break;
             //prohyas intro
             case 0:
                 _fadeToBlack.alpha = 0f;

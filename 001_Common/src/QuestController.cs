@@ -5,10 +5,10 @@ using UnityEngine;
 /// <summary>
 /// The quests of a kingdom map: random quests on revealed quest tiles around the player, and the
 /// story quest the story has reached, with a route and a screen-edge arrow leading to it. Tapping
-/// a quest walks the player there and starts its encounter. The random quests are kept in
-/// MapDataController.ActiveQuestTiles, so the same ones are there again when the player comes back
-/// from an encounter; a won encounter takes away the quest the player stands on, and a won story
-/// quest moves the story on.
+/// a quest walks the player there and starts its encounter, the story quest's after its dialogue.
+/// The random quests are kept in MapDataController.ActiveQuestTiles, so the same ones are there
+/// again when the player comes back from an encounter; a won encounter takes away the quest the
+/// player stands on, and a won story quest moves the story on.
 /// </summary>
 public class QuestController : MonoBehaviour
 {
@@ -45,6 +45,10 @@ public class QuestController : MonoBehaviour
 
     [SerializeField, SceneSelect]
     private string _encounterScene;
+
+    [Tooltip("Shows the story quest's dialogue before its encounter")]
+    [SerializeField]
+    private DialogueQuestController _storyDialogue;
 
     private readonly Dictionary<CubeIndex, GameObject> _quests = new Dictionary<CubeIndex, GameObject>();
 
@@ -274,10 +278,10 @@ public class QuestController : MonoBehaviour
         if (_player.IsMoving)
             return;
 
-        _player.WalkToTile(tile, StartEncounter);
+        _player.WalkToTile(tile, tile == _storyQuestTile ? (System.Action)_storyDialogue.Show : StartEncounter);
     }
 
-    private void StartEncounter()
+    public void StartEncounter()
     {
         SceneLoader.Instance.LoadScene(_encounterScene, true, true);
     }

@@ -70,11 +70,12 @@ public class RecapController : MonoBehaviour
     private void ShowRecap()
     {
         DateTime now;
-        // Network time is tried first; device UTC is used if that fails.
+        // Network time is tried first; device UTC is used if that fails. Both are UTC, as
+        // LastTime is.
         try
         {
             DateTime date = NetworkTime.GetTime();
-            now = date;
+            now = date.ToUniversalTime();
         }
         catch (Exception)
         {

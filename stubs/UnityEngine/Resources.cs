@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Resources: files of the project's Resources folders, copied next to the program.
 // A TextAsset is a text file; a ScriptableObject or a component asset is "<path>.json" filled by the
 // JsonUtility rules (a prefab's further components, by type name, under "$components"); art (sprites, textures, sounds, fonts, a prefab with no data) is a blank placeholder
-// named after its path.
+// named after its path. A prefab loaded as a GameObject may be "<path>.prefab", JSON naming its components under
+// "$components" (e.g. a UI prefab's RectTransform); in a top folder that holds such files, a prefab without one
+// loads as null, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +42,8 @@ namespace UnityEngine
 				return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 			if (file != null && file.EndsWith(".json") && (typeof(ScriptableObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)))
 				return FromJsonAsset(File.ReadAllText(file), type, Path.GetFileName(path));
+			if (type == typeof(GameObject) && ShipsPrefabs(path))
+				return File.Exists(Path.Combine(Root, path + ".prefab")) ? FromPrefabFile(path) : null;
 			if (typeof(IPlaceholderAsset).IsAssignableFrom(type) || type == typeof(GameObject))
 				return Placeholder(type, Path.GetFileName(path));
 			return null;
@@ -59,6 +63,12 @@ namespace UnityEngine
 			var prefab = GameObject.CreateAsset(name);
 			var component = prefab.AddComponent(type);
 			JsonConvert.PopulateObject(json, component, JsonUtility.Settings);
+			AddComponents(prefab, json);
+			return component;
+		}
+
+		private static void AddComponents(GameObject prefab, string json)
+		{
 			var others = JObject.Parse(json)["$components"] as JObject;
 			if (others != null)
 				foreach (var other in others.Properties())
@@ -66,7 +76,21 @@ namespace UnityEngine
 					var c = prefab.GetComponent(FindType(other.Name)) ?? prefab.AddComponent(FindType(other.Name));
 					JsonConvert.PopulateObject(other.Value.ToString(), c, JsonUtility.Settings);
 				}
-			return component;
+		}
+
+		/// <summary>Whether the path's top folder holds prefab files: then its prefabs are only those.</summary>
+		private static bool ShipsPrefabs(string path)
+		{
+			int slash = path.IndexOf('/');
+			var top = Path.Combine(Root, slash > 0 ? path.Substring(0, slash) : "");
+			return slash > 0 && Directory.Exists(top) && Directory.EnumerateFiles(top, "*.prefab", SearchOption.AllDirectories).Any();
+		}
+
+		private static GameObject FromPrefabFile(string path)
+		{
+			var prefab = GameObject.CreateAsset(Path.GetFileName(path));
+			AddComponents(prefab, File.ReadAllText(Path.Combine(Root, path + ".prefab")));
+			return prefab;
 		}
 
 		private static Type FindType(string name)
