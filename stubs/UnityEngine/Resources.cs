@@ -74,7 +74,7 @@ namespace UnityEngine
 				foreach (var other in others.Properties())
 				{
 					var c = prefab.GetComponent(FindType(other.Name)) ?? prefab.AddComponent(FindType(other.Name));
-					JsonConvert.PopulateObject(other.Value.ToString(), c, JsonUtility.Settings);
+					if (other.Value.HasValues) JsonConvert.PopulateObject(other.Value.ToString(), c, JsonUtility.Settings);
 				}
 		}
 

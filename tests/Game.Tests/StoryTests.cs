@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using Example;
 using TelmeRix;
@@ -7,6 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Example.PlayerHands;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -72,6 +75,198 @@ namespace Game.Tests
 			NextStep();
 			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "HQ", 600, Frame));
 			Assert.Equal(0, Player.Instance.TutorialIndex);
+		}
+
+		/// <summary>A player past the tutorial plays into HQ and goes through its door to the last kingdom.</summary>
+		private static Grid ToKingdom()
+		{
+			Player.Instance.TutorialIndex = 3;
+			Tap("Play");
+			Assert.True(RunUntilScene("HQ"));
+			Tap("Door");
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "Rhyboflaven" && Shown<MapPlayer>("MapPlayer") != null));
+			Host.RunFrames(60);
+			return Object.FindObjectOfType<Grid>();
+		}
+
+		private static MapTile Revealed(Grid grid, (int Column, int Row) at)
+		{
+			var tile = KingdomScenes.Tile(grid, at.Column, at.Row);
+			Object.FindObjectOfType<KingdomController>().ClearCloudsAt(tile);
+			return tile;
+		}
+
+		/// <summary>The speaker's portrait shown on a side of the dialogue.</summary>
+		private static string Portrait(string side)
+		{
+			var shown = Shown<DialogueCharacterController>(side).transform.Find("Speaker").Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "Background");
+			return Assert.Single(shown).name;
+		}
+
+		private static bool IsActiveSide(string side) => Shown<Animator>(side).GetBool("IsActive");
+
+		[Fact]
+		public void AtTheStoryQuestItsDialogueIsToldLineByLineAndThenTheEncounterStarts()
+		{
+			int dialogues = 0;
+			Run.Container.Resolve<Miteza.Analytics.QuestDialogueSignal>().Event += () => dialogues++;
+			var trophyTitle = SceneKit.Add<TextMeshProUGUI>("TrophyTitle", TrophyController.Instance.transform);
+			TrophyController.Instance.Set("_notificationTitle", trophyTitle);
+			var storyQuest = Revealed(ToKingdom(), KingdomScenes.StoryQuestTile);
+			// A trophy completed on the map waits until the dialogue is over.
+			TrophyController.Instance.SetValue("SwordCount", 6);
+
+			KingdomScenes.TapOnMap(storyQuest.transform.Find("StoryQuest(Clone)"));
+			var canvas = Shown<Canvas>("DialogueCanvas");
+			Assert.True(Host.RunUntil(() => canvas.enabled));
+			Assert.Equal(1, dialogues);
+			Assert.Equal("Look, someone is waving at us!", Text("BalloonText"));
+			Assert.Equal("Prohyas", Text("LeftName"));
+			Assert.NotNull(GameObject.Find("LeftPointer"));
+			Assert.Null(GameObject.Find("RightPointer"));
+			Assert.Equal("happy(Clone)", Portrait("LeftCharacter"));
+			Assert.True(IsActiveSide("LeftCharacter"));
+			Assert.False(IsActiveSide("RightCharacter"));
+			Assert.True(Heard("story_rhybo_0_0"));
+			Assert.Equal(0f, Shown<CanvasGroup>("KingdomCanvas").alpha);
+
+			// A new speaker: the balloon wobbles, and its clip's event puts in the new name and text. The old
+			// man has no portrait of his own.
+			Tap("DialogueContinue");
+			var balloon = Shown<DialogueBalloon>("Balloon");
+			Assert.True(balloon.GetComponent<Animator>().GetBool("Wobble"));
+			balloon.UpdateBalloon();
+			Assert.Equal("Heroes, at last! A troll-goblin blocks the bridge.", Text("BalloonText"));
+			Assert.Equal("Old Man", Text("RightName"));
+			Assert.Equal("none(Clone)", Portrait("RightCharacter"));
+			Assert.False(IsActiveSide("LeftCharacter"));
+			Assert.True(Heard("story_rhybo_0_1"));
+
+			Tap("DialogueContinue");
+			balloon.UpdateBalloon();
+			Assert.Equal("Vambre", Text("LeftName"));
+			Assert.Equal("angry(Clone)", Portrait("LeftCharacter"));
+			Assert.Empty(trophyTitle.text);
+
+			Tap("DialogueContinue");
+			Assert.True(Host.RunUntil(() => !canvas.enabled));
+			Assert.Equal("Sword Collector", trophyTitle.text);
+			Assert.Equal(1f, Shown<CanvasGroup>("KingdomCanvas").alpha);
+			Assert.True(RunUntilScene("Encounter"));
+			Assert.Equal(1, dialogues);
+		}
+
+		[Fact]
+		public void TheWarpPromptAsksWithItsButtonsAndNoPutsItAway()
+		{
+			Player.Instance.StoryIndex = 5;
+			var warp = Revealed(ToKingdom(), KingdomScenes.WarpTile);
+			KingdomScenes.TapOnMap(warp.GetComponentInChildren<WarpTile>());
+			Host.RunFrames(5);
+
+			var prompt = Shown<DialogueCharacter>("WarpCharacter").GetComponent<Animator>();
+			Assert.True(prompt.GetBool("Show"));
+			Assert.Equal("Travel to the Dinosaur Kingdom?", prompt.GetComponentInChildren<Text>().text);
+			Assert.NotNull(Shown<Button>("WarpYes"));
+			Assert.True(Tap("WarpNo"));
+			Assert.True(prompt.GetBool("Hide"));
+			Assert.True(Host.RunUntil(() => Shown<WarpCanvas>("WarpCanvas") == null));
+			Assert.Equal("Rhyboflaven", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void TheRandomQuestCheckReportsEachLineWithoutItsPortrait()
+		{
+			var errors = new System.Collections.Generic.List<string>();
+			Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error) errors.Add(message); };
+			var check = SceneKit.Add<TestRandomDialogues>("TestRandomDialogues").Set("_baseKingdomTag", "rhybo").Set("_update", true);
+			Host.RunFrames(2);
+			Assert.Equal(new[] { "Missing character: Dialogue/oldman/happy" }, errors);
+
+			errors.Clear();
+			check.Set("_baseKingdomTag", "dino").Set("_update", true);
+			Host.RunFrames(2);
+			Assert.Empty(errors);
+		}
+
+		/// <summary>The player, at the tutorial step given, leaves the game and comes back hours after the
+		/// last save (the save's time is moved back), then plays into HQ.</summary>
+		private void ReturnAfter(double hours, int tutorialIndex = 3)
+		{
+			Player.Instance.TutorialIndex = tutorialIndex;
+			SaveData.Save();
+			var archive = JsonUtility.FromJson<Archive>(SaveData.GetSaveData());
+			archive.Save("Player/lastTime", DateTime.UtcNow.AddHours(-hours).ToBinary().ToString(CultureInfo.InvariantCulture));
+			PlayerPrefs.SetString("SaveData", JsonUtility.ToJson(archive));
+			NewRun();
+			ToStartScreen();
+			Tap("Play");
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "HQ"));
+			Host.RunFrames(5);
+		}
+
+		/// <summary>Taps the recap on, with the chance roll of the sword coming out under or over 10% (the
+		/// chance after three hours).</summary>
+		private static void ContinueRecap(bool swordRoll)
+		{
+			UnityEngine.Random.InitState(Enumerable.Range(0, 1000).First(seed => new System.Random(seed).NextDouble() < 0.1 == swordRoll));
+			SceneKit.Click(Shown<Button>("RecapContinue"));
+			Host.RunFrames(5);
+		}
+
+		private static string RecapText => Shown<Text>("RecapText").text;
+
+		[Fact]
+		public void BackAfterThreeHoursTheRecapTellsOfASwordUpgradedMeanwhileAndTheLootScreenShowsIt()
+		{
+			ReturnAfter(3);
+			Assert.Equal("You were away for 3 hours.", RecapText);
+			Assert.Null(Shown<Button>("Door"));
+			Assert.Null(GameObject.Find("Characters"));
+			int levels = SwordCollection.Instance.GetAllSwords().Sum(s => s.Level);
+
+			ContinueRecap(swordRoll: true);
+			Assert.NotNull(Shown<Button>("Door"));
+			Assert.NotNull(GameObject.Find("Characters"));
+			Assert.Equal("While you were away, a sword was upgraded!", RecapText);
+			Tap("RecapContinue");
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "LootScreen"));
+			Host.RunFrames(5);
+			Assert.NotNull(GameObject.Find("MergedSword"));
+			Assert.Null(Shown<Button>("Upgrade"));
+			Assert.Equal(levels + 1, SwordCollection.Instance.GetAllSwords().Sum(s => s.Level));
+
+			// Back in HQ the recap, already shown, does not come again.
+			Tap("Continue");
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "HQ"));
+			Host.RunFrames(5);
+			Assert.Null(Shown<DialogueRecapController>("Recap"));
+			Assert.NotNull(Shown<Button>("Door"));
+		}
+
+		[Fact]
+		public void BackAfterThreeHoursWithNoSwordUpgradedTheRecapEndsWithTheDoorOpen()
+		{
+			ReturnAfter(3);
+			ContinueRecap(swordRoll: false);
+			Assert.Equal("Nothing happened while you were away.", RecapText);
+			Tap("RecapContinue");
+			Assert.True(Shown<Animator>("RecapCharacter").GetBool("Hide"));
+			Assert.True(Host.RunUntil(() => Shown<RecapController>("RecapController") == null));
+			Assert.NotNull(Shown<Button>("Door"));
+			Assert.Equal("HQ", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void NoRecapUnderTwoHoursAwayOrBeforeTheTutorialsThirdStep()
+		{
+			ReturnAfter(1.5);
+			Assert.Null(Shown<DialogueRecapController>("Recap"));
+			Assert.NotNull(Shown<Button>("Door"));
+
+			ReturnAfter(3, tutorialIndex: 2);
+			Assert.Null(Shown<DialogueRecapController>("Recap"));
+			Assert.NotNull(Shown<Button>("Door"));
 		}
 	}
 }
