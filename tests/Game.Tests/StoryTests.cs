@@ -36,8 +36,9 @@ namespace Game.Tests
 		{
 			Tap("Play");
 			Assert.True(RunUntilScene("Intro"));
-			for (int step = 0; step < 18; step++) NextStep();
+			for (int step = 1; step <= 17; step++) NextStep();
 			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "HQ", 600, Frame));
+			Host.RunFrames(5);
 		}
 
 		[Fact]
@@ -267,6 +268,49 @@ namespace Game.Tests
 			ReturnAfter(3, tutorialIndex: 2);
 			Assert.Null(Shown<DialogueRecapController>("Recap"));
 			Assert.NotNull(Shown<Button>("Door"));
+		}
+
+		private static void InTutorialKingdom()
+		{
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "KingdomTutorial" && Shown<MapPlayer>("MapPlayer") != null));
+			Host.RunFrames(60);
+		}
+
+		private static bool Locked(string button) => !Shown<Button>(button).IsInteractable();
+
+		[Fact]
+		public void ANewPlayerIsWalkedThroughTheTutorialWithTheWaysOffTheTutorialMapLocked()
+		{
+			PlayIntro();
+			Tap("Door");
+			InTutorialKingdom();
+			Assert.Null(Shown<Button>("Equip"));
+			Assert.True(Locked("Zoom") && Locked("Collect"));
+
+			// The first sword comes from the chest after the first encounter, which opens the loot screen.
+			SwordLootScreen.NewSword = SwordCollection.Instance.GetSwordByTag("accordion");
+			SwordLootScreen.IsFromHQ = false;
+			SceneLoader.Instance.LoadScene("LootScreen", Color.white);
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "LootScreen"));
+			Host.RunFrames(5);
+			Tap("Continue");
+			InTutorialKingdom();
+			Assert.Equal(1, Player.Instance.TutorialIndex);
+			Assert.NotNull(Shown<Button>("Equip"));
+			Assert.True(Locked("Zoom") && Locked("Collect"));
+
+			// The first town reached shows the tutorial's overlay, which leads on to the menu.
+			var town = KingdomScenes.Tile(Object.FindObjectOfType<Grid>(), KingdomScenes.Towns[0].Column, KingdomScenes.Towns[0].Row);
+			KingdomScenes.TapOnMap(town.GetComponentInChildren<MapTown>());
+			Assert.True(Host.RunUntil(() => GameObject.Find("Step0") != null));
+			Assert.True(Tap("Equip"));
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "PlayerMenu"));
+			Host.RunFrames(30);
+			Assert.True(Tap("CloseMenu"));
+			InTutorialKingdom();
+			Assert.Equal(2, Player.Instance.TutorialIndex);
+			Assert.NotNull(Shown<Button>("Equip"));
+			Assert.True(Locked("Zoom") && Locked("Collect"));
 		}
 	}
 }
