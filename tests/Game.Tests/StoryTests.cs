@@ -71,6 +71,11 @@ namespace Game.Tests
 				NextStep();
 				Assert.True(Host.RunUntil(() => GameObject.Find("NextArrow") != null, 600, Frame));
 				Assert.Equal(Localizer.Localize("[introvideo_" + (step + 2) + "]"), Text("DialogueText"));
+				if (step != 3) continue;
+				// Both heroes before the full-screen background, Zange gone.
+				Assert.Equal("Background2", Shown<Image>("FullScreenBackground").sprite.name);
+				Assert.False(Shown<Image>("MaskedBackground").enabled);
+				Assert.Equal(new[] { 1f, 1f, 0f }, new[] { "prohyas", "vambre", "Zange" }.Select(c => Shown<CanvasGroup>(c).alpha));
 			}
 			Assert.Equal("Zange", Text("NameText"));
 			NextStep();
