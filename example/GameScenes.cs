@@ -30,6 +30,7 @@ namespace Example
 			ServiceScenes.Register();
 			KingdomScenes.Register();
 			RewardScenes.Register();
+			EncounterScenes.Register();
 		}
 
 		private static void Managers()

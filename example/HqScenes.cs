@@ -160,7 +160,7 @@ namespace Example
 				.Set("_prohyasBar", HealthBar("ProhyasHealth", healthObject.transform))
 				.Set("_vambreBar", HealthBar("VambreHealth", healthObject.transform))
 				.Set("_level", Add<Text>("PartyLevel", healthObject.transform));
-			HealthItems(canvas, drag);
+			EncounterScenes.HealthCarousel(canvas, drag);
 
 			menu.Set("_positionCurve", new AnimationCurve(new Keyframe(0f, 0f)))
 				.Set("_scaleCurve", new AnimationCurve(new Keyframe(0f, 1f)))
@@ -225,28 +225,6 @@ namespace Example
 			return bar.AddComponent<PlayerMenuHealthBar>().Set("_fill", true)
 				.Set("_bar", Add<Image>(name + "Fill", bar.transform).rectTransform)
 				.Set("_text", Add<Text>(name + "Text", bar.transform));
-		}
-
-		/// <summary>
-		/// The carried health items, one draggable card each. HealthCarousel makes these cards in its
-		/// Start; it waits for the encounter area's CombatManager to compile, so until then the row is
-		/// filled here as HealthCarousel.CreateItems fills it.
-		/// </summary>
-		private static void HealthItems(Transform canvas, Transform drag)
-		{
-			var row = Object("HealthItems", canvas, typeof(RectTransform)).transform;
-			foreach (var healthItem in HealthCollection.Instance.GetAllItems())
-			{
-				var card = Object(healthItem.name, row, typeof(RectTransform));
-				var t = card.transform;
-				var graphic = Svg(healthItem.name + "Graphic", t);
-				card.AddComponent<CarouselItemDrag>().Set("_dragItem", graphic.gameObject);
-				card.AddComponent<CarouselHealthItem>()
-					.Set("_item", graphic).Set("_infoIcon", Svg(healthItem.name + "Icon", t))
-					.Set("_infoText", Text(healthItem.name + "Effect", t)).Set("_amountText", Text(healthItem.name + "Amount", t))
-					.Set("_reviveVisual", Object("ReviveVisual", t)).Set("_healingVisual", Object("HealingVisual", t))
-					.LinkCarousel(healthItem, drag);
-			}
 		}
 
 		private static void LootScreen()

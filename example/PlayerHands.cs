@@ -1,6 +1,7 @@
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -37,6 +38,23 @@ namespace Example
 			input.DeactivateInputField();
 			Host.RunFrames(30);
 			return true;
+		}
+
+		/// <summary>A finger on the object: pressed at `from`, moved to `to` over a few frames, lifted there.</summary>
+		public static void Drag(GameObject item, Vector2 from, Vector2 to, GameObject dropOn = null)
+		{
+			var finger = new PointerEventData(EventSystem.current) { position = from, pointerDrag = item };
+			ExecuteEvents.Execute(item, finger, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(item, finger, ExecuteEvents.beginDragHandler);
+			for (int i = 1; i <= 5; i++)
+			{
+				finger.position = Vector2.Lerp(from, to, i / 5f);
+				ExecuteEvents.Execute(item, finger, ExecuteEvents.dragHandler);
+				Host.RunFrames(6);
+			}
+			if (dropOn != null) ExecuteEvents.Execute(dropOn, finger, ExecuteEvents.dropHandler);
+			ExecuteEvents.Execute(item, finger, ExecuteEvents.endDragHandler);
+			Host.RunFrames(30);
 		}
 
 		public static void EnterPin(string pin)

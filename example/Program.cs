@@ -26,6 +26,7 @@ namespace Example
 	///   --tap-town             in a kingdom, taps the nearest other town and waits until the player arrives
 	///   --content-offline      the backend's content files cannot be reached: the stored copy serves
 	///   --rewards              on the start screen, the rewards of backend commands show in the reward overlay
+	///   --battle               in a kingdom, plays a battle won through the chest and one lost (see BattleTour)
 	/// </summary>
 	public static class Program
 	{
@@ -102,6 +103,7 @@ namespace Example
 					{
 						Host.RunFrames(60);
 						TapTown(args.Contains("--tap-town"));
+						if (args.Contains("--battle")) BattleTour.Run();
 						break;
 					}
 					else if (waitingIn != null && waitingIn != "Main")

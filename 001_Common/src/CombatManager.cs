@@ -349,9 +349,9 @@ public class CombatManager : MonoBehaviour
         {
             enemy.gameObject.name = prefab.name;
             enemy.transform.SetParent(_enemySpawnpoints[slot], true);
-            // The duff indicator is chosen by how many enemies are alive, not by slot, so enemies
-            // spawned mid-wave take the next free index.
-            enemy.Set(this, AliveEnemies.Count, _healthBars[slot], _duffIndicators[AliveEnemies.Count]);
+            // Like the health bar, the duff indicator is the slot's, so no two living enemies
+            // share one.
+            enemy.Set(this, AliveEnemies.Count, _healthBars[slot], _duffIndicators[slot]);
             enemy.Slot = slot;
             // Called once per fresh instance; calling it again on the same object would lower its
             // sorting order a second time.
@@ -436,14 +436,13 @@ public class CombatManager : MonoBehaviour
         {
             return;
         }
+        // Tapping a hero marked by a primed ability uses the ability on that hero.
+        if (index != -1 && HandleAbility(_heroes[index]))
+            return;
         if (_abilityPrimed)
         {
             return;
         }
-        // While an ability is primed this never runs because of the return above, so tapping a
-        // hero here does not use the ability.
-        if (index != -1 && HandleAbility(_heroes[index]))
-            return;
 
         if (index != -1)
         {
@@ -679,7 +678,7 @@ public class CombatManager : MonoBehaviour
 
         target.ApplyDamage(elementType, attack, _damage);
 
-        if (source is EncounterHero)
+        if (target is EncounterHero)
         {
             // The item button timing follows the lowest health among all heroes, dead ones
             // included.

@@ -31,7 +31,6 @@ public class RexEnemy : ScriptedEnemy
         {
             // Moved once, on the first turn, keeping world position.
             _maskImage.transform.SetParent(transform.root, true);
-            Debug.Break();
             _hasMovedMask = true;
         }
     }

@@ -41,8 +41,8 @@ public class Simulator : MonoBehaviour
 			// selection.
 			if (num2 > 0f)
 			{
-				// Only two slots are considered, so sword 1 winning means swapping it to primary.
-				if (heroSwordIndex == 1)
+				// The winning sword comes to hand when it is not there already.
+				if (heroSwordIndex != hero.PrimarySword)
 				{
 					encounterHero.SwapSwords();
 				}
@@ -99,7 +99,7 @@ public class Simulator : MonoBehaviour
 		if (instance.Splints >= array2[swordIndex].LevelSplints)
 		{
 			array2[swordIndex].LevelUp();
-			Debug.LogFormat(" Hero {5} Sword {6} at {0}: {7} - {1} {2} {3} {4}", TelmeRix.Player.Instance.EncountersWon, heroIndex, array2[swordIndex].Name, array2[swordIndex].Level);
+			Debug.LogFormat(" Hero {1} Sword {2} at {0}: {3}", TelmeRix.Player.Instance.EncountersWon, heroIndex, array2[swordIndex].Name, array2[swordIndex].Level);
 		}
 	}
 

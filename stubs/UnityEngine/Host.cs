@@ -19,6 +19,10 @@ namespace UnityEngine
 		/// <summary>Builders of the scenes, by name: each creates the scene's objects.</summary>
 		public static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
 
+		/// <summary>Builders of the prefab assets whose hierarchy no data file holds, by Resources path: Resources.Load
+		/// of the path gives the prefab built, as Unity imports a prefab file.</summary>
+		public static readonly Dictionary<string, Func<GameObject>> PrefabBuilders = new Dictionary<string, Func<GameObject>>();
+
 		public static readonly List<string> LoadedScenes = new List<string>();
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static readonly List<string> PlayedMovies = new List<string>();
@@ -42,6 +46,15 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) { SceneBuilders[name] = build; }
+
+		public static void RegisterPrefab(string path, Func<GameObject> build) { PrefabBuilders[path] = build; }
+
+		/// <summary>An animation event of a clip the animator plays: the function is called on the scripts of the
+		/// animator's object that have it.</summary>
+		public static void AnimationEvent(Animator animator, string function)
+		{
+			foreach (var mb in animator.GetComponents<MonoBehaviour>()) PlayerLoop.Send(mb, function);
+		}
 
 		/// <summary>Runs one frame: time, scene loads, Start, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
 		public static void RunFrame(float deltaTime = 1f / 60f) { PlayerLoop.RunFrame(deltaTime); }
@@ -88,6 +101,7 @@ namespace UnityEngine
 			Time.Reset();
 			PlayerPrefs.Unload();
 			SceneBuilders.Clear();
+			PrefabBuilders.Clear();
 			LoadedScenes.Clear();
 			OpenedUrls.Clear();
 			PlayedMovies.Clear();

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Resources: files of the project's Resources folders, copied next to the program.
 // A TextAsset is a text file; a ScriptableObject or a component asset is "<path>.json" filled by the
-// JsonUtility rules (a prefab's further components, by type name, under "$components"); art (sprites, textures, sounds, fonts, a prefab with no data) is a blank placeholder
+// JsonUtility rules (a prefab's further components, by type name, under "$components"; the asset's own script, when
+// it derives from the type asked for, under "$script"); a prefab whose hierarchy the host's part builds is the one
+// registered for its path; art (sprites, textures, sounds, fonts, a prefab with no data) is a blank placeholder
 // named after its path.
 using System;
 using System.Collections.Generic;
@@ -34,6 +36,11 @@ namespace UnityEngine
 
 		private static Object LoadUncached(string path, Type type)
 		{
+			if (type != typeof(TextAsset) && Host.PrefabBuilders.TryGetValue(path, out var build))
+			{
+				var prefab = build();
+				return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
+			}
 			var file = TextExtensions.Select(e => Path.Combine(Root, path + e)).FirstOrDefault(File.Exists);
 			if (type == typeof(Object)) type = file != null ? typeof(TextAsset) : typeof(GameObject);
 			if (type == typeof(TextAsset))
@@ -47,6 +54,9 @@ namespace UnityEngine
 
 		private static Object FromJsonAsset(string json, Type type, string name)
 		{
+			// An asset of a derived script names it, as Unity's asset file does.
+			var script = (string)JObject.Parse(json)["$script"];
+			if (script != null) type = FindType(script);
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				var so = (ScriptableObject)ObjectCopier.NewInstance(type);

@@ -103,6 +103,9 @@ namespace UnityEngine
 			return t;
 		}
 
+		/// <summary>Unity's older name of Find.</summary>
+		public Transform FindChild(string path) { return Find(path); }
+
 		public bool IsChildOf(Transform p) { return this == p || (_parent != null && _parent.IsChildOf(p)); }
 		public int GetSiblingIndex() { return _parent == null ? 0 : _parent.Children.IndexOf(this); }
 

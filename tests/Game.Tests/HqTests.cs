@@ -3,7 +3,6 @@ using System.Linq;
 using Miteza.Analytics;
 using TelmeRix;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -53,23 +52,6 @@ namespace Game.Tests
 			Run.Container.Resolve<AdController>().IsReadyForAd();
 			Assert.True(Host.RunUntil(() => Run.Ads.Messages.Last() == "SLOT_LOADED"));
 			Tap("FreeUpgrade");
-		}
-
-		/// <summary>A finger on the object: pressed at `from`, moved to `to` over a few frames, lifted there.</summary>
-		private static void Drag(GameObject item, Vector2 from, Vector2 to, GameObject dropOn = null)
-		{
-			var finger = new PointerEventData(EventSystem.current) { position = from, pointerDrag = item };
-			ExecuteEvents.Execute(item, finger, ExecuteEvents.pointerDownHandler);
-			ExecuteEvents.Execute(item, finger, ExecuteEvents.beginDragHandler);
-			for (int i = 1; i <= 5; i++)
-			{
-				finger.position = Vector2.Lerp(from, to, i / 5f);
-				ExecuteEvents.Execute(item, finger, ExecuteEvents.dragHandler);
-				Host.RunFrames(6);
-			}
-			if (dropOn != null) ExecuteEvents.Execute(dropOn, finger, ExecuteEvents.dropHandler);
-			ExecuteEvents.Execute(item, finger, ExecuteEvents.endDragHandler);
-			Host.RunFrames(30);
 		}
 
 		private static string Text(string name)
@@ -201,14 +183,15 @@ namespace Game.Tests
 			var heroes = Player.Instance.Party.Heroes;
 			heroes[1].HitPoints.Current = 30;
 			ToPlayerMenu();
-			var heal = Shown<CarouselHealthItem>("Heal");
-			var revive = Shown<CarouselHealthItem>("Revive");
+			var items = Object.FindObjectsOfType<CarouselHealthItem>();
+			var heal = items.Single(i => i.GetHealthItem().name == "Heal");
+			var revive = items.Single(i => i.GetHealthItem().name == "Revive");
 			Assert.Equal("30/120", Shown<Text>("VambreHealthText").text);
 
 			Drag(heal.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Vambre").gameObject);
 			Assert.Equal(90, heroes[1].HitPoints.Current);
 			Assert.Equal(2, heal.GetHealthItem().CarryAmount);
-			Assert.Equal("x2", Text("HealAmount"));
+			Assert.Equal("x2", heal.transform.Find("Amount").GetComponent<TMPro.TMP_Text>().text);
 			Assert.Equal(new[] { "90/120", "0.75" }, new[] { Shown<Text>("VambreHealthText").text, Shown<Image>("VambreHealthFill").fillAmount.ToString(System.Globalization.CultureInfo.InvariantCulture) });
 
 			Drag(revive.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Vambre").gameObject);

@@ -67,7 +67,7 @@ namespace CalvaVan.UI
 			}
 		}
 
-		private Sequence Animate(float y, float alpha, PageTweenSettings tween)
+		private DG.Tweening.Sequence Animate(float y, float alpha, PageTweenSettings tween)
 		{
 			var sequence = DOTween.Sequence().SetId(this);
 			sequence.Join(_canvasGroup.DOFade(alpha, tween.Duration).SetEase(tween.Ease));
