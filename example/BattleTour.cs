@@ -130,7 +130,7 @@ namespace Example
 
 		private static string Describe(Enemy enemy)
 		{
-			return enemy.name + " (" + enemy.CurrentForm.ElementType + ")";
+			return enemy.name + " (" + enemy.CurrentForm.ElementType + (enemy.Duff != null ? ", " + enemy.Duff.name : "") + ")";
 		}
 	}
 }

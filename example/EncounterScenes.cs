@@ -101,7 +101,7 @@ namespace Example
 
 			var abilityBackground = AbilityBackground();
 			var pause = Pause(canvas);
-			var itemBar = ItemBar(canvas, combat);
+			var itemBar = ItemBar(canvas, combat, background);
 			var itemButton = itemBar.transform.Find("ItemButton");
 			var lootBag = Text("Splints", canvas);
 			var loot = Add<EncounterLootReward>("LootReward", canvas)
@@ -214,7 +214,7 @@ namespace Example
 		}
 
 		/// <summary>The item button and the bar of health items it opens, with the carousel of the items.</summary>
-		private static ItemBar ItemBar(Transform canvas, CombatManager combat)
+		private static ItemBar ItemBar(Transform canvas, CombatManager combat, Transform background)
 		{
 			var bar = Object("ItemBar", canvas, typeof(RectTransform), typeof(Animator), typeof(CanvasGroup));
 			var button = Button("ItemButton", bar.transform);
@@ -224,7 +224,7 @@ namespace Example
 			blocker.SetActive(false);
 			return bar.AddComponent<ItemBar>().Set("_healthCarousel", bar.GetComponent<CanvasGroup>()).Set("_animator", bar.GetComponent<Animator>())
 				.Set("_carousel", HealthCarousel(bar.transform, Object("DragCanvas", canvas, typeof(RectTransform)).transform).Set("_combatManager", combat))
-				.Set("_blocker", blocker).Set("background", Child("ItemBackground", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>())
+				.Set("_blocker", blocker).Set("background", background.GetComponent<SpriteRenderer>())
 				.Set("_button", button.gameObject);
 		}
 

@@ -38,7 +38,7 @@ public class EncounterManager : MonoBehaviour
     private int _waveCount = 3;
 
     [SerializeField, Tooltip("The spawn slots that the enemies of a wave take, in turn; one for each spawn slot")]
-    private int[] _slotOrder = { 3, 2, 4, 1, 5, 0, 6 };
+    private int[] _slotOrder;
 
     [SerializeField]
     private StoryQuest[] _storyQuests;
@@ -58,14 +58,14 @@ public class EncounterManager : MonoBehaviour
     /// </summary>
     public static StoryQuest StoryQuest { get; private set; }
 
+    private readonly List<Wave> _waves = new List<Wave>();
+    private int _waveIndex;
+    private bool _fighting;
+
     private bool Simulating
     {
         get { return _simulator != null && _simulator.enabled; }
     }
-
-    private readonly List<Wave> _waves = new List<Wave>();
-    private int _waveIndex;
-    private bool _fighting;
 
     private void Awake()
     {
