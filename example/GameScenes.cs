@@ -31,6 +31,7 @@ namespace Example
 			KingdomScenes.Register();
 			RewardScenes.Register();
 			EpisodeScenes.Register();
+			EncounterScenes.Register();
 		}
 
 		private static void Managers()

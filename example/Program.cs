@@ -28,6 +28,7 @@ namespace Example
 	///   --rewards              on the start screen, the rewards of backend commands show in the reward overlay
 	///   --settings             in a kingdom, tries the settings panel (see SettingsTour): mutes, languages, FAQ, logout
 	///   --listen RECORDING     in a kingdom, taps Collect while the microphone hears RECORDING (see EpisodeTour)
+	///   --battle               in a kingdom, plays a battle won through the chest and one lost (see BattleTour)
 	/// </summary>
 	public static class Program
 	{
@@ -107,6 +108,7 @@ namespace Example
 						TapTown(args.Contains("--tap-town"));
 						if (args.Contains("--settings")) SettingsTour.Run(run);
 						if (listenIndex >= 0) EpisodeTour.Run(run, args[listenIndex + 1]);
+						if (args.Contains("--battle")) BattleTour.Run();
 						break;
 					}
 					else if (waitingIn != null && waitingIn != "Main")
