@@ -76,6 +76,7 @@ namespace Example
 		private static void Hub(Transform hub, Camera camera)
 		{
 			Button("Door", hub).gameObject.AddComponent<HqDoor>();
+			hub.gameObject.AddComponent<VoiceOnStart>().Set("_audioClip", Resources.Load<AudioClip>("Sounds/Voice/hq_welcome"));
 
 			var transition = Object("Transition", hub, typeof(RectTransform), typeof(CanvasGroup)).GetComponent<CanvasGroup>();
 			transition.alpha = 0f;
@@ -166,6 +167,7 @@ namespace Example
 			camera.gameObject.AddComponent<Screenshake>();
 			// Made first, so that its Start gives each panel its hero before the panels' Start read it.
 			var menu = Add<PlayerMenuController>("Characters");
+			menu.gameObject.AddComponent<SfxOnStart>().Set("_audioClip", Resources.Load<AudioClip>("Sounds/Sfx/menu_open"));
 			var prefabs = Prefabs();
 			var canvas = Object("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform;
 			var transition = Object("Transition", canvas, typeof(RectTransform), typeof(CanvasGroup)).GetComponent<CanvasGroup>();

@@ -38,6 +38,9 @@ namespace Example
 		{
 			var panel = Object("SettingsPanel", canvas, typeof(RectTransform));
 			panel.SetActive(false);
+			panel.AddComponent<SoundAction>().Set("_enableClip", Resources.Load<AudioClip>("Sounds/Sfx/panel_open"))
+				.Set("_disableClip", Resources.Load<AudioClip>("Sounds/Sfx/panel_close"));
+			JsonUtility.FromJsonOverwrite("{\"_enableType\":\"Sfx\",\"_disableType\":\"Sfx\"}", panel.GetComponent<SoundAction>());
 			var t = panel.transform;
 			SetTitleFont(Label("SettingsTitle", t, "[label_settings]").GetComponent<TMP_Text>());
 			MuteToggle("MusicToggle", t, "Music", "[label_music]");

@@ -128,6 +128,7 @@ namespace Game.Tests
 		{
 			SwordCollection.Instance.AddSwordToInventory("cactus");
 			ToPlayerMenu();
+			Assert.Contains("menu_open", Host.OneShots.Select(o => o.Clip.name));
 			var heroes = Player.Instance.Party.Heroes;
 			var card = Object.FindObjectOfType<EquipSwordCarousel>().Container.GetComponentInChildren<CarouselSword>();
 			Assert.Equal("cactus", card.GetSword().Tag);

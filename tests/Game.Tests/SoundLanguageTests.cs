@@ -61,6 +61,7 @@ namespace Game.Tests
 			Host.RunFrames(90);
 			Assert.Equal((0f, 1f), (theme.volume, hq.volume));
 			Assert.True(hq.isPlaying);
+			Assert.Equal("hq_welcome", Source("Voice").clip.name);
 
 			Tap("Door");
 			Assert.StartsWith("transition_", Source("Voice").clip.name);
@@ -162,7 +163,9 @@ namespace Game.Tests
 
 			Tap("Settings");
 			Assert.Null(GameObject.Find("SettingsPanel"));
+			Assert.Contains("panel_close", Host.OneShots.TakeLast(2).Select(o => o.Clip.name));
 			Tap("Settings");
+			Assert.Contains("panel_open", Host.OneShots.TakeLast(2).Select(o => o.Clip.name));
 			var loggedOut = 0;
 			Run.Container.Resolve<LoggedOutSignal>().Event += () => loggedOut++;
 			Tap("SettingsLogout");
