@@ -78,6 +78,8 @@ namespace Example
 
 		public static void Run()
 		{
+			// The tour fights as a player past the tutorial: before, every battle is the troll-goblin's alone.
+			Player.Instance.TutorialIndex = 3;
 			var heroes = Player.Instance.Party.Heroes;
 			Func<string> health = () => string.Join(", ", heroes.Select(h => h.HitPoints.Current + "/" + h.HitPoints.Maximum));
 			Console.WriteLine("player: taps a quest");

@@ -13,9 +13,9 @@ namespace Example
 {
 	/// <summary>
 	/// The battle scenes: "Encounter" (the two heroes, nine enemy slots, the bars and buttons of the battle,
-	/// the game over screen) and "EncounterChest" (the chest the heroes open after a won battle), and the enemy
-	/// prefabs that the enemy groups and story quests name: their hierarchy is built here, their stats come from
-	/// their data file under Resources/Enemies.
+	/// the game over screen, the tutorial troll-goblin's taunt balloon) and "EncounterChest" (the chest the heroes
+	/// open after a won battle), and the enemy prefabs that the enemy groups, story quests and the tutorial name:
+	/// their hierarchy is built here, their stats come from their data file under Resources/Enemies.
 	/// </summary>
 	public static class EncounterScenes
 	{
@@ -28,6 +28,7 @@ namespace Example
 			Host.RegisterScene("Encounter", Encounter);
 			Host.RegisterScene(ChestScene, Chest);
 			Enemy<SimpleEnemy>("Goblin");
+			Enemy<SimpleEnemy>("Trollblin");
 			Enemy<FlonkEnemy>("Flonk");
 			Enemy<GateauxEnemy>("Gateaux");
 			Enemy<NohyasEnemy>("Nohyas", "Sword");
@@ -133,7 +134,44 @@ namespace Example
 				.Set("_experienceBar", ExperienceBar(canvas)).Set("_simulator", simulator)
 				.Set("_groups", new[] { "Goblins", "Flonks" }.Select(g => Resources.Load<Group>("Groups/" + g)).ToArray()).Set("_waveCount", 2)
 				.Set("_slotOrder", new[] { 4, 3, 5, 2, 6, 1, 7, 0, 8 })
-				.Set("_storyQuests", Resources.LoadAll<StoryQuest>("StoryQuests")).Set("_chestScene", ChestScene);
+				.Set("_storyQuests", Resources.LoadAll<StoryQuest>("StoryQuests")).Set("_chestScene", ChestScene)
+				.Set("_tutorialEnemy", Resources.Load<Enemy>("Enemies/Trollblin")).Set("_enemyTaunt", Taunt(canvas, camera));
+		}
+
+		/// <summary>The troll-goblin's taunt balloon over the battle, its text and its voices.</summary>
+		private static EnemyTaunt Taunt(Transform canvas, Camera camera)
+		{
+			var holder = Object("EnemyTaunt");
+			holder.SetActive(false);
+			var balloon = Object("TauntBalloon", canvas, typeof(RectTransform), typeof(Animator));
+			balloon.AddComponent<BalloonClips>().Pop = ScriptableObject.CreateInstance<OnTauntBalloonPop>();
+			var taunt = holder.AddComponent<EnemyTaunt>().Set("_camera", camera).Set("_canvas", canvas).Set("_balloon", balloon.transform)
+				.Set("_textfield", Text("TauntText", balloon.transform)).Set("_idleGroup", Resources.Load<SoundGroup>("Sounds/Trollblin/Idle"))
+				.Set("_ineffectiveGroup", Resources.Load<SoundGroup>("Sounds/Trollblin/Ineffective"))
+				.Set("_effectiveGroup", Resources.Load<SoundGroup>("Sounds/Trollblin/Effective"));
+			holder.SetActive(true);
+			return taunt;
+		}
+
+		/// <summary>
+		/// The taunt balloon's animator controller, as the engine plays it: Show pops the balloon up, and two seconds
+		/// later its Pop state, with OnTauntBalloonPop on it, takes it down.
+		/// </summary>
+		private sealed class BalloonClips : MonoBehaviour
+		{
+			public StateMachineBehaviour Pop;
+			private float _popAt = -1f;
+
+			private void Update()
+			{
+				var animator = GetComponent<Animator>();
+				if (!animator.GetBool("Show")) return;
+				if (_popAt < 0f) _popAt = Time.time + 2f;
+				if (Time.time < _popAt) return;
+				_popAt = -1f;
+				Host.SetAnimatorState(animator, "Pop");
+				Pop.OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+			}
 		}
 
 		/// <summary>The pooled and spawned effects, by name, and the scene's object pool with them.</summary>

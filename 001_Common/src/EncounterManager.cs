@@ -11,7 +11,9 @@ using UnityEngine;
 /// every frame until one side has won. A won battle is recorded (experience, encounters won, the
 /// streak), pays its splints and a sword, and leads through the chest to the loot screen; a lost
 /// one shows the game over screen. With the simulator on, the battle plays itself, and the
-/// simulator hears how it ended.
+/// simulator hears how it ended. Until the tutorial is over, every battle is the tutorial's: the
+/// troll-goblin alone, who growls as it appears and taunts the heroes at each hit; the battle won
+/// after the menu's tutorial step ends the tutorial.
 /// </summary>
 public class EncounterManager : MonoBehaviour
 {
@@ -45,6 +47,13 @@ public class EncounterManager : MonoBehaviour
 
     [SerializeField, Tooltip("Seconds between the end of a wave and the next")]
     private float _waveDelay = 1f;
+
+    [Header("Tutorial")]
+    [SerializeField]
+    private Enemy _tutorialEnemy;
+
+    [SerializeField]
+    private EnemyTaunt _enemyTaunt;
 
     [Header("Victory")]
     [SerializeField, SceneSelect]
@@ -86,7 +95,15 @@ public class EncounterManager : MonoBehaviour
         CombatManager.ActiveHeroIndex = -1;
         _combatManager.EnemyLevel = Player.Instance.Difficulty.EnemyLevel;
 
-        if (StoryQuest != null)
+        if (Player.Instance.TutorialIndex < 3)
+        {
+            var wave = new Wave { Enemies = new Enemy[_slotOrder.Length] };
+            wave.Enemies[_slotOrder[0]] = _tutorialEnemy;
+            _waves.Add(wave);
+            _combatManager.OnNewWave.AddListener(() => _enemyTaunt.ShowTaunt(_combatManager.AliveEnemies[0].TauntBalloonPoint.position, TauntType.Growl));
+            _combatManager.OnAttack += TauntAtHit;
+        }
+        else if (StoryQuest != null)
         {
             _waves.Add(StoryWave(StoryQuest));
         }
@@ -225,6 +242,12 @@ public class EncounterManager : MonoBehaviour
         // Every enemy of the battle counts, the summoned ones too.
         player.Party.Experience += _combatManager.AllEnemies.Sum(enemy => enemy.Exp);
         player.EncountersWon++;
+        // The battle won after the menu's step ends the tutorial; the loot screen then leads to
+        // the last kingdom.
+        if (player.TutorialIndex == 2)
+        {
+            player.TutorialIndex = 3;
+        }
         MapDataController.Instance.SetEncounterResult(EncounterResult.Succes);
         _combatManager.SpawnCoins(Vector2.zero, 1f, true);
 
@@ -254,6 +277,17 @@ public class EncounterManager : MonoBehaviour
             _simulator.EnemiesWin();
         }
         _gameOverScreen.ShowGameOverScreen();
+    }
+
+    /// <summary>
+    /// The troll-goblin's taunt at a hit that it lives through: effective or not.
+    /// </summary>
+    private void TauntAtHit(EncounterPawn target, bool effective)
+    {
+        if (target is Enemy && target.IsAlive)
+        {
+            _enemyTaunt.ShowTaunt(target.TauntBalloonPoint.position, effective ? TauntType.Hurt : TauntType.Ineffective);
+        }
     }
 
     /// <summary>

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Example.BattleTour;
 using static Example.PlayerHands;
 using Object = UnityEngine.Object;
 
@@ -316,6 +317,54 @@ namespace Game.Tests
 			Assert.Equal(2, Player.Instance.TutorialIndex);
 			Assert.NotNull(Shown<Button>("Equip"));
 			Assert.True(Locked("Zoom") && Locked("Collect"));
+
+			// The battle won at this step ends the tutorial: the loot screen, and then HQ's door, lead to the last kingdom.
+			Assert.True(TapQuest());
+			Assert.True(TapUntil(() => Combat.BattleEnded));
+			Assert.Equal(3, Player.Instance.TutorialIndex);
+			Assert.True(OpenChest());
+			Host.RunFrames(5);
+			Tap("Continue");
+			Assert.True(Host.RunUntil(() => BattleTour.Scene == "Rhyboflaven" && Shown<MapPlayer>("MapPlayer") != null));
+			SceneLoader.Instance.LoadScene("HQ", true, true);
+			Assert.True(Host.RunUntil(() => BattleTour.Scene == "HQ"));
+			Host.RunFrames(5);
+			Tap("Door");
+			Assert.True(Host.RunUntil(() => BattleTour.Scene == "Rhyboflaven" && Shown<MapPlayer>("MapPlayer") != null));
+		}
+
+		/// <summary>The troll-goblin's taunt shows in its balloon: a localized line of the kind, with the line's voice;
+		/// the balloon then pops.</summary>
+		private static void Taunted(string kind)
+		{
+			var balloon = Shown<Animator>("TauntBalloon");
+			Assert.True(balloon.GetBool("Show"));
+			string tag = "tutorial_encounter_trollblin_" + kind + "_";
+			int line = Enumerable.Range(0, 4).Single(i => Text("TauntText") == Localizer.Localize("[" + tag + i + "]"));
+			Assert.True(Heard("trollblin_" + kind + "_" + line));
+			Assert.True(Host.RunUntil(() => !balloon.GetBool("Show")));
+		}
+
+		[Fact]
+		public void TheTutorialsTrollGoblinGrowlsAsItAppearsAndTauntsTheHeroesAtEachHit()
+		{
+			Player.Instance.TutorialIndex = 2;
+			Tap("Play");
+			Assert.True(RunUntilScene("HQ"));
+			Tap("Door");
+			InTutorialKingdom();
+			Assert.True(TapQuest());
+			var troll = Assert.Single(Combat.AliveEnemies);
+			Assert.Equal("Trollblin", troll.name);
+			Taunted("idle");
+
+			var sword = Combat.ActiveHero.Sword.Sword;
+			troll.CurrentForm.ElementType = global::Element.Types.First(type => type != global::Element.Type.None && type != sword.ElementType);
+			TapEnemy(troll, 1);
+			Taunted("ineffective");
+			troll.CurrentForm.ElementType = sword.ElementType;
+			TapEnemy(troll, 1);
+			Taunted("effective");
 		}
 	}
 }
