@@ -426,20 +426,5 @@ namespace Example
 				return true;
 			}
 		}
-
-		private static TMP_Text Text(string name, Transform parent)
-		{
-			return Add<TextMeshProUGUI>(name, parent);
-		}
-
-		private static SVGImage Svg(string name, Transform parent)
-		{
-			return Add<SVGImage>(name, parent);
-		}
-
-		private static TextLocalizer Localized(string name, Transform parent)
-		{
-			return Object(name, parent, typeof(RectTransform), typeof(TextMeshProUGUI)).AddComponent<TextLocalizer>();
-		}
 	}
 }

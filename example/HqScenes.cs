@@ -321,20 +321,5 @@ namespace Example
 			prefabs.SetActive(false);
 			return prefabs.transform;
 		}
-
-		private static TMP_Text Text(string name, Transform parent)
-		{
-			return Add<TextMeshProUGUI>(name, parent);
-		}
-
-		private static SVGImage Svg(string name, Transform parent)
-		{
-			return Add<SVGImage>(name, parent);
-		}
-
-		private static TextLocalizer Localized(string name, Transform parent)
-		{
-			return Object(name, parent, typeof(RectTransform), typeof(TextMeshProUGUI)).AddComponent<TextLocalizer>();
-		}
 	}
 }

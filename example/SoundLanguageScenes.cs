@@ -82,7 +82,7 @@ namespace Example
 
 		private static TextLocalizer Label(string name, Transform parent, string tag)
 		{
-			return Object(name, parent, typeof(RectTransform), typeof(TextMeshProUGUI)).AddComponent<TextLocalizer>().Set("_tag", tag);
+			return Localized(name, parent).Set("_tag", tag);
 		}
 	}
 }
