@@ -22,6 +22,7 @@ namespace Example
 	///   --services             on the start screen, tries the services (see ServiceTour) and prints what they recorded
 	///   --require-version V    the backend demands app version V
 	///   --reset                forgets what earlier runs saved
+	///   --intro                in the intro, taps Next at each step until HQ loads
 	///   --kingdom              once the game waits in the intro or HQ, goes back to the last kingdom
 	///   --tap-town             in a kingdom, taps the nearest other town and waits until the player arrives
 	///   --content-offline      the backend's content files cannot be reached: the stored copy serves
@@ -94,6 +95,21 @@ namespace Example
 						Console.WriteLine("player: taps Play");
 						SceneKit.Click(GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>());
 						waitingIn = null;
+					}
+					else if (waitingIn == "Intro" && args.Contains("--intro"))
+					{
+						Console.WriteLine("player: taps Next at each step of the intro, once its arrow shows");
+						int steps = 0;
+						// The fade to black, once it blocks taps, covers the button.
+						while (Host.RunUntil(() => GameObject.Find("NextArrow") != null && !GameObject.Find("FadeToBlack").GetComponent<CanvasGroup>().blocksRaycasts, 600))
+						{
+							SceneKit.Click(GameObject.Find("Next").GetComponent<UnityEngine.UI.Button>());
+							Host.RunFrames(10);
+							steps++;
+						}
+						Host.RunUntil(() => SceneManager.GetActiveScene().name == "HQ");
+						Console.WriteLine("step: " + steps + " taps on Next");
+						waitingIn = SceneManager.GetActiveScene().name;
 					}
 					else if ((waitingIn == "Intro" || waitingIn == "HQ") && args.Contains("--kingdom"))
 					{
