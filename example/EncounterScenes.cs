@@ -345,7 +345,8 @@ namespace Example
 		/// <summary>
 		/// The chest: the heroes run up to it and stop, each tap on it is a hit, and once open the loot screen
 		/// follows. The clips' events (StartRunning, StopRunning, PopChest, EndCutscene, ShowLootScreen) are the
-		/// host's calls, made by ChestClips as the animator plays the clips.
+		/// host's calls, made by ChestClips as the animator plays the clips; the chest's Open state sounds through
+		/// its SfxAnimationBehaviour.
 		/// </summary>
 		private static void Chest()
 		{
@@ -373,7 +374,9 @@ namespace Example
 					.Set(prefix + "SwordRenderer", sword.GetComponent<SVGRenderer>()).Set(prefix + "DustParticleSystem", Particles(hero + "Dust", t))
 					.Set(prefix + "SlashPoint", Child(hero + "SlashPoint", t));
 			}
-			cutscene.AddComponent<ChestClips>().Chest = chest.GetComponent<Animator>();
+			var clips = cutscene.AddComponent<ChestClips>();
+			clips.Chest = chest.GetComponent<Animator>();
+			clips.OpenSound = ScriptableObject.CreateInstance<SfxAnimationBehaviour>().Set("_sfx", Resources.Load<AudioClip>("Sounds/Sfx/chest_open"));
 			cutscene.SetActive(true);
 		}
 
@@ -390,6 +393,7 @@ namespace Example
 		private sealed class ChestClips : MonoBehaviour
 		{
 			public Animator Chest;
+			public StateMachineBehaviour OpenSound;
 			private float _runUntil = -1f, _showUntil = -1f;
 
 			private void Update()
@@ -408,6 +412,8 @@ namespace Example
 				}
 				if (Played(Chest, "Open"))
 				{
+					Host.SetAnimatorState(Chest, "Open");
+					OpenSound.OnStateEnter(Chest, Chest.GetCurrentAnimatorStateInfo(0), 0);
 					controller.PopChest();
 					controller.EndCutscene();
 				}

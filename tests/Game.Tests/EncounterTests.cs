@@ -288,6 +288,7 @@ namespace Game.Tests
 
 			Assert.True(OpenChest());
 			Host.RunFrames(10);
+			Assert.Contains("chest_open", Host.OneShots.Select(o => o.Clip.name));
 			Assert.StartsWith(sword.Name, Text(owned ? "MergedSwordName" : "NewSwordName"));
 			Assert.True(SwordCollection.Instance.ContainsSword(sword));
 			var streak = TrophyController.Instance.Trophies.Single(t => t.StatisticTag == "EncounterStreak");
