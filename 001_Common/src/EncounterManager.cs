@@ -173,11 +173,11 @@ public class EncounterManager : MonoBehaviour
             Slot choice = quest.Slots[slot];
             if (choice.Enemies.Length > 0)
             {
-                wave.Enemies[slot] = choice.Enemies[Random.Range(0, choice.Enemies.Length)];
+                wave.Enemies[slot] = choice.Enemies.PickElement();
             }
             else if (choice.Groups.Length > 0)
             {
-                wave.Enemies[slot] = PickEnemy(choice.Groups[Random.Range(0, choice.Groups.Length)]);
+                wave.Enemies[slot] = choice.Groups.PickElement().Enemies.PickElement();
             }
         }
         return wave;
@@ -199,16 +199,11 @@ public class EncounterManager : MonoBehaviour
                 break;
             }
 
-            Group group = affordable[Random.Range(0, affordable.Length)];
-            wave.Enemies[slot] = PickEnemy(group);
+            Group group = affordable.PickElement();
+            wave.Enemies[slot] = group.Enemies.PickElement();
             wave.PointCost += group.PointCost;
         }
         return wave;
-    }
-
-    private static Enemy PickEnemy(Group group)
-    {
-        return group.Enemies[Random.Range(0, group.Enemies.Length)];
     }
 
     private void StartWave()
