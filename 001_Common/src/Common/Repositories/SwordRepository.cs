@@ -2,37 +2,24 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Content;
 using GalnoRex.Content;
-using RSG;
 using Zenject;
 
 namespace Common.Repositories
 {
     /// <summary>
-    /// The backend's swords, from the content file "sword[_lang]". It registers with the content
-    /// manager, so every content sync refreshes it; until the first sync it holds no swords.
+    /// The backend's swords, from the content file "sword[_lang]".
     /// </summary>
-    public sealed class SwordRepository : IContentSyncable
+    public sealed class SwordRepository : ContentRepository<Sword, SwordVO>
     {
-        private List<Sword> _swords = new List<Sword>();
-
         [Inject]
         public SwordRepository(ContentManager contentManager)
+            : base(contentManager, ContentType.sword, vo => new Sword(vo))
         {
-            contentManager.RegisterContentSyncable(this);
-        }
-
-        /// <summary>
-        /// Replaces the swords with the synced ones; a failed sync keeps the ones held.
-        /// </summary>
-        public IPromise SyncContent(ContentManager contentManager)
-        {
-            return contentManager.GetContentData<SwordVO>(ContentType.sword)
-                .Then(vos => { _swords = vos.Select(vo => new Sword(vo)).ToList(); return Promise.Resolved(); });
         }
 
         public IEnumerable<Sword> GetAllSwords()
         {
-            return _swords;
+            return Items;
         }
 
         /// <summary>
@@ -40,7 +27,7 @@ namespace Common.Repositories
         /// </summary>
         public Sword GetSwordById(uint id)
         {
-            return _swords.FirstOrDefault(s => s.Id == id);
+            return Items.FirstOrDefault(s => s.Id == id);
         }
 
         /// <summary>
@@ -48,7 +35,7 @@ namespace Common.Repositories
         /// </summary>
         public Sword GetSwordBySlug(string slug)
         {
-            return _swords.FirstOrDefault(s => s.Slug == slug);
+            return Items.FirstOrDefault(s => s.Slug == slug);
         }
     }
 }
