@@ -28,26 +28,12 @@ namespace Common.Download
 
 		public IPromise<Sprite> Download(Uri uri)
 		{
-			Promise<Sprite> promise;
-			if (_cache.TryGet(uri, out promise))
-			{
-				return promise;
-			}
-
-			promise = new Promise<Sprite>();
-			_cache.Add(uri, promise);
-			var pending = promise;
-			_textureDownloader.Download(uri).Done(texture =>
+			return _cache.GetOrDownload(uri, () => _textureDownloader.Download(uri).Then(texture =>
 			{
 				var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 				sprite.name = texture.name;
-				pending.Resolve(sprite);
-			}, ex =>
-			{
-				_cache.Remove(uri);
-				pending.Reject(ex);
-			});
-			return promise;
+				return sprite;
+			}));
 		}
 	}
 }

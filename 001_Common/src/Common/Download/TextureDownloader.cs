@@ -33,27 +33,13 @@ namespace Common.Download
 
 		public IPromise<Texture2D> Download(Uri uri)
 		{
-			Promise<Texture2D> promise;
-			if (_cache.TryGet(uri, out promise))
-			{
-				return promise;
-			}
-
-			promise = new Promise<Texture2D>();
-			_cache.Add(uri, promise);
-			var pending = promise;
-			_fileDownloader.Fetch(uri, false).Done(result =>
+			return _cache.GetOrDownload(uri, () => _fileDownloader.Fetch(uri, false).Then(result =>
 			{
 				var texture = new Texture2D(2, 2);
 				texture.LoadImage(result.Bytes);
 				texture.name = uri.AbsoluteUri;
-				pending.Resolve(texture);
-			}, ex =>
-			{
-				_cache.Remove(uri);
-				pending.Reject(ex);
-			});
-			return promise;
+				return texture;
+			}));
 		}
 	}
 }
