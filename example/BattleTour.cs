@@ -37,10 +37,10 @@ namespace Example
 			return Host.RunUntil(() => Scene == "Encounter" && Combat != null && Combat.IsEngaged);
 		}
 
-		/// <summary>Taps the enemy, as a finger on it, and lets a few frames pass.</summary>
+		/// <summary>Taps the enemy, as a finger on it (reaching it through its hit box), and lets a few frames pass.</summary>
 		public static void TapEnemy(EncounterPawn enemy, int frames = 6)
 		{
-			SceneKit.Click(enemy.GetComponent<EnemyClickElement>());
+			if (enemy.GetComponent<Collider2D>() != null) SceneKit.Click(enemy.GetComponent<EnemyClickElement>());
 			Host.RunFrames(frames);
 		}
 
@@ -135,6 +135,18 @@ namespace Example
 			Tap("Continue");
 			Host.RunUntil(() => Object.FindObjectOfType<MapPlayer>() != null);
 			Console.WriteLine("step: back in " + Scene + " at the last town, heroes " + health() + ", wave budget " + Player.Instance.Difficulty.WaveBudget);
+		}
+
+		/// <summary>The example's --simulate: a quest tapped with the encounter's simulator on, which plays the battle.</summary>
+		public static void Simulate()
+		{
+			Player.Instance.TutorialIndex = 3;
+			EncounterScenes.Simulate = true;
+			Console.WriteLine("player: taps a quest; the simulator plays it");
+			if (!TapQuest() || !Host.RunUntil(() => Combat.BattleEnded, 20000)) return;
+			Console.WriteLine("step: the battle is " + (Combat.AliveHeroes.Count > 0 ? "won" : "lost") + "; swords " + string.Join(", ", Player.Instance.Party.Heroes
+				.Select(h => string.Join("+", h.SwordIndices.Select((s, i) => h.GetSword(i).Tag + " " + (h.GetSword(i).Level + 1))))) + "; encounters won " + Player.Instance.EncountersWon);
+			if (Combat.AliveHeroes.Count > 0 && OpenChest()) Console.WriteLine("step: the chest opened to the loot screen");
 		}
 
 		private static string Describe(Enemy enemy)

@@ -23,6 +23,9 @@ namespace Example
 
 		public const string ChestScene = "EncounterChest";
 
+		/// <summary>The simulator's switch in the inspector: when on, it plays the battles.</summary>
+		public static bool Simulate;
+
 		public static void Register()
 		{
 			Host.RegisterScene("Encounter", Encounter);
@@ -35,19 +38,20 @@ namespace Example
 			Enemy<NohyasMiniBossEnemy>("NohyasMiniBoss", "Sword");
 			Enemy<RexEnemy>("Rex", "Mask");
 			Enemy<MorbidiaEnemy>("Morbidia");
-			Enemy<SuckerPunchEnemy>("SuckerPunch", "Mask");
+			Enemy<SuckerPunchEnemy>("SuckerPunch", "Mask", false);
 		}
 
 		/// <summary>
 		/// An enemy prefab: the pawn's points, its body (the confusor's animator) with the visual, the ring and
-		/// the extra part its script shows (a sword or a mask), a hit box that a tap reaches.
+		/// the extra part its script shows (a sword or a mask), a hit box that a tap reaches (the sucker punch has none).
 		/// </summary>
-		private static void Enemy<T>(string name, string part = null) where T : Enemy
+		private static void Enemy<T>(string name, string part = null, bool hitBox = true) where T : Enemy
 		{
 			string path = "Enemies/" + name;
 			Host.RegisterPrefab(path, () =>
 			{
-				var prefab = Host.CreatePrefab(name, typeof(Animator), typeof(BoxCollider2D), typeof(T), typeof(EnemyClickElement));
+				var prefab = Host.CreatePrefab(name, typeof(Animator), typeof(T), typeof(EnemyClickElement));
+				if (hitBox) prefab.AddComponent<BoxCollider2D>();
 				var t = prefab.transform;
 				var enemy = prefab.GetComponent<T>();
 				var center = Child(name + "Center", t);
@@ -129,7 +133,7 @@ namespace Example
 
 			var counter = Add<WaveCounter>("WaveCounter", canvas).Set("_currentText", Text("Wave", canvas)).Set("_totalText", Text("Waves", canvas));
 			var simulator = Add<Simulator>("Simulator");
-			simulator.enabled = false;
+			simulator.enabled = Simulate;
 			encounter.Set("_combatManager", combat).Set("_waveCounter", counter).Set("_gameOverScreen", GameOver(combat, encounter))
 				.Set("_experienceBar", ExperienceBar(canvas)).Set("_simulator", simulator)
 				.Set("_groups", new[] { "Goblins", "Flonks" }.Select(g => Resources.Load<Group>("Groups/" + g)).ToArray()).Set("_waveCount", 2)

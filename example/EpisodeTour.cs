@@ -13,14 +13,17 @@ namespace Example
 	/// <summary>
 	/// In a kingdom, taps Collect while the microphone hears a recording and tells each page of the episode listener:
 	/// a recognised episode's reward is collected and the listener then waits its minute; a listener that opens
-	/// waiting lets the minute run out in real time and listens again; a failure tells its reason and text.
+	/// waiting lets the minute run out in real time and listens again; a failure tells its reason and text, then the
+	/// player taps Try again while the microphone hears the next recording, if any.
 	/// </summary>
 	public static class EpisodeTour
 	{
 		/// <summary>The recording: the audio it holds, as the recognition service knows it ("ep-101"; several
-		/// joined by ','; "silence": nothing).</summary>
-		public static void Run(GameRun run, string recording)
+		/// joined by ','; "silence": nothing); recordings heard one after another are joined by '/'.</summary>
+		public static void Run(GameRun run, string recordings)
 		{
+			var next = new System.Collections.Generic.Queue<string>(recordings.Split('/'));
+			var recording = next.Dequeue();
 			Host.Microphone.Hearing = recording == "silence" ? null : recording;
 			run.Container.Resolve<EpisodeDetectedSignal>().Event += e => Console.WriteLine("step: recognised episode " + e.Id);
 			run.Container.Resolve<EpisodeDetectionFailedSignal>().Event += reason => Console.WriteLine("step: not recognised: " + reason);
@@ -44,7 +47,11 @@ namespace Example
 				if (shown.name == "FailedPage")
 				{
 					Console.WriteLine("step: the failed page says \"" + Shown<TextMeshProUGUI>("ErrorText").text + "\"");
-					return;
+					if (next.Count == 0) return;
+					recording = next.Dequeue();
+					Host.Microphone.Hearing = recording == "silence" ? null : recording;
+					Console.WriteLine("player: taps Try again; the microphone hears " + (Host.Microphone.Hearing ?? "nothing"));
+					Tap("TryAgain");
 				}
 				if (shown.name == "WaitPage")
 				{

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using Common.Repositories;
-using Common.RewardOverlay;
 using Common.Signals;
-using GalnoRex;
 using GalnoRex.Signals;
 using TelmeRix;
 using UnityEngine;
@@ -26,10 +23,12 @@ namespace Example
 	///   --kingdom              once the game waits in the intro or HQ, goes back to the last kingdom
 	///   --tap-town             in a kingdom, taps the nearest other town and waits until the player arrives
 	///   --content-offline      the backend's content files cannot be reached: the stored copy serves
-	///   --rewards              on the start screen, the rewards of backend commands show in the reward overlay
+	///   --refuse-mic           the player refuses the app the microphone
+	///   --spanish              the device speaks Spanish (the game's language unless an earlier run chose one)
 	///   --settings             in a kingdom, tries the settings panel (see SettingsTour): mutes, languages, FAQ, logout
 	///   --listen RECORDING     in a kingdom, taps Collect while the microphone hears RECORDING (see EpisodeTour)
 	///   --battle               in a kingdom, plays a battle won through the chest and one lost (see BattleTour)
+	///   --simulate             in a kingdom, taps a quest with the battle's simulator on, which plays it
 	/// </summary>
 	public static class Program
 	{
@@ -49,6 +48,8 @@ namespace Example
 				run.StartServers();
 				if (args.Contains("--offline")) run.Backend.Stop();
 				if (args.Contains("--content-offline")) run.Backend.ContentReachable = false;
+				if (args.Contains("--refuse-mic")) Host.Microphone.Refused = true;
+				if (args.Contains("--spanish")) Host.SystemLanguage = SystemLanguage.Spanish;
 
 				string waitingIn = null;
 				SceneManager.sceneLoaded += (scene, mode) =>
@@ -90,7 +91,6 @@ namespace Example
 					{
 						Console.WriteLine("step: start screen ready");
 						if (args.Contains("--services")) ServiceTour.Run(run);
-						if (args.Contains("--rewards")) ShowRewards(run);
 						if (!args.Contains("--play")) break;
 						Console.WriteLine("player: taps Play");
 						SceneKit.Click(GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>());
@@ -125,6 +125,7 @@ namespace Example
 						if (args.Contains("--settings")) SettingsTour.Run(run);
 						if (listenIndex >= 0) EpisodeTour.Run(run, args[listenIndex + 1]);
 						if (args.Contains("--battle")) BattleTour.Run();
+						if (args.Contains("--simulate")) BattleTour.Simulate();
 						break;
 					}
 					else if (waitingIn != null && waitingIn != "Main")
@@ -164,34 +165,6 @@ namespace Example
 			Host.RunFrames(30);
 			Console.WriteLine("step: the player arrived at " + town.VillageName + " (tile " + map.PlayerCubePosition + ") after " + steps + " step(s), the party healed (hero 1 at "
 				+ hero.Current + "/" + hero.Maximum + "), " + revealed() + " tiles revealed");
-		}
-
-		/// <summary>
-		/// Listens for rewards as the episode listener does, unlocks the anchor (new to the player) and rocket (owned)
-		/// swords at the backend and reports the episodes 101 and 104, then lets the overlay show every reward.
-		/// </summary>
-		private static void ShowRewards(GameRun run)
-		{
-			var rewards = run.Container.Resolve<RewardController>();
-			var backend = run.Container.Resolve<BackendService>();
-			var swords = run.Container.Resolve<SwordRepository>();
-			rewards.OnSwordUnlock += d => Console.WriteLine("reward: " + swords.GetSwordById(d.swordId).Name + ", " + d.amount + " XP");
-			rewards.OnCredits += d => Console.WriteLine("reward: " + d.amount + " credits");
-			rewards.OnChest += d => Console.WriteLine("reward: chest " + d.rewardCollectionId + " of level " + d.level);
-			rewards.OnContentItem += d => Console.WriteLine("reward: " + d.type + " " + d.contentItemId);
-			rewards.StartListeningToRewardEvents();
-
-			Console.WriteLine("game: unlocks the anchor and rocket swords, reports the episodes 101 and 104");
-			bool closed = false;
-			backend.SwordExternalUnlock(swords.GetSwordBySlug("anchor").Id)
-				.Then(r => backend.SwordExternalUnlock(swords.GetSwordBySlug("rocket").Id))
-				.Then(r => backend.EpisodeIdentify(101))
-				.Then(r => backend.EpisodeIdentify(104))
-				.Then(r => rewards.WaitUntilOverlayIsClosed())
-				.Done(() => closed = true, e => Console.WriteLine("error: " + e.Message));
-			Host.RunUntil(() => closed, 6000);
-			Console.WriteLine("step: overlay closed; swords: " + string.Join(", ", SwordCollection.Instance.GetAllSwords().Select(s => s.Tag + " " + (s.Level + 1)))
-				+ "; splints: " + Player.Instance.Splints);
 		}
 	}
 }

@@ -74,14 +74,9 @@ public class Simulator : MonoBehaviour
 		for (int j = 0; j < party.Heroes.Length; j++)
 		{
 			Hero hero = party.Heroes[j];
-			Sword[] array = new Sword[2]
+			for (int k = 0; k < hero.SwordIndices.Length; k++)
 			{
-				hero.GetSword(0),
-				hero.GetSword(1)
-			};
-			for (int k = 0; k < array.Length; k++)
-			{
-				float levelSplints = array[k].LevelSplints;
+				float levelSplints = hero.GetSword(k).LevelSplints;
 				if (levelSplints < num)
 				{
 					num = levelSplints;
@@ -90,16 +85,12 @@ public class Simulator : MonoBehaviour
 				}
 			}
 		}
-		Sword[] array2 = new Sword[2]
-		{
-			party.Heroes[heroIndex].GetSword(0),
-			party.Heroes[heroIndex].GetSword(1)
-		};
+		Sword sword = party.Heroes[heroIndex].GetSword(swordIndex);
 		// Levels only when the player holds enough splints; nothing is deducted here.
-		if (instance.Splints >= array2[swordIndex].LevelSplints)
+		if (instance.Splints >= sword.LevelSplints)
 		{
-			array2[swordIndex].LevelUp();
-			Debug.LogFormat(" Hero {1} Sword {2} at {0}: {3}", TelmeRix.Player.Instance.EncountersWon, heroIndex, array2[swordIndex].Name, array2[swordIndex].Level);
+			sword.LevelUp();
+			Debug.LogFormat(" Hero {1} Sword {2} at {0}: {3}", TelmeRix.Player.Instance.EncountersWon, heroIndex, sword.Name, sword.Level);
 		}
 	}
 

@@ -47,15 +47,16 @@ namespace UnityEngine
 		public AndroidJavaClass(string className) : base(className) { }
 	}
 
-	/// <summary>The device's microphone: Start returns a clip that fills with what the host's part feeds it.</summary>
+	/// <summary>The device's microphone: Start returns a clip that fills with what the host's part feeds it (none once refused).</summary>
 	public static class Microphone
 	{
-		public static string[] devices => new[] { "Built-in microphone" };
+		public static string[] devices => Host.Microphone.Refused ? new string[0] : new[] { "Built-in microphone" };
 		public static bool IsRecording(string deviceName) { return Host.Microphone.Recording; }
 
 		public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
 		{
 			Host.Microphone.PermissionAsked = true;
+			if (Host.Microphone.Refused) return null;
 			Host.Microphone.Recording = true;
 			Host.Microphone.StartedAt = Time.realtimeSinceStartup;
 			Host.Microphone.Frequency = frequency;
@@ -80,6 +81,8 @@ namespace UnityEngine
 	{
 		/// <summary>Whether the device has asked the player for the microphone (on the first Start).</summary>
 		public bool PermissionAsked;
+		/// <summary>Whether the player refused the permission: the device offers no microphone and Start gives no clip.</summary>
+		public bool Refused;
 		public bool Recording;
 		public float StartedAt;
 		public int Frequency;

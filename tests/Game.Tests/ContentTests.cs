@@ -35,11 +35,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LoginStoresEachContentTypeAndASyncDownloadsOnlyWhatChangedSince()
+		public void LoginStoresEachContentTypeAndASyncOrANewRunDownloadsOnlyWhatChangedSince()
 		{
 			var stored = Directory.GetFiles(Path.Combine(DataPath, "content")).Select(Path.GetFileName);
 			Assert.Subset(stored.ToHashSet(), new HashSet<string> { "sword", "sword_sync", "reward_collection", "reward_collection_sync", "reward_collection_skin", "reward_collection_skin_sync" });
-			Assert.Equal(8, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
+			Assert.Equal(9, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
 			Assert.Equal(1u, Run.Container.Resolve<RewardCollectionRepository>().GetRewardCollectionWithId(8).SkinId);
 			Assert.EndsWith("uploads/chests/harbour/lock_2.png", Run.Container.Resolve<RewardCollectionSkinRepository>().GetSkinWithId(1).GetSkinWithLevel(2).lock_image);
 
@@ -52,6 +52,13 @@ namespace Game.Tests
 			Assert.DoesNotContain("sword", asked);
 			Assert.DoesNotContain("reward_collection_skin", asked);
 			Assert.Null(Run.Container.Resolve<RewardCollectionRepository>().GetRewardCollectionWithId(8).SkinId);
+
+			// The backend of a new run holds its shipped files again.
+			NewRun();
+			ToStartScreen();
+			asked = ContentRequestsSince(0);
+			Assert.Contains("reward_collection", asked);
+			Assert.DoesNotContain("sword", asked);
 		}
 
 		[Fact]
@@ -60,7 +67,7 @@ namespace Game.Tests
 			NewRun();
 			Run.Backend.ContentReachable = false;
 			ToStartScreen();
-			Assert.Equal(8, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
+			Assert.Equal(9, Run.Container.Resolve<SwordRepository>().GetAllSwords().Count());
 			Assert.Equal(1u, Run.Container.Resolve<RewardCollectionRepository>().GetRewardCollectionWithId(8).SkinId);
 
 			Directory.Delete(Path.Combine(DataPath, "content"), true);

@@ -218,7 +218,9 @@ namespace Game.Tests
 			var suckerPunch = Combat.GetEnemyAtSlot(8);
 			var passive = Combat.PassiveHero;
 
-			// The sucker punch has the others' mean health.
+			// The sucker punch takes no tap and has the others' mean health.
+			TapEnemy(suckerPunch, 1);
+			Assert.True(suckerPunch.IsAlive);
 			TapEnemy(rex, 1);
 			float hurt = rex.Health;
 			Assert.Equal(Combat.AllEnemies.Where(e => e != suckerPunch).Average(e => e.Health), suckerPunch.Health, 3);
@@ -300,7 +302,6 @@ namespace Game.Tests
 		[Fact]
 		public void TheSimulatorTakesTheBestSwordForTheEnemyWinsAndUpgradesTheCheapestSword()
 		{
-			Heroes[1].SetSword(1, SwordCollection.Instance.GetSwordByTag("bubble"));
 			Player.Instance.Splints = 60;
 			Difficulty.WaveBudget = 4;
 			var logs = new List<string>();

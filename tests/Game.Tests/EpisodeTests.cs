@@ -52,34 +52,44 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AKnownEpisodeIsShownItsRewardCollectedThroughTheOverlayThenTheListenerWaitsItsMinute()
+		public void AKnownEpisodeHeardInSpanishIsShownItsRewardCollectedThroughTheOverlayThenTheListenerWaitsItsMinute()
 		{
-			Host.Microphone.Hearing = "ep-101-promo";
-			OpenListener();
+			Localizer.SetLanguage(Localizer.SPANISH);
+			try
+			{
+				NewRun();
+				ToStartScreen();
+				Host.Microphone.Hearing = "ep-101-promo";
+				OpenListener();
 
-			Assert.True(Shows("SuccessPage"));
-			var thumbnail = Shown<RawImage>("Thumbnail");
-			Assert.True(Host.RunUntil(() => thumbnail.enabled));
-			Assert.Equal(Run.Backend.BaseUrl + "uploads/episodes/101.png", thumbnail.texture.name);
-			Assert.True(Shows("RewardPage"));
-			var screen = Object.FindObjectOfType<EpisodeListenerMainView>().GetComponent<CanvasGroup>();
-			Tap("CollectReward");
-			Assert.True(RunUntilScene("RewardOverlay"));
-			Assert.False(screen.interactable);
-			Assert.True(Host.RunUntil(() => !SceneManager.GetSceneByName("RewardOverlay").isLoaded, 6000));
+				Assert.True(Shows("SuccessPage"));
+				var thumbnail = Shown<RawImage>("Thumbnail");
+				Assert.True(Host.RunUntil(() => thumbnail.enabled));
+				Assert.Equal(Run.Backend.BaseUrl + "uploads/episodes/101.png", thumbnail.texture.name);
+				Assert.True(Shows("RewardPage"));
+				var screen = Object.FindObjectOfType<EpisodeListenerMainView>().GetComponent<CanvasGroup>();
+				Tap("CollectReward");
+				Assert.True(RunUntilScene("RewardOverlay"));
+				Assert.False(screen.interactable);
+				Assert.True(Host.RunUntil(() => !SceneManager.GetSceneByName("RewardOverlay").isLoaded, 6000));
 
-			Assert.True(screen.interactable);
-			Assert.Equal(new[] { "POST /api/commands/episode-identify?episodeId=101" }, Identified());
-			Assert.Equal(5, Run.Backend.Players.Single().Swords[1]);
-			Assert.True(SwordCollection.Instance.ContainsSword("anchor"));
-			Assert.True(Shows("WaitPage"));
-			var left = int.Parse(Text("Minutes")) * 60 + int.Parse(Text("Seconds"));
-			Assert.InRange(left, 1, 60);
-			Assert.Empty(_failures);
+				Assert.True(screen.interactable);
+				Assert.Equal(new[] { "POST /api/commands/episode-identify?episodeId=101" }, Identified());
+				Assert.Equal(5, Run.Backend.Players.Single().Swords[1]);
+				Assert.True(SwordCollection.Instance.ContainsSword("anchor"));
+				Assert.True(Shows("WaitPage"));
+				var left = int.Parse(Text("Minutes")) * 60 + int.Parse(Text("Seconds"));
+				Assert.InRange(left, 1, 60);
+				Assert.Empty(_failures);
+			}
+			finally
+			{
+				Localizer.SetLanguage(Localizer.ENGLISH);
+			}
 		}
 
 		[Fact]
-		public void SilenceSeveralEpisodesAnUnknownOneAndNothingRecognisedInTimeShowTheirFailure()
+		public void SilenceSeveralEpisodesAnUnknownOneAndNothingRecognisedInTimeShowTheirFailureThenAKnownOneIsFound()
 		{
 			var failed = new List<string>();
 			void Listen(string hearing)
@@ -114,6 +124,22 @@ namespace Game.Tests
 				"None: " + Localizer.Localize("[collect_error_unknown]"), "None: " + Localizer.Localize("[collect_error_unknown]")
 			}, failed);
 			Assert.Empty(Identified());
+			Host.Microphone.Hearing = "ep-101";
+			Tap("TryAgain");
+			Tap("Listen");
+			Assert.True(Shows("SuccessPage"));
+		}
+
+		[Fact]
+		public void ARefusedMicrophoneShowsTheNoMicrophonePage()
+		{
+			Host.Microphone.Refused = true;
+			Host.Microphone.Hearing = "ep-101";
+			OpenListener();
+
+			Assert.True(Shows("FailedPage"));
+			Assert.Equal(new[] { "NoMic" }, _failures);
+			Assert.Equal(Localizer.Localize("[collect_error_no_mic]"), Text("ErrorText"));
 		}
 
 		[Fact]

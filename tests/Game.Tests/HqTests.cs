@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using com.adobe.mobile;
 using Miteza.Analytics;
 using TelmeRix;
 using UnityEngine;
@@ -105,6 +106,13 @@ namespace Game.Tests
 			Assert.Equal(new[] { "bubble", "dolphin", "rocket" }, cards.Where(c => c.transform.Find("Sword").GetComponent<SVGImporter.SVGImage>().color == Color.white)
 				.Select(c => c.GetSword().Tag).OrderBy(t => t));
 			Assert.Equal("bubble", carousel.GetSelectedSword().Tag);
+			Tap("SwordInfo");
+			var bubble = SwordCollection.Instance.GetSwordByTag("bubble");
+			Assert.Equal(new[] { "Bubble Sword", "Shields the party from the next hit.", bubble.Attack.FormatBigNumber() }, new[] { Text("InfoName"), Text("InfoAbility"), Text("InfoAttack") });
+			Assert.Equal(new[] { bubble }, details);
+			Assert.Equal("Bubble Sword", ADBMobile.Actions.Last().ContextData["sword_name"]);
+			Tap("CloseInfo");
+			Assert.Null(GameObject.Find("SwordInfoPanel"));
 
 			var centre = cards.Single(c => c.IsSelected);
 			Drag(centre.gameObject, new Vector2(500, 100), new Vector2(220, 100));
@@ -114,13 +122,6 @@ namespace Game.Tests
 			Example.SceneKit.Click(cards.Single(c => c.GetSword().Tag == "dolphin"));
 			Host.RunFrames(30);
 			Assert.Equal("dolphin", carousel.GetSelectedSword().Tag);
-
-			Tap("SwordInfo");
-			var dolphin = SwordCollection.Instance.GetSwordByTag("dolphin");
-			Assert.Equal(new[] { "Dolphin Sword", "Soaks one enemy.", dolphin.Attack.FormatBigNumber() }, new[] { Text("InfoName"), Text("InfoAbility"), Text("InfoAttack") });
-			Assert.Equal(new[] { dolphin }, details);
-			Tap("CloseInfo");
-			Assert.Null(GameObject.Find("SwordInfoPanel"));
 		}
 
 		[Fact]

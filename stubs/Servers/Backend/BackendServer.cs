@@ -11,8 +11,9 @@
 //                                           access by country, "fallback" for the rest), languages, and the urls
 //                                           base_url_api = <base>api/, base_url_uploads = <base>uploads/
 //   GET  uploads/content-api/<name>         a content file, e.g. "sword", "sword_es", "episode", "reward_collection";
-//                                           its image fields ("image", "..._image") go out as addresses under uploads/
-//   GET  uploads/content-api/<name>_sync    {"last_updated": <unix seconds of the file's last change>}
+//                                           its image fields ("image", "..._image") go out as addresses under uploads/;
+//                                           a language's file with no translation held, e.g. "episode_es", is the default one
+//   GET  uploads/content-api/<name>_sync    {"last_updated": <the file's version, unix seconds fixed by its content>}
 //   GET  uploads/<path>.png|.jpg            a blank 1x1 image (the art is not here)
 //                                           (uploads/ answers 503 while ContentReachable is false)
 //   GET  api/country?device_country=XX      {"country_code"}: the country of a device region
@@ -123,14 +124,14 @@ namespace Servers
 			lock (_lock) _deviceCountries[deviceCountryCode] = countryCode;
 		}
 
-		/// <summary>Replaces (or adds) a content file, e.g. "sword" or "sword_es"; its sync time becomes now.</summary>
+		/// <summary>Replaces (or adds) a content file, e.g. "sword" or "sword_es"; its sync time is fixed by its content, so it
+		/// changes only when the content does, in this run or the next.</summary>
 		public void SetContent(string name, string json)
 		{
 			lock (_lock)
 			{
-				var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				_content[name] = json;
-				_contentUpdated[name] = _contentUpdated.TryGetValue(name, out var last) && last >= now ? last + 1 : now;
+				_contentUpdated[name] = 1600000000 + BitConverter.ToUInt32(SHA256.HashData(Encoding.UTF8.GetBytes(json)), 0) % 100000000;
 			}
 		}
 
@@ -210,9 +211,12 @@ namespace Servers
 
 		private Reply Content(string name)
 		{
-			if (name.EndsWith("_sync") && _contentUpdated.TryGetValue(name.Substring(0, name.Length - "_sync".Length), out var updated))
-				return Reply.Json(200, new JObject { ["last_updated"] = updated });
-			if (_content.TryGetValue(name, out var json)) return new Reply(200, WithImageUrls(json));
+			bool sync = name.EndsWith("_sync");
+			if (sync) name = name.Substring(0, name.Length - "_sync".Length);
+			// A language's file with no translation held, e.g. "episode_es", is the default one: the longest content type it starts with.
+			if (!_content.ContainsKey(name)) name = _content.Keys.Where(k => name.StartsWith(k + "_")).OrderBy(k => k.Length).LastOrDefault() ?? name;
+			if (sync && _contentUpdated.TryGetValue(name, out var updated)) return Reply.Json(200, new JObject { ["last_updated"] = updated });
+			if (!sync && _content.TryGetValue(name, out var json)) return new Reply(200, WithImageUrls(json));
 			return Error(404, "error.http.not_found", "No content " + name);
 		}
 

@@ -101,6 +101,7 @@ namespace SeldeTra.EpisodeListenerApp {
 		public void StopListening()
 		{
 			if (_isProcessing && _acrCloudRecorder != null) {
+				_isProcessing = false;
 				_acrCloudRecorder.StopRecord ();
 				_acrCloudWorker.StopRecordToRecognize ();
 			}
