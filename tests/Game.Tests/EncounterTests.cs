@@ -307,6 +307,8 @@ namespace Game.Tests
 			var logs = new List<string>();
 			Application.logMessageReceived += (message, trace, type) => logs.Add(message);
 			ToBattle();
+			// Prohyas holds two swords, Vambre one.
+			SceneKit.Click(Combat.Heroes[0].GetComponent<ClickElement>());
 			var hero = Combat.ActiveHero;
 			var goblin = Combat.AliveEnemies[0];
 			goblin.CurrentForm.ElementType = hero.Hero.GetSword(1).ElementType;
