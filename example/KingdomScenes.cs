@@ -122,7 +122,7 @@ namespace Example
 			zoomToggle.onClick.AddListener(zoomController.Initialize);
 
 			var controller = Add<KingdomController>("KingdomController");
-			var playerIndicator = Indicator("PlayerIndicator", canvas.transform, camera, controller.FocusOnPlayer);
+			var playerIndicator = Indicator("PlayerIndicator", canvas.transform, camera, controller.FocusOnPlayer).Set("_trackingItem", player.transform);
 			var storyIndicator = Indicator("StoryQuestIndicator", canvas.transform, camera, controller.FocusOnStoryQuest);
 			var route = Add<LineRenderer>("Route");
 			route.gameObject.AddComponent<TreasureLine>().Set("_lineRenderer", route).Set("_segmentLength", 0.5f).Set("_percentageGap", 20f);

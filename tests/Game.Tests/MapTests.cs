@@ -166,6 +166,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FromAfarThePlayersArrowPointsAtHimAndATapBringsTheCameraBack()
+		{
+			ToKingdom();
+			Assert.True(Tap("StoryQuestIndicator"));
+			Host.RunFrames(120);
+			Assert.False(Controller.KingdomCamera.IsInsideView(MapPlayer.transform.position));
+			var arrow = GameObject.Find("PlayerIndicator").transform.position - Camera.position;
+			var player = MapPlayer.transform.position - Camera.position;
+			Assert.InRange(Vector2.Dot(new Vector2(arrow.x, arrow.z).normalized, new Vector2(player.x, player.z).normalized), 0.999f, 1.001f);
+			Assert.True(Tap("PlayerIndicator"));
+			Host.RunFrames(120);
+			Assert.True(Controller.KingdomCamera.IsInsideView(MapPlayer.transform.position));
+		}
+
+		[Fact]
 		public void TheKingdomCameraPansInsideItsBoundsPinchesOnTheMapPlaneAndMovesToTheLatestRequest()
 		{
 			ToKingdom();
