@@ -65,7 +65,11 @@ namespace Game.Tests
 			Tap("LANG");
 			Assert.Equal("es-ES", Localizer.CurrentLanguageId);
 			Assert.Equal("es-ES", PlayerPrefs.GetString(Localizer.LanguagePrefKey));
-			for (int i = 0; i < 6; i++) Tap("LANG");
+			for (int i = 0; i < 6; i++)
+			{
+				Tap("LANG");
+				Assert.NotEqual("", Localizer.Localize("[label_language_name]"));
+			}
 			Assert.Equal("en-US", Localizer.CurrentLanguageId);
 
 			Debug.Log("a line for the log");

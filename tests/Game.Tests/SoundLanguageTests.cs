@@ -141,6 +141,17 @@ namespace Game.Tests
 				Assert.Equal("en_Logo", Shown<Image>("Logo").sprite.name);
 				Assert.Equal("", Run.Container.Resolve<ICurrentLanguage>().CurrentLanguageCodeOrEmpty);
 
+				// Round every offered language both ways: each has its own texts, and every text the game shows.
+				var keys = Resources.Load<TextAsset>("Languages/en-US").text.Split('\n')
+					.Where(l => l.Contains('|') && !l.StartsWith("//")).Select(l => "[" + l.Split('|')[0] + "]");
+				var names = new[] { ("Settings", "English"), ("Ajustes", "Español"), ("Impostazioni", "Italiano"), ("Configurações", "Português"), ("Ustawienia", "Polski") };
+				for (int i = 1; i <= 10; i++)
+				{
+					Tap(i <= 5 ? "NextLanguage" : "PreviousLanguage");
+					Assert.Equal(names[i <= 5 ? i % 5 : 10 - i], (Text("SettingsTitle"), Text("LanguageName")));
+					Assert.All(keys, key => Assert.NotEqual("", Localizer.Localize(key)));
+				}
+
 				Tap("NextLanguage");
 				NewRun();
 				Assert.Equal("es-ES", Localizer.GetDefaultLanguageId());
