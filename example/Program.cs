@@ -91,7 +91,7 @@ namespace Example
 						Console.WriteLine("step: start screen ready");
 						if (args.Contains("--services")) ServiceTour.Run(run);
 						if (args.Contains("--rewards")) ShowRewards(run);
-						if (!args.Contains("--play")) break;
+						if (!args.Contains("--play") || Host.QuitRequested) break;
 						Console.WriteLine("player: taps Play");
 						SceneKit.Click(GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>());
 						waitingIn = null;

@@ -88,6 +88,8 @@ namespace UnityEngine
 		{
 			QuitRequested = true;
 			PlayerLoop.Broadcast("OnApplicationQuit");
+			// As in Unity, the objects are disabled and destroyed before PlayerPrefs are saved.
+			PlayerLoop.Reset();
 			PlayerPrefs.Save();
 		}
 

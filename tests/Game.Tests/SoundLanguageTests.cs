@@ -104,7 +104,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EachMuteToggleMutesItsChannelAndTheChoiceIsKeptAcrossARestart()
+		public void EachMuteToggleMutesItsChannelAndTheChoiceIsKeptWhenTheAppQuitsWithThePanelOpen()
 		{
 			ToSettings();
 			foreach (var toggle in new[] { "MusicToggle", "SfxToggle", "VoiceToggle" })
@@ -112,8 +112,8 @@ namespace Game.Tests
 				Example.SceneKit.Click(Shown<SlideToggle>(toggle));
 			}
 			Assert.All(Sources, s => Assert.True(s.mute));
-			Tap("Settings");
 
+			// Quit with the panel still open.
 			NewRun();
 			ToStartScreen();
 			Assert.All(Sources, s => Assert.True(s.mute));
