@@ -104,7 +104,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EachMuteToggleMutesItsChannelAndTheChoiceIsKeptAcrossARestart()
+		public void EachMuteToggleMutesItsChannelAndTheChoiceIsKeptWhenTheAppQuitsWithThePanelOpen()
 		{
 			ToSettings();
 			foreach (var toggle in new[] { "MusicToggle", "SfxToggle", "VoiceToggle" })
@@ -112,8 +112,8 @@ namespace Game.Tests
 				Example.SceneKit.Click(Shown<SlideToggle>(toggle));
 			}
 			Assert.All(Sources, s => Assert.True(s.mute));
-			Tap("Settings");
 
+			// Quit with the panel still open.
 			NewRun();
 			ToStartScreen();
 			Assert.All(Sources, s => Assert.True(s.mute));
@@ -140,6 +140,17 @@ namespace Game.Tests
 				Assert.Equal(("Title", "Title"), (Shown<TMP_Text>("SettingsTitle").font.name, Shown<TMP_Text>("VillageName").font.name));
 				Assert.Equal("en_Logo", Shown<Image>("Logo").sprite.name);
 				Assert.Equal("", Run.Container.Resolve<ICurrentLanguage>().CurrentLanguageCodeOrEmpty);
+
+				// Round every offered language both ways: each has its own texts, and every text the game shows.
+				var keys = Resources.Load<TextAsset>("Languages/en-US").text.Split('\n')
+					.Where(l => l.Contains('|') && !l.StartsWith("//")).Select(l => "[" + l.Split('|')[0] + "]");
+				var names = new[] { ("Settings", "English"), ("Ajustes", "Español"), ("Impostazioni", "Italiano"), ("Configurações", "Português"), ("Ustawienia", "Polski") };
+				for (int i = 1; i <= 10; i++)
+				{
+					Tap(i <= 5 ? "NextLanguage" : "PreviousLanguage");
+					Assert.Equal(names[i <= 5 ? i % 5 : 10 - i], (Text("SettingsTitle"), Text("LanguageName")));
+					Assert.All(keys, key => Assert.NotEqual("", Localizer.Localize(key)));
+				}
 
 				Tap("NextLanguage");
 				NewRun();
