@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SVGImporter;
 using TelmeRix;
 using TMPro;
 using UnityEngine;
@@ -25,6 +26,7 @@ namespace Example
 		{
 			Host.RegisterScene("Managers", Managers);
 			Host.RegisterScene("Main", StartScreen);
+			Host.RegisterPrefab("Prefabs/TrophyController", Trophies);
 			IntroScenes.Register();
 			HqScenes.Register();
 			ServiceScenes.Register();
@@ -63,6 +65,19 @@ namespace Example
 				.Set("_text", Add<TextMeshProUGUI>("ModalText", window.transform))
 				.Set("_okButton", Button("ModalOk", window.transform))
 				.Set("_cancelButton", Button("ModalCancel", window.transform));
+		}
+
+		/// <summary>The trophy controller's prefab: its data file, and the notice that shows a completed trophy's
+		/// title and graphic.</summary>
+		private static GameObject Trophies()
+		{
+			var prefab = Host.CreatePrefab("TrophyController", typeof(TrophyController));
+			var notice = Object("TrophyNotification", prefab.transform);
+			JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("Prefabs/TrophyController").text, prefab.GetComponent<TrophyController>()
+				.Set("_notification", notice)
+				.Set("_notificationTitle", Add<TextMeshProUGUI>("NotificationTitle", notice.transform))
+				.Set("_notificationGraphic", Add<SVGImage>("NotificationGraphic", notice.transform)));
+			return prefab;
 		}
 
 		private static void StartScreen()

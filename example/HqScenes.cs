@@ -34,18 +34,18 @@ namespace Example
 			Recap(rooms[1].transform);
 			var collection = SwordRoom(rooms[2].transform, prefabs);
 
-			var navigation = Object("Navigation", null, typeof(RectTransform), typeof(Canvas)).transform;
-			var left = Button("Left", navigation).Clicks("UI_click_backward");
-			var right = Button("Right", navigation).Clicks("UI_click_forward");
-			SoundLanguageScenes.Music(navigation.gameObject, "Hq");
 			var hq = Add<HqController>("HqController")
 				.Set("_cameraTransform", camera.transform)
-				.Set("_buttons", new[] { left.gameObject, right.gameObject })
 				.Set("_raycasters", rooms.Select(r => r.GetComponent<GraphicRaycaster>()).ToArray())
 				.Set("_canvasGroups", rooms.Select(r => r.GetComponent<CanvasGroup>()).ToArray())
 				.Set("_carouselAnimator", collection);
-			left.onClick.AddListener(hq.OnLeftClick);
-			right.onClick.AddListener(hq.OnRightClick);
+			SoundLanguageScenes.Music(hq.gameObject, "Hq");
+			// The arrows stand on the rooms' canvases: Right in the trophy room, both in the hub, Left in the sword room.
+			var left = rooms.Skip(1).Select(r => Button("Left", r.transform).Clicks("UI_click_backward")).ToArray();
+			var right = rooms.Take(2).Select(r => Button("Right", r.transform).Clicks("UI_click_forward")).ToArray();
+			foreach (var button in left) button.onClick.AddListener(hq.OnLeftClick);
+			foreach (var button in right) button.onClick.AddListener(hq.OnRightClick);
+			hq.Set("_buttons", left.Concat(right).Select(b => b.gameObject).ToArray());
 		}
 
 		private static void TrophyRoom(Transform room, Transform prefabs)

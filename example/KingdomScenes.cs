@@ -197,7 +197,7 @@ namespace Example
 		private static void StoryDialogue(QuestController quests, GameObject kingdomCanvas, bool tutorial)
 		{
 			var canvas = Object("DialogueCanvas", null, typeof(RectTransform), typeof(Canvas)).transform;
-			var balloon = Object("Balloon", canvas, typeof(RectTransform), typeof(Animator)).transform;
+			var balloon = Object("Balloon", canvas, typeof(RectTransform), typeof(Animator), typeof(BalloonClips)).transform;
 			var dialogue = Add<DialogueController>("DialogueController", canvas)
 				.Set("_canvas", canvas.GetComponent<Canvas>()).Set("_questController", quests)
 				.Set("_leftCharacter", Speaker("LeftCharacter", canvas)).Set("_rightCharacter", Speaker("RightCharacter", canvas))
@@ -214,6 +214,19 @@ namespace Example
 			kingdomCanvas.transform.Find("Equip").gameObject.AddComponent<HideDuringTutorial>().Set("tutorialIndex", 1);
 			kingdomCanvas.transform.Find("Zoom").gameObject.AddComponent<DisableButtonDuringTutorial>();
 			kingdomCanvas.transform.Find("Collect").gameObject.AddComponent<DisableButtonDuringTutorial>();
+		}
+
+		/// <summary>The balloon's animator controller, as the engine plays it: the Wobble clip's event puts in the
+		/// new speaker's name and line.</summary>
+		private sealed class BalloonClips : MonoBehaviour
+		{
+			private void Update()
+			{
+				var animator = GetComponent<Animator>();
+				if (!animator.GetBool("Wobble")) return;
+				animator.ResetTrigger("Wobble");
+				Host.AnimationEvent(animator, "UpdateBalloon");
+			}
 		}
 
 		/// <summary>A side of the dialogue: the speaker's portrait in front of the background.</summary>

@@ -18,11 +18,11 @@ namespace Example
 			return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name);
 		}
 
-		/// <summary>Taps the shown button of that name once it can be tapped; false if it never can.</summary>
+		/// <summary>Taps a shown button of that name once one can be tapped; false if none ever can.</summary>
 		public static bool Tap(string name)
 		{
 			Button button = null;
-			if (!Host.RunUntil(() => (button = Shown<Button>(name)) != null && button.IsInteractable(), 600)) return false;
+			if (!Host.RunUntil(() => (button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.IsInteractable())) != null, 600)) return false;
 			SceneKit.Click(button);
 			Host.RunFrames(20);
 			return true;

@@ -62,6 +62,7 @@ public class CarouselSword : CarouselItem
     public void UpdateItem()
     {
         _sword = null;
+        _previousSword = null;
         _item.vectorGraphics = null;
         _background.vectorGraphics = null;
         if (_swordLevel != null)
@@ -97,6 +98,7 @@ public class CarouselSword : CarouselItem
             _typeIcon.vectorGraphics = null;
             if (_swordLevel != null)
                 _swordLevel.text = string.Empty;
+            _infoText.text = string.Empty;
 
             if (_infoButton)
             {

@@ -286,11 +286,17 @@ public class EncounterManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The chest's sword: any sword of the game, by its drop weight. One the player owns already
-    /// merges into it on the loot screen.
+    /// The chest's sword: while the tutorial runs, the accordion that its menu step equips; after,
+    /// any sword of the game, by its drop weight. One the player owns already merges into it on the
+    /// loot screen.
     /// </summary>
     private static Sword DropSword()
     {
+        if (Player.Instance.TutorialIndex < 3)
+        {
+            return SwordCollection.Instance.GetSwordByTag("accordion");
+        }
+
         List<Sword> swords = SwordCollection.Instance.GetAllSwordsList(false);
         float pick = Random.Range(0f, swords.Sum(sword => sword.DropWeight));
         foreach (Sword sword in swords)

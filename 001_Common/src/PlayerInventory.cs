@@ -1,4 +1,5 @@
 using System.Collections;
+using Common.Repositories;
 using Miteza.Analytics;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -51,6 +52,9 @@ public class PlayerInventory : MonoBehaviour {
     [Inject]
     private Miteza.Analytics.SwordUpgradeSignal.Trigger _swordUpgradeTrigger;
 
+    [Inject]
+    private SwordRepository _swordRepository;
+
     private void Start() {
         // Dragged sword copies are parented to this canvas so they draw above the panels.
         if (_dragCanvas) {
@@ -91,6 +95,11 @@ public class PlayerInventory : MonoBehaviour {
 
     //Analytics
     private void SetAnalytics(TelmeRix.Sword sword) {
+        // The upgrade hit fires only when the repository knows the slug.
+        var content = _swordRepository.GetSwordBySlug(sword.Slug);
+        if (content != null) {
+            _swordUpgradeTrigger.Fire(content, "ctn:surely_you_quest:game");
+        }
     }
 
     private void SpawnUpgradeParticles(CarouselSword sword) {

@@ -78,6 +78,8 @@ namespace Game.Tests
 			Assert.True(rooms[2].GetComponent<GraphicRaycaster>().enabled);
 			Assert.False(collection.GetBool("Hidden"));
 			Assert.Equal("ctn:surely_you_quest:sword collection", _pages.Last());
+			// The sword room is the last one: it has no way further right.
+			Assert.False(Tap("Right"));
 
 			Tap("Left");
 			Assert.True(Host.RunUntil(() => Shown<Button>("Left") != null));
@@ -86,6 +88,7 @@ namespace Game.Tests
 			Assert.Equal(-19.2f, camera.position.x, 3);
 			Assert.True(rooms[0].GetComponent<GraphicRaycaster>().enabled);
 			Assert.True(collection.GetBool("Hidden"));
+			Assert.False(Tap("Left"));
 
 			Tap("Right");
 			Assert.True(Host.RunUntil(() => Shown<Button>("Left") != null));
@@ -141,17 +144,31 @@ namespace Game.Tests
 			Tap("Swap");
 			Assert.Equal("bubble", Shown<CarouselSword>("Inventory0Primary").GetSword().Tag);
 
+			// Each drop writes only the slot it is made on: Prohyas's second slot, then after the swap Vambre's
+			// primary, while his empty second slot stays empty, then that one.
+			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory0Secondary").gameObject);
+			Assert.Equal(new[] { "bubble", "cactus" }, new[] { 0, 1 }.Select(slot => heroes[0].GetSword(slot).Tag));
+			Assert.Equal("rocket", card.GetSword().Tag);
+			Tap("Swap");
 			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory0Primary").gameObject);
-			Assert.Equal("cactus", heroes[0].GetSword(heroes[0].PrimarySword).Tag);
-			Assert.Equal("bubble", card.GetSword().Tag);
+			Assert.Equal(new[] { "rocket" }, heroes[1].SwordIndices.Select(i => SwordCollection.Instance.GetSword(i).Tag));
+			Assert.Equal("dolphin", card.GetSword().Tag);
 
-			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory1Secondary").gameObject);
-			Assert.Equal(new[] { "dolphin", "bubble" }, new[] { 0, 1 }.Select(slot => heroes[1].GetSword(slot).Tag));
+			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory0Secondary").gameObject);
+			Assert.Equal(new[] { "rocket", "dolphin" }, new[] { 0, 1 }.Select(slot => heroes[1].GetSword(slot).Tag));
 			Assert.Null(card.GetSword());
+			Assert.Empty(card.transform.Find("Attack").GetComponent<TMPro.TMP_Text>().text);
 
 			// The emptied card has no sword left to give.
-			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory0Secondary").gameObject);
-			Assert.Equal(new[] { "cactus", "rocket" }, new[] { 0, 1 }.Select(slot => heroes[0].GetSword(slot).Tag));
+			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory1Primary").gameObject);
+			Assert.Equal(new[] { "bubble", "cactus" }, new[] { 0, 1 }.Select(slot => heroes[0].GetSword(slot).Tag));
+
+			// After a restart the menu opens with the swords equipped.
+			SaveData.Save();
+			NewRun();
+			ToStartScreen();
+			ToPlayerMenu();
+			Assert.Equal(new[] { "bubble", "cactus" }, new[] { "Inventory0Primary", "Inventory0Secondary" }.Select(s => Shown<CarouselSword>(s).GetSword().Tag));
 		}
 
 		[Fact]
@@ -166,7 +183,10 @@ namespace Game.Tests
 			Assert.Equal(cost.FormatCurrency(), Text("Inventory0UpgradePrimaryCost"));
 			Assert.Equal((bubble.GetUpgradedAttackValue() - bubble.Attack).FormatBigNumber(), Text("Inventory0UpgradePrimaryAttack"));
 
+			var upgrades = new List<string>();
+			Run.Container.Resolve<SwordUpgradeSignal>().Event += (sword, page) => upgrades.Add(sword.Slug + " " + page);
 			Tap("Inventory0UpgradePrimary");
+			Assert.Equal(new[] { "bubble ctn:surely_you_quest:game" }, upgrades);
 			Assert.Equal(1, bubble.Level);
 			Assert.Equal(10, Player.Instance.Splints, 3);
 			var slot = Shown<CarouselSword>("Inventory0Primary").transform;

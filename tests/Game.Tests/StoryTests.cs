@@ -117,8 +117,6 @@ namespace Game.Tests
 		{
 			int dialogues = 0;
 			Run.Container.Resolve<Miteza.Analytics.QuestDialogueSignal>().Event += () => dialogues++;
-			var trophyTitle = SceneKit.Add<TextMeshProUGUI>("TrophyTitle", TrophyController.Instance.transform);
-			TrophyController.Instance.Set("_notificationTitle", trophyTitle);
 			var storyQuest = Revealed(ToKingdom(), KingdomScenes.StoryQuestTile);
 			// A trophy completed on the map waits until the dialogue is over.
 			TrophyController.Instance.SetValue("SwordCount", 6);
@@ -140,9 +138,6 @@ namespace Game.Tests
 			// A new speaker: the balloon wobbles, and its clip's event puts in the new name and text. The old
 			// man has no portrait of his own.
 			Tap("DialogueContinue");
-			var balloon = Shown<DialogueBalloon>("Balloon");
-			Assert.True(balloon.GetComponent<Animator>().GetBool("Wobble"));
-			balloon.UpdateBalloon();
 			Assert.Equal("Heroes, at last! A troll-goblin blocks the bridge.", Text("BalloonText"));
 			Assert.Equal("Old Man", Text("RightName"));
 			Assert.Equal("none(Clone)", Portrait("RightCharacter"));
@@ -150,14 +145,14 @@ namespace Game.Tests
 			Assert.True(Heard("story_rhybo_0_1"));
 
 			Tap("DialogueContinue");
-			balloon.UpdateBalloon();
 			Assert.Equal("Vambre", Text("LeftName"));
 			Assert.Equal("angry(Clone)", Portrait("LeftCharacter"));
-			Assert.Empty(trophyTitle.text);
+			Assert.Null(Shown<TMP_Text>("NotificationTitle"));
 
 			Tap("DialogueContinue");
 			Assert.True(Host.RunUntil(() => !canvas.enabled));
-			Assert.Equal("Sword Collector", trophyTitle.text);
+			Assert.Equal("Sword Collector", Text("NotificationTitle"));
+			Assert.Same(TrophyController.Instance.Trophies[1].Graphic, Shown<SVGImporter.SVGImage>("NotificationGraphic").vectorGraphics);
 			Assert.Equal(1f, Shown<CanvasGroup>("KingdomCanvas").alpha);
 			Assert.True(RunUntilScene("Encounter"));
 			Assert.Equal(1, dialogues);
@@ -293,12 +288,12 @@ namespace Game.Tests
 			Assert.Null(Shown<Button>("Equip"));
 			Assert.True(Locked("Zoom") && Locked("Collect"));
 
-			// The first sword comes from the chest after the first encounter, which opens the loot screen.
-			SwordLootScreen.NewSword = SwordCollection.Instance.GetSwordByTag("accordion");
-			SwordLootScreen.IsFromHQ = false;
-			SceneLoader.Instance.LoadScene("LootScreen", Color.white);
-			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "LootScreen"));
+			// The first sword, new to the player, comes from the chest after the first encounter.
+			Assert.True(TapQuest());
+			Assert.True(TapUntil(() => Combat.BattleEnded));
+			Assert.True(OpenChest());
 			Host.RunFrames(5);
+			Assert.StartsWith(SwordCollection.Instance.GetSwordByTag("accordion").Name, Text("NewSwordName"));
 			Tap("Continue");
 			InTutorialKingdom();
 			Assert.Equal(1, Player.Instance.TutorialIndex);
@@ -312,6 +307,9 @@ namespace Game.Tests
 			Assert.True(Tap("Equip"));
 			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "PlayerMenu"));
 			Host.RunFrames(30);
+			var card = Object.FindObjectOfType<EquipSwordCarousel>().Container.GetComponentInChildren<CarouselSword>();
+			Drag(card.gameObject, Vector2.zero, new Vector2(0, 200), Shown<CarouselSword>("Inventory0Secondary").gameObject);
+			Assert.Equal("accordion", Player.Instance.Party.Heroes[0].GetSword(1).Tag);
 			Assert.True(Tap("CloseMenu"));
 			InTutorialKingdom();
 			Assert.Equal(2, Player.Instance.TutorialIndex);
