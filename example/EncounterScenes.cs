@@ -428,13 +428,6 @@ namespace Example
 					Host.AnimationEvent(animator, "ShowLootScreen");
 				}
 			}
-
-			private static bool Played(Animator animator, string trigger)
-			{
-				if (!animator.GetBool(trigger)) return false;
-				animator.ResetTrigger(trigger);
-				return true;
-			}
 		}
 	}
 }

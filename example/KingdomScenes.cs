@@ -222,10 +222,7 @@ namespace Example
 		{
 			private void Update()
 			{
-				var animator = GetComponent<Animator>();
-				if (!animator.GetBool("Wobble")) return;
-				animator.ResetTrigger("Wobble");
-				Host.AnimationEvent(animator, "UpdateBalloon");
+				if (Played(GetComponent<Animator>(), "Wobble")) Host.AnimationEvent(GetComponent<Animator>(), "UpdateBalloon");
 			}
 		}
 

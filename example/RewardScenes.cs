@@ -97,10 +97,7 @@ namespace Example
 		{
 			private void Update()
 			{
-				var animator = GetComponent<Animator>();
-				if (!animator.GetBool("CollectItem")) return;
-				animator.ResetTrigger("CollectItem");
-				Host.SetAnimatorState(animator, "Base Layer.ItemObtained");
+				if (Played(GetComponent<Animator>(), "CollectItem")) Host.SetAnimatorState(GetComponent<Animator>(), "Base Layer.ItemObtained");
 			}
 		}
 	}
