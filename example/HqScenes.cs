@@ -304,7 +304,7 @@ namespace Example
 			return card.AddComponent<T>()
 				.Set("_item", Svg("Sword", t)).Set("_background", Svg("Background", t))
 				.Set("_infoIcon", Svg("AttackIcon", t)).Set("_infoText", Text("Attack", t))
-				.Set("_typeIcon", Svg("Element", t)).Set("_swordName", Localized("Name", t))
+				.Set("_typeIcon", Svg("Element", t)).Set("_swordName", Localized("Name", t).Set("_dynamic", true))
 				.Set("_swordLevel", Text("Level", t)).Set("_newNotification", Object("New", t));
 		}
 

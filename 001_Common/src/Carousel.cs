@@ -580,6 +580,12 @@ public class Carousel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDrag
 
     private int CalculateOffset(Vector2 position, float spacing)
     {
+        // With no spacing there is nothing to shift by.
+        if (spacing == 0)
+        {
+            return 0;
+        }
+
         return Mathf.FloorToInt(position.x / spacing);
     }
 }

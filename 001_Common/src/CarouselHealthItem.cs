@@ -107,11 +107,11 @@ public class CarouselHealthItem : CarouselItem
 
         if (_linkedItem.HealthType == HealthType.Revive)
         {
-            _reviveVisual.SetActive(false);
+            _healingVisual.SetActive(false);
         }
         else
         {
-            _healingVisual.SetActive(false);
+            _reviveVisual.SetActive(false);
         }
     }
 

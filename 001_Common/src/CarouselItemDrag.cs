@@ -117,9 +117,9 @@ public class CarouselItemDrag : MonoBehaviour, IDragHandler, IBeginDragHandler, 
                     _canSpawn = false;
                 }
 
-                // Sideways movement past the threshold ends any chance to spawn. A copy is made
-                // only when _allowSideDrag is set.
-                if (eventData.position.x > _beginDragPosition.x + _pixelThreshold || eventData.position.x < _beginDragPosition.x - _pixelThreshold)
+                // Else sideways movement past the threshold ends any chance to spawn. A copy is
+                // made only when _allowSideDrag is set.
+                else if (eventData.position.x > _beginDragPosition.x + _pixelThreshold || eventData.position.x < _beginDragPosition.x - _pixelThreshold)
                 {
                     _canSpawn = false;
                     if (_allowSideDrag)

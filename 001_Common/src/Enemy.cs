@@ -339,8 +339,11 @@ public class Enemy : EncounterPawn {
 	protected override void Die()
 	{
 		base.Die();
-		var healthBar = _subRing.transform.parent.gameObject; 
-		healthBar.SetActive(false);
+		if(_subRing != null)
+		{
+			var healthBar = _subRing.transform.parent.gameObject; 
+			healthBar.SetActive(false);
+		}
 		_healthBar.SetVisible(false);
 		_combatManager.SetTrophyTypeDestroyed(CurrentForm.ElementType);
 

@@ -214,7 +214,7 @@ public class Grid : MonoBehaviour
 
 	public int Distance(CubeIndex a, CubeIndex b)
 	{
-		return (Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y) + Mathf.Abs(a.z - b.z));
+		return (Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y) + Mathf.Abs(a.z - b.z)) / 2;
 	}
 
 	public int Distance(MapTile a, MapTile b)

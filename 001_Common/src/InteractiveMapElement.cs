@@ -22,8 +22,9 @@ public class InteractiveMapElement : MonoBehaviour, IPointerDownHandler, IPointe
     void Start()
     {
         // Converts centimetres to pixels. For example, at 160 dpi: round(0.4 * 160 / 2.54) = 25
-        // px. If Screen.dpi is 0, the limit is 0 and no tap fires.
-        _maxMovementPixels = Mathf.Round(_maxMovementOffset * (Screen.dpi / 2.54f)); 
+        // px. A screen that reports no dpi is taken at 160 dpi.
+        float dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
+        _maxMovementPixels = Mathf.Round(_maxMovementOffset * (dpi / 2.54f)); 
     }
 
     public void OnPointerDown(PointerEventData eventData)

@@ -228,11 +228,11 @@ public class KingdomController : MonoBehaviour
 
     private bool CanWarptoKingdom(Kingdom kingdom)
     {
-        // Each kingdom unlocks at a story index threshold; Kingdom.None is always reachable, and
-        // unknown kingdoms never are.
+        // Each kingdom unlocks at a story index threshold; Kingdom.None and the first kingdom are
+        // always reachable, and unknown kingdoms never are.
         int index = TelmeRix.Player.Instance.StoryIndex;
 
-        if (kingdom == Kingdom.None)
+        if (kingdom == Kingdom.None || kingdom == Kingdom.Rhyboflaven)
             return true;
         else if (kingdom == Kingdom.DinosaurKingdom)
         {

@@ -12,8 +12,7 @@ public class ObjectPool : MonoBehaviour
     //Singleton
     private static ObjectPool _instance;
     /// <summary>
-    /// Each entry is registered and preloaded in Awake. This is the only list GetObjectFromPool
-    /// searches when a pool runs empty.
+    /// Each entry is registered and preloaded in Awake.
     /// </summary>
     [SerializeField, HideInInspector]
     public List<Pool> Pools = new List<Pool>();
@@ -25,6 +24,7 @@ public class ObjectPool : MonoBehaviour
     // Supporting Lookups
     private readonly Dictionary<int, bool> _isInstanceIdParticle = new Dictionary<int, bool>();
     private readonly Dictionary<int, bool> _isInstanceIdRecyclingParticle = new Dictionary<int, bool>();
+    private readonly Dictionary<int, GameObject> _instanceIdToPrefab = new Dictionary<int, GameObject>();
 
     // Coroutine Helper
     private readonly Dictionary<float, WaitForSeconds> _waitForSeconds = new Dictionary<float, WaitForSeconds>();
@@ -122,6 +122,7 @@ public class ObjectPool : MonoBehaviour
         bool isParticle = autoPlayParticle && prefab.GetComponentInChildren<ParticleSystem>() != null;
         _isInstanceIdParticle.Add(instanceId, isParticle);
         _isInstanceIdRecyclingParticle.Add(instanceId, autoRecycleParticle);
+        _instanceIdToPrefab.Add(instanceId, prefab);
 
         // A preload of zero or less leaves the pool empty, so the first spawn creates a new
         // instance.
@@ -160,8 +161,7 @@ public class ObjectPool : MonoBehaviour
             //Create variant when pool is empty
             if (pool.Count == 0)
             {
-                // When the pool is empty, the prefab is looked up only in the inspector Pools
-                // list.
+                // When the pool is empty, a new copy is made of the prefab it was registered with.
                 GameObject prefab = GetObjectFromPool(objectInstanceId);
                 obj = Instantiate(prefab);
                 obj.name = prefab.name;
@@ -262,7 +262,10 @@ public class ObjectPool : MonoBehaviour
                 return Pools[i].Prefab;
             }
         }
-        return null;
+        // A prefab registered at runtime through ObjectToPool is in no inspector entry.
+        GameObject prefab;
+        _instanceIdToPrefab.TryGetValue(instanceId, out prefab);
+        return prefab;
     }
 
     //Get Rid Of Pooling
@@ -274,6 +277,7 @@ public class ObjectPool : MonoBehaviour
         _stringToInstanceId.Clear();
         _isInstanceIdParticle.Clear();
         _isInstanceIdRecyclingParticle.Clear();
+        _instanceIdToPrefab.Clear();
         _waitForSeconds.Clear();
         // Cancels pending timed despawns.
         StopAllCoroutines();

@@ -51,6 +51,7 @@ public class PanelUpgradeContainer : MonoBehaviour {
 
     public void EmptySlot(PlayerInventory inventory) {
         _inventory = inventory;
+        _upgradeButton.interactable = false;
         SetButtonText(string.Empty);
         _nextAttackValue.text = string.Empty;
     }

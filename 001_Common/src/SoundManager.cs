@@ -394,6 +394,11 @@ public class SoundManager : MonoBehaviour
     public void PlaySfxInternal(string audioName, float volumeScale = 1f)
     {
         var clip = GetClip(audioName, _soundSettings.SfxClips);
+        if (clip == null)
+        {
+            Debug.LogWarningFormat("PlaySfx():: no sfx clip named {0}", audioName);
+            return;
+        }
 
         PlaySfxInternal(clip, volumeScale);
     }

@@ -173,8 +173,8 @@ public class SwordCollection : MonoBehaviour, IArchivable
 				// Try to find a level to propogate. 
 				var heighestLevel = GetHeighestLevelOfType(sword.ElementType);
 				// A duplicate jumps to the highest level owned in its element; if it is already
-				// that highest sword it gains one level.
-				if (heighestLevel && heighestLevel != sword)
+				// at that level it gains one level.
+				if (heighestLevel && heighestLevel.Level > sword.Level)
 				{
 					_inventorySwords[i].ApplyLevel(heighestLevel.Level);
 				}

@@ -102,10 +102,11 @@ public class TextLocalizer : MonoBehaviour
 
     public void Localize()
     {
-        // A dynamic text with an unset tag still goes on to localize the literal "[UNSET]" tag.
-        if (_tag.Equals("[UNSET]") && !_dynamic)
+        // A dynamic text with an unset tag keeps the text its code gave it.
+        if (_tag.Equals("[UNSET]"))
         {
-            Debug.LogWarning("[UNSET] object has not set a localisation tag", gameObject);
+            if (!_dynamic)
+                Debug.LogWarning("[UNSET] object has not set a localisation tag", gameObject);
             return;
         }
         if(_tmpText)

@@ -44,6 +44,10 @@ namespace Game.Tests
 			Assert.EndsWith("uploads/chests/harbour/lock_2.png", Run.Container.Resolve<RewardCollectionSkinRepository>().GetSkinWithId(1).GetSkinWithLevel(2).lock_image);
 
 			Run.Backend.SetContent("reward_collection", "[{\"id\":8,\"skin_id\":null}]");
+			// A download that breaks off after its sync time came is made again at the next sync.
+			Run.Backend.BrokenOff.Add("reward_collection");
+			Wait(Run.Container.Resolve<ContentManager>().SyncAllContent());
+			Run.Backend.BrokenOff.Clear();
 			int count = Run.Backend.Requests.Count;
 			Wait(Run.Container.Resolve<ContentManager>().SyncAllContent());
 

@@ -154,6 +154,11 @@ namespace Game.Tests
 			Assert.Equal(Localizer.Localize("[collect_error_wait]"), Text("ErrorText"));
 			Host.RunFrames(180);
 			Assert.Null(Shown<Page>("RewardPage"));
+
+			// Leaving claims nothing.
+			SceneLoader.Instance.LoadPreviousScene();
+			Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "Rhyboflaven"));
+			Assert.False(Host.RunUntil(() => Identified().Any(), 300));
 		}
 
 		[Fact]

@@ -125,6 +125,19 @@ namespace Game.Tests
 			Example.SceneKit.Click(cards.Single(c => c.GetSword().Tag == "dolphin"));
 			Host.RunFrames(30);
 			Assert.Equal("dolphin", carousel.GetSelectedSword().Tag);
+
+			// A card's name, given by the code, stays through a change of language.
+			var name = cards.Single(c => c.GetSword().Tag == "dolphin").transform.Find("Name").GetComponent<TMPro.TMP_Text>();
+			Assert.Equal("Dolphin Sword", name.text);
+			Localizer.SetLanguage(Localizer.SPANISH);
+			try
+			{
+				Assert.Equal("Dolphin Sword", name.text);
+			}
+			finally
+			{
+				Localizer.SetLanguage(Localizer.ENGLISH);
+			}
 		}
 
 		[Fact]
@@ -197,6 +210,14 @@ namespace Game.Tests
 			Example.SceneKit.Click(upgrade);
 			Assert.Equal(1, bubble.Level);
 			Assert.Equal(10, Player.Instance.Splints, 3);
+
+			// Vambre, with one sword, has no second sword to upgrade.
+			Player.Instance.Splints = 1e6f;
+			Tap("Swap");
+			Tap("Swap");
+			Assert.True(Shown<Button>("Inventory0UpgradeSecondary").interactable);
+			Tap("Swap");
+			Assert.False(Shown<Button>("Inventory0UpgradeSecondary").interactable);
 		}
 
 		[Fact]
@@ -209,6 +230,8 @@ namespace Game.Tests
 			var heal = items.Single(i => i.GetHealthItem().name == "Heal");
 			var revive = items.Single(i => i.GetHealthItem().name == "Revive");
 			Assert.Equal("30/120", Shown<Text>("VambreHealthText").text);
+			// Each item shows its own kind's visual.
+			Assert.Equal(new[] { false, true, true, false }, new[] { heal, revive }.SelectMany(i => new[] { "ReviveVisual", "HealingVisual" }.Select(v => i.transform.Find(v).gameObject.activeSelf)));
 
 			Drag(heal.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Vambre").gameObject);
 			Assert.Equal(90, heroes[1].HitPoints.Current);

@@ -48,11 +48,16 @@ namespace Game.Tests
 			var repository = Run.Container.Resolve<SwordRepository>();
 			var swords = SwordCollection.Instance;
 			Assert.False(swords.HasNewSword());
+			swords.GetSwordByTag("dolphin").ApplyLevel(2);
 
 			swords.AddSwordToInventory("cactus");
 			var cactusId = repository.GetSwordBySlug("cactus").Id;
 			Assert.True(Host.RunUntil(() => Run.Backend.GetPlayer(uuid).Swords.ContainsKey(cactusId)));
 			Assert.True(swords.GetSwordByTag("cactus").IsNewSword);
+			// A second one takes the level of its element's best, then, at that level, one more.
+			Assert.Equal(2, swords.GetSwordByTag("cactus").Level);
+			swords.AddSwordToInventory("cactus");
+			Assert.Equal(3, swords.GetSwordByTag("cactus").Level);
 
 			Run.Backend.SetSwordXp(uuid, repository.GetSwordBySlug("anchor").Id, 5);
 			Wait(Run.Container.Resolve<PlayerController>().LoadPlayer());

@@ -119,23 +119,32 @@ namespace Game.Tests
 			Assert.Equal(hero.Maximum, hero.Current);
 			Assert.All(Grid.Neighbours(Town(1)), t => Assert.True(t.IsRevealed()));
 			Assert.NotEmpty(MapDataController.ActiveQuestTiles);
-			Assert.All(MapDataController.ActiveQuestTiles, q => Assert.InRange(Grid.Distance(q, Town(1).index) / 2, 1, 4));
+			Assert.All(MapDataController.ActiveQuestTiles, q => Assert.InRange(Grid.Distance(q, Town(1).index), 1, 4));
 		}
 
 		[Fact]
 		public void ATownWithNoRouteLeavesThePlayerWhereHeIsAndTheMapUsable()
 		{
-			ToKingdom();
-			Controller.ClearCloudsAt(Town(2));
-			var start = MapData.PlayerCubePosition;
+			// On a screen that reports no dpi as well.
+			Screen.dpi = 0f;
+			try
+			{
+				ToKingdom();
+				Controller.ClearCloudsAt(Town(2));
+				var start = MapData.PlayerCubePosition;
 
-			TapTown(2);
-			Host.RunFrames(300);
-			Assert.Equal(start, MapData.PlayerCubePosition);
-			Assert.True(Object.FindObjectOfType<KingdomCanvas>().GetComponent<CanvasGroup>().interactable);
-			Assert.True(Tap("Settings"));
-			TapTown(0);
-			Assert.True(Arrived(Town(0)));
+				TapTown(2);
+				Host.RunFrames(300);
+				Assert.Equal(start, MapData.PlayerCubePosition);
+				Assert.True(Object.FindObjectOfType<KingdomCanvas>().GetComponent<CanvasGroup>().interactable);
+				Assert.True(Tap("Settings"));
+				TapTown(0);
+				Assert.True(Arrived(Town(0)));
+			}
+			finally
+			{
+				Screen.dpi = 320f;
+			}
 		}
 
 		[Fact]

@@ -40,6 +40,10 @@ namespace Game.Tests
 
 			var spawned = ObjectPool.Spawn(prefab);
 			Assert.Equal("Spark", spawned.name);
+			// So does one pooled at runtime.
+			var ember = Host.CreatePrefab("Ember");
+			ObjectPool.ObjectToPool(ember, 0);
+			Assert.Equal("Ember", ObjectPool.Spawn("Ember").name);
 
 			ObjectPool.Despawn(spawned, 0.5f);
 			Host.RunFrames(10, 0.02f);

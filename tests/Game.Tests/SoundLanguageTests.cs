@@ -54,6 +54,10 @@ namespace Game.Tests
 
 			ToHq();
 			Assert.Contains((Source("Sfx"), "UI_click_forward"), Host.OneShots.Select(s => (s.Source, s.Clip.name)));
+			// A name that no clip has plays nothing.
+			int played = Host.OneShots.Count;
+			SoundManager.PlaySfx("UI_click_nowhere");
+			Assert.Equal(played, Host.OneShots.Count);
 			Assert.True(Host.RunUntil(() => Sources.Any(s => s.clip != null && s.clip.name == "Hq" && s.volume >= 0.5f)));
 			var hq = MusicOf("Hq");
 			Assert.InRange(theme.volume, 0.01f, 0.5f);

@@ -15,7 +15,7 @@
 //                                           a language's file with no translation held, e.g. "episode_es", is the default one
 //   GET  uploads/content-api/<name>_sync    {"last_updated": <the file's version, unix seconds fixed by its content>}
 //   GET  uploads/<path>.png|.jpg            a blank 1x1 image (the art is not here)
-//                                           (uploads/ answers 503 while ContentReachable is false)
+//                                           (uploads/ answers 503 while ContentReachable is false, a file in BrokenOff too)
 //   GET  api/country?device_country=XX      {"country_code"}: the country of a device region
 //   POST api/auth/anonymous      uuid=      {"token","events"}; a new player gets the start credits (a credits event)
 //   POST api/auth/melvevia       melvevia_token=<uuid>|telmerixs.authn|...   the same for an identity service user
@@ -78,6 +78,9 @@ namespace Servers
 
 		/// <summary>False: the content host (uploads/) cannot be reached, while the API still answers.</summary>
 		public bool ContentReachable { get; set; } = true;
+
+		/// <summary>Content files, e.g. "sword", whose download breaks off (503) while their sync times still answer.</summary>
+		public HashSet<string> BrokenOff { get; } = new HashSet<string>();
 
 		/// <summary>The credits a new player starts with.</summary>
 		public int StartCredits { get; set; } = 100;
@@ -216,6 +219,7 @@ namespace Servers
 			// A language's file with no translation held, e.g. "episode_es", is the default one: the longest content type it starts with.
 			if (!_content.ContainsKey(name)) name = _content.Keys.Where(k => name.StartsWith(k + "_")).OrderBy(k => k.Length).LastOrDefault() ?? name;
 			if (sync && _contentUpdated.TryGetValue(name, out var updated)) return Reply.Json(200, new JObject { ["last_updated"] = updated });
+			if (!sync && BrokenOff.Contains(name)) return Error(503, "error.http.service_unavailable", "The download of " + name + " broke off");
 			if (!sync && _content.TryGetValue(name, out var json)) return new Reply(200, WithImageUrls(json));
 			return Error(404, "error.http.not_found", "No content " + name);
 		}

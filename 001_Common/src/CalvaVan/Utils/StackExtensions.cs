@@ -13,7 +13,7 @@ namespace CalvaVan.Utils
 		public static T PopUntil<T>(this Stack<T> stack, Func<T, bool> predicate)
 		{
 			var result = default(T);
-			while (predicate(result) || !stack.Any()) result = stack.Pop();
+			while (!predicate(result) && stack.Any()) result = stack.Pop();
 			return result;
 		}
 	}

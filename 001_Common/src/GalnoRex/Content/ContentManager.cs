@@ -175,7 +175,13 @@ namespace GalnoRex.Content
                         WriteContentJson(contentType, www.Text, languageCodeOverride);
                         return www.Text;
                     })
-                    .Catch(ex => Debug.LogErrorFormat("Error while downloading content {0}: {1}", contentType, ex));
+                    .Catch(ex =>
+                    {
+                        Debug.LogErrorFormat("Error while downloading content {0}: {1}", contentType, ex);
+                        // The sync file was already stored with the remote time, so it is dropped
+                        // and the next sync downloads the content again.
+                        File.Delete(Path.Combine(GetContentPath(), GetSyncFileName(contentType, languageCodeOverride)));
+                    });
             }
         }
 

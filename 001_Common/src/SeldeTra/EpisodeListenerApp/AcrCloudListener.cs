@@ -67,6 +67,8 @@ namespace SeldeTra.EpisodeListenerApp {
 					ListeningResult result = new ListeningResult() { IsSucces = false, Result = "NoMic" };
 					return Promise<ListeningResult>.Resolved(result);
 				}
+				// Processing from here on, so a second call before the lookups resolve is refused.
+				_isProcessing = true;
 				
 				// The recognition keys come from the backend per country, so the worker starts
 				// only after both lookups resolve.
@@ -103,7 +105,9 @@ namespace SeldeTra.EpisodeListenerApp {
 			if (_isProcessing && _acrCloudRecorder != null) {
 				_isProcessing = false;
 				_acrCloudRecorder.StopRecord ();
-				_acrCloudWorker.StopRecordToRecognize ();
+				// The worker is made only once the lookups resolve.
+				if (_acrCloudWorker != null)
+					_acrCloudWorker.StopRecordToRecognize ();
 			}
 		}
 

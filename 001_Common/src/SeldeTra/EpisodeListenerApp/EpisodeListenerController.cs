@@ -51,6 +51,14 @@ namespace SeldeTra.EpisodeListenerApp
 			return _detectedEpisode != null;
 		}
 
+		/// <summary>
+		/// Drops the detected episode, so its reward is not collected.
+		/// </summary>
+		public void ClearResult()
+		{
+			_detectedEpisode = null;
+		}
+
 		void OnListeningDone(AcrCloudListener.ListeningResult listeningResult)
 		{
 			// A failed result carries the failure reason in Result, which is passed on unchanged

@@ -145,10 +145,11 @@ namespace SeldeTra.EpisodeListenerApp
 
 		void HandleEpisodeDetected(AcrEpisode episode)
 		{
-			// An episode still on its own cooldown is turned into a "WaitDay" failure; the failed
-			// handler then shows the failed page.
+			// An episode still on its own cooldown is dropped and turned into a "WaitDay" failure;
+			// the failed handler then shows the failed page.
 			if(_cooldownController.GetDuration(episode.Id) > 0)
 			{
+				_controller.ClearResult();
 				_episodeFailedTrigger.Fire("WaitDay");
 			}
 			else
