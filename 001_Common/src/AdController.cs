@@ -200,14 +200,19 @@ public class AdController : MonoBehaviour
 
     IEnumerator ResolveRoutine()
     {
-        // The promise resolves two frames after SHOW_ENDED, with a garbage collection in between.
+        // The promise resolves two frames after SHOW_ENDED, with a garbage collection in between,
+        // unless a callback settled it or a newer ad replaced it meanwhile.
+        var promise = _videoAdPromise;
         yield return null;
 
         System.GC.Collect();
         
         yield return null;
 
-        Resolve(true);
+        if (promise == _videoAdPromise && promise.CurState == PromiseState.Pending)
+        {
+            Resolve(true);
+        }
     }
     
     private void Resolve(bool succes)

@@ -34,8 +34,8 @@ public class CarouselHealthItem : CarouselItem
     }
 
     /// <summary>
-    /// An empty stack is refused silently, while a full-health hero or a living revive target also
-    /// plays the invalid sound.
+    /// An empty stack is refused silently, while a full-health hero, a living revive target or a
+    /// fallen heal target also plays the invalid sound.
     /// </summary>
     public bool CanApplyEffect(int heroIndex)
     {
@@ -52,7 +52,7 @@ public class CarouselHealthItem : CarouselItem
             return false;
         }
 
-        if (_linkedItem.HealthType == HealthType.Revive && !Mathf.Approximately(hero.HitPoints.Current, 0))
+        if ((_linkedItem.HealthType == HealthType.Revive) != Mathf.Approximately(hero.HitPoints.Current, 0))
         {
             SoundManager.PlaySfx(_invalidChoiceSfx);
             return false;

@@ -95,7 +95,8 @@ public class CarouselSword : CarouselItem
             _background.vectorGraphics = null;
             if (_swordName != null)
                 _swordName.Text = string.Empty;
-            _typeIcon.vectorGraphics = null;
+            if (_typeIcon != null)
+                _typeIcon.vectorGraphics = null;
             if (_swordLevel != null)
                 _swordLevel.text = string.Empty;
             _infoText.text = string.Empty;

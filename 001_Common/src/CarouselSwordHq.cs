@@ -31,13 +31,17 @@ public class CarouselSwordHq : CarouselSword
     }
 
     /// <summary>
-    /// Attack is hidden for swords that are not owned, and the previous text is left as it was.
+    /// Attack is hidden for swords that are not owned.
     /// </summary>
     protected override void SetInfoText(float value)
     {
         if (SwordCollection.Instance.ContainsSword(GetSword()))
         {
             base.SetInfoText(value);
+        }
+        else if (_infoText)
+        {
+            _infoText.text = string.Empty;
         }
     }
 

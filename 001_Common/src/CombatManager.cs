@@ -406,10 +406,11 @@ public class CombatManager : MonoBehaviour
                     // turn and later participants do not act.
                     if (AliveHeroes.Count == 0)
                     {
-                        IsEngaged = false;
                         // Calling PrimeAbility while primed cancels it, which refills the button
-                        // and raises the unprimed event. It also sets IsEngaged back to true.
+                        // and raises the unprimed event. It also sets IsEngaged back to true, so
+                        // IsEngaged is cleared after it.
                         if (_abilityPrimed) PrimeAbility(); /* prevent from ability to charge only one way */
+                        IsEngaged = false;
                         if (!_itemBar.IsHidden) _itemBar.SetVisible(false);
 
                         return TurnResult.EnemiesWon;

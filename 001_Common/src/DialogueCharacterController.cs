@@ -94,7 +94,8 @@ public class DialogueCharacterController : MonoBehaviour
 
     private void SwapIn()
     {
-        _animator.SetBool(_isShownHash, true);
+        // A dialogue hidden during the wait stays hidden.
+        _animator.SetBool(_isShownHash, _isShown);
         ChangeCharacter();
     }
 

@@ -14,14 +14,14 @@ public class NetworkTime
     //Setting the Leap Indicator, Version Number and Mode values
     ntpData[0] = 0x1B; //LI = 0 (no warning), VN = 3 (IPv4 only), Mode = 3 (Client Mode)
 
-    // Only the first resolved address is used, and it must be IPv4 to match the socket.
+    // Only the first resolved address is used; the socket takes its address family.
     IPAddress[] addresses = Dns.GetHostEntry(ntpServer).AddressList;
 
     //The UDP port number assigned to NTP is 123
     IPEndPoint ipEndPoint = new IPEndPoint(addresses[0], 123);
     //NTP uses UDP
 
-    Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+    Socket socket = new Socket(ipEndPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
     socket.Connect(ipEndPoint);
 
     //Stops code hang if NTP is blocked

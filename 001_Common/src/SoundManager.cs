@@ -144,8 +144,7 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// With duration 1, WaitTillAudioCompleted waits 1 - 1 = 0 s, so the return crossfade to the
-    /// previous clip is scheduled almost at once.
+    /// Fades in over 1 second; the previous clip comes back over the new clip's last second.
     /// </summary>
     public static void CrossFadeMusic(AudioClip audioName)
     {
@@ -322,7 +321,7 @@ public class SoundManager : MonoBehaviour
 
         if (isReturningToPreviousAudioAfter)
         {
-            StartCoroutine(WaitTillAudioCompleted(_oldClip, duration));
+            StartCoroutine(WaitTillAudioCompleted(_oldClip, clip.length));
         }
     }
 

@@ -244,6 +244,9 @@ namespace Game.Tests
 			Assert.Equal(1, revive.GetHealthItem().CarryAmount);
 
 			heroes[0].HitPoints.Current = 0;
+			// A fallen hero takes no heal, only a revive.
+			Drag(heal.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Prohyas").gameObject);
+			Assert.Equal((0f, 2), (heroes[0].HitPoints.Current, heal.GetHealthItem().CarryAmount));
 			Drag(revive.gameObject, Vector2.zero, new Vector2(0, 200), Shown<HealthItemDrop>("Prohyas").gameObject);
 			Assert.Equal(50, heroes[0].HitPoints.Current);
 			Assert.Equal(0, revive.GetHealthItem().CarryAmount);

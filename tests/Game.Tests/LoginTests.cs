@@ -92,6 +92,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AfterARegistrationThatFailedTryAgainLetsThePlayerConfirmAgain()
+		{
+			var port = new System.Uri(Run.Identity.BaseUrl).Port;
+			void ToConfirm(string username)
+			{
+				Type("Username", username);
+				Tap("Claim");
+				Type("Email", "new@example.org");
+				Tap("Next");
+				EnterPin("2468");
+				Tap("Next");
+			}
+			Tap("ToRegistration");
+			ToConfirm("newhero");
+			Run.Identity.Stop();
+			Tap("Confirm");
+			Assert.NotNull(ErrorShown());
+
+			Run.Identity.Start(port);
+			Tap("TryAgain");
+			ToConfirm("newhero2");
+			Assert.True(Tap("Confirm"));
+			Assert.True(RunUntilScene("Main"));
+		}
+
+		[Fact]
 		public void ThePinIsResetWithTheMailedCodeAndOnlyTheNewPinLogsInThen()
 		{
 			Run.Identity.CreateUser("hero1", "1234", "hero1@example.org");

@@ -78,6 +78,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASwordWhoseImageCannotBeHadClosesTheOverlay()
+		{
+			var controller = Run.Container.Resolve<RewardController>();
+			controller.StartListeningToRewardEvents();
+			Run.Backend.ContentReachable = false;
+			Wait(Run.Container.Resolve<BackendService>().SwordExternalUnlock(Run.Container.Resolve<SwordRepository>().GetSwordBySlug("anchor").Id));
+			var closed = false;
+			controller.WaitUntilOverlayIsClosed().Done(() => closed = true);
+			Assert.True(Host.RunUntil(() => closed, 6000));
+		}
+
+		[Fact]
 		public void AChestLevelShowsTheSameDefaultSkinWhetherSetOrFromARewardCollectionWithoutSkin()
 		{
 			SceneManager.LoadScene("RewardOverlay", LoadSceneMode.Additive);

@@ -51,6 +51,12 @@ namespace Game.Tests
 			var theme = MusicOf("Theme");
 			Assert.True(theme.isPlaying);
 			Assert.Equal(1f, theme.volume);
+			// A clip crossfaded in over the music plays out before the music comes back.
+			SoundManager.CrossFadeMusic(AudioClip.Create("Fanfare", 3 * 44100, 1, 44100, false));
+			Host.RunFrames(90);
+			Assert.Equal(1f, MusicOf("Fanfare").volume);
+			Host.RunFrames(120);
+			Assert.Equal(1f, theme.volume);
 
 			ToHq();
 			Assert.Contains((Source("Sfx"), "UI_click_forward"), Host.OneShots.Select(s => (s.Source, s.Clip.name)));

@@ -24,6 +24,8 @@ namespace Common
 		/// </summary>
 		public void SetTimeState(float time, bool isRunning, Action onComplete)
 		{
+			// A countdown still running is replaced, not run twice.
+			StopAllCoroutines();
 			_onComplete = onComplete;
 		
 			_endTime = Time.realtimeSinceStartup + time;
@@ -64,7 +66,9 @@ namespace Common
 			   	yield return wait;
 			}
 			
-			// This is reached even when _isRunning was cleared, not only when the time runs out.
+			// This is reached even when _isRunning was cleared, not only when the time runs out. A
+			// finished countdown does not start again when the view is enabled.
+			_isRunning = false;
 			if(_onComplete != null)
 				_onComplete();
 		}

@@ -80,11 +80,12 @@ namespace Common.Login {
 		}
 
 		/// <summary>
-		/// Only the username button is re-enabled here; the confirm button stays as it was.
+		/// The username and confirm buttons are enabled again for a new attempt.
 		/// </summary>
 		private void Restart()
 		{
 			_usernameButton.interactable = true;
+			_confirmButton.interactable  = true;
 			_registrationRequest         = new RegistrationRequest();
 
 			_pageGroupSequence.Restart(false);

@@ -70,8 +70,14 @@ namespace SeldeTra.EpisodeListenerApp {
 				// Processing from here on, so a second call before the lookups resolve is refused.
 				_isProcessing = true;
 				
+				// Created before the lookups start, so a failed lookup can settle it; OnResult
+				// resolves it.
+				_detectingPromise = new Promise<ListeningResult>();
+				var detectingPromise = _detectingPromise;
+
 				// The recognition keys come from the backend per country, so the worker starts
-				// only after both lookups resolve.
+				// only after both lookups resolve; if either fails, the recording stops and the
+				// listen ends without a result.
 				m_countryDetector.DetectCountry()
 					.Then(countryCode => m_backendService.GetCountryConfig(countryCode))
 					.Done(config =>
@@ -86,6 +92,16 @@ namespace SeldeTra.EpisodeListenerApp {
 							_acrCloudWorker = new ACRCloud.ACRCloudWorker (this, _acrCloudRecorder, configACRCloud);
 							_acrCloudWorker.Start();
 							_isProcessing = true;
+						},
+						ex =>
+						{
+							// A listen started since then is left alone.
+							if (detectingPromise != _detectingPromise)
+								return;
+
+							_isProcessing = false;
+							_acrCloudRecorder.StopRecord ();
+							detectingPromise.Resolve(new ListeningResult() { IsSucces = false, Result = "None" });
 						}
 					);
 			} else {
@@ -94,9 +110,6 @@ namespace SeldeTra.EpisodeListenerApp {
 				return Promise<ListeningResult>.Resolved(result);
 			}
 
-			// Created after the lookups are started but before they finish; OnResult resolves it.
-			_detectingPromise = new Promise<ListeningResult>();
-			
 			return _detectingPromise;
 		}
 

@@ -49,8 +49,10 @@ namespace SeldeTra.RewardsApp
 		void Collect()
 		{
 			_itemAnimator.SetTrigger(_collectItemTrigger);
-			// Turned off so the trigger is set at most once per tap.
+			// Turned off so the trigger is set at most once per tap, and the auto-collect is called
+			// off.
 			_skipButton.interactable = false;
+			DOTween.Kill(this);
 		}
 
 

@@ -86,14 +86,14 @@ namespace SeldeTra.RewardsApp
             _shieldImage.color = ColorExt.ParseHtmlColor(sword.ShieldColor, default(Color));
 
             // The promise resolves only after the image is downloaded and set, so the transition
-            // never starts on an empty sword.
+            // never starts on an empty sword; a failed download rejects it.
             _imageDownloader
                 .Download(sword.ImageUrl)
                 .Done((tex) =>
                 {
                     SetSwordImages(tex);
                     p.Resolve();
-                });
+                }, p.Reject);
 
             return p;
         }
