@@ -196,13 +196,14 @@ public class Localizer : ScriptableObject
         var fallbackStrings = CreateDictonaryFromText(fallbackTags);
         var localeStrings = CreateDictonaryFromText(tagsText);
         // Only keys listed in the locale file end up in the table. An empty locale value takes the
-        // English text instead.
+        // English text instead, where English has one.
         foreach (var pair in localeStrings)
         {
             var locale = localeStrings[pair.Key];
-            if (string.IsNullOrEmpty(locale))
+            string fallback;
+            if (string.IsNullOrEmpty(locale) && fallbackStrings.TryGetValue(pair.Key, out fallback))
             {
-                Strings[pair.Key] = fallbackStrings[pair.Key];
+                Strings[pair.Key] = fallback;
             }
             else
             {
@@ -222,6 +223,9 @@ public class Localizer : ScriptableObject
             if(line.StartsWith("//") || line.Trim() == string.Empty)
                 continue;
             var s = line.Split('|');
+            // A line without a separator holds no tag.
+            if (s.Length < 2)
+                continue;
             var key = s[0];
             var value = s[1];
             // The first occurrence of a key wins, and later duplicates are logged and ignored.

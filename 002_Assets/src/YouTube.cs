@@ -25,7 +25,7 @@ public static class YouTube
             {
                 var streamMap = ParseMap(stream, '&', '=');
 
-                if (streamMap["itag"] == "18")
+                if (streamMap.ContainsKey("itag") && streamMap["itag"] == "18")
                 {
                     Handheld.PlayFullScreenMovie(streamMap["url"], Color.black);
                     // On iPhone the coroutine waits half a second after playback starts before it
@@ -47,8 +47,11 @@ public static class YouTube
 
         foreach (var line in lines)
         {
-            // Each pair splits at the first separator only, so values may contain '='.
+            // Each pair splits at the first separator only, so values may contain '='. A segment
+            // without one, such as an empty one or an error body, is skipped.
             var kvIndex = line.IndexOf(kvSeparator);
+            if (kvIndex < 0)
+                continue;
             map.Add(line.Substring(0, kvIndex), WWW.UnEscapeURL(line.Substring(kvIndex + 1)));
         }
 

@@ -247,6 +247,18 @@ namespace Game.Tests
 			Run.Videos.AddVideo("trailer", 22, 18, 36);
 			Resolve<ICoroutineProvider>().StartCoroutine(YouTube.DoPlayVideo("trailer"));
 			Assert.True(Host.RunUntil(() => Host.PlayedMovies.Contains(Run.Videos.StreamUrl("trailer", 18))));
+
+			// With the site out of reach, nothing plays and the game goes on.
+			Run.Videos.Stop();
+			var ended = false;
+			System.Collections.IEnumerator Play()
+			{
+				yield return YouTube.DoPlayVideo("trailer");
+				ended = true;
+			}
+			Resolve<ICoroutineProvider>().StartCoroutine(Play());
+			Assert.True(Host.RunUntil(() => ended));
+			Assert.Single(Host.PlayedMovies, Run.Videos.StreamUrl("trailer", 18));
 		}
 	}
 }
