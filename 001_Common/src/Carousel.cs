@@ -117,6 +117,11 @@ public class Carousel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDrag
             }
 
             newPosition.x += _velocity * Time.deltaTime;
+            // Clamped like a drag's end, so the raw position never drifts past the limits.
+            if (!_isRepeating)
+            {
+                newPosition.x = Mathf.Clamp(newPosition.x, _maxClamp, _minClamp);
+            }
 
             if (Math.Abs(_velocity) > 0.001f)
             {
@@ -226,6 +231,10 @@ public class Carousel : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDrag
     /// </summary>
     public void OnClickSelect(RectTransform item)
     {
+        // A tap while the carousel is dragged or still sliding does nothing.
+        if (_isDragging)
+            return;
+
         // The content offset plus the item offset is how far the item sits from the centre.
         // Tapping an item that is within 1 unit of the centre does nothing.
         float delta = _content.anchoredPosition.x + item.anchoredPosition.x;

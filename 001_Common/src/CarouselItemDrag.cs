@@ -55,7 +55,9 @@ public class CarouselItemDrag : MonoBehaviour, IDragHandler, IBeginDragHandler, 
         }
 
 
-        _pixelThreshold = Mathf.RoundToInt(_dragThreshold * (Screen.dpi / 2.54f));
+        // A screen that reports no dpi is taken at 160 dpi.
+        float dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
+        _pixelThreshold = Mathf.RoundToInt(_dragThreshold * (dpi / 2.54f));
     }
 
     /// <summary>

@@ -695,9 +695,8 @@ public class CombatManager : MonoBehaviour
             var hero = target as EncounterHero;
             if (hero != null)
             {
-                // The index is taken before the hero is removed, so listeners get the hero's
-                // position in the alive list, not in _heroes.
-                var index = AliveHeroes.IndexOf(hero);
+                // Listeners get the hero's index in _heroes, as the other hero events give it.
+                var index = System.Array.IndexOf(_heroes, hero);
                 _onHeroDefeated.Invoke(index);
 
                 AliveHeroes.Remove(hero);

@@ -9,8 +9,9 @@ public class DragThreshold : MonoBehaviour
 
 	private void Awake()
 	{
-		// Converts centimetres to pixels: 0.2 cm at 254 dpi rounds to 20. When dpi is unknown, it
-		// reads 0 and the threshold becomes 0.
-		GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold = Mathf.RoundToInt(_cmDragThreshold * (Screen.dpi / 2.54f));
+		// Converts centimetres to pixels: 0.2 cm at 254 dpi rounds to 20. A screen that reports no
+		// dpi is taken at 160 dpi.
+		float dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
+		GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold = Mathf.RoundToInt(_cmDragThreshold * (dpi / 2.54f));
 	}
 }

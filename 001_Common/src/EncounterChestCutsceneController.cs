@@ -152,8 +152,7 @@ public class EncounterChestCutsceneController : MonoBehaviour
         }
         else
         {
-            // With the hit sequence skipped the chest opens straight away and the dust particles
-            // are left playing.
+            // With the hit sequence skipped the chest opens straight away.
             if (_skipHitSequence)
             {
                 _chestAnimator.SetTrigger(_animationOpen);
@@ -163,10 +162,10 @@ public class EncounterChestCutsceneController : MonoBehaviour
                 // Tapping becomes possible only once the heroes have stopped, since the collider
                 // was disabled in Awake.
                 _chestClickCollider.enabled = true;
-                
-                _prohyasDustParticleSystem.Stop();
-                _vambreDustParticleSystem.Stop();
             }
+
+            _prohyasDustParticleSystem.Stop();
+            _vambreDustParticleSystem.Stop();
         }
     }
 

@@ -280,8 +280,8 @@ public abstract class EncounterPawn : MonoBehaviour
 		_originalColors[targetRenderer] = target;
 	}
 	/// <summary>
-	/// Each RGB channel rises by fadeSpeed per second and is capped at the target. With fadeSpeed
-	/// 7.5, going from 0 to 1 takes about 0.13 s.
+	/// Each channel rises by fadeSpeed per second and is capped at the target. With fadeSpeed 7.5,
+	/// going from 0 to 1 takes about 0.13 s.
 	/// </summary>
 	protected IEnumerator ColorFadeIn(SVGRenderer targetRenderer, Color target, float fadeSpeed)
 	{
@@ -291,6 +291,7 @@ public abstract class EncounterPawn : MonoBehaviour
 			currentColor.r = Mathf.Min(currentColor.r + Time.deltaTime * fadeSpeed, target.r);
 			currentColor.g = Mathf.Min(currentColor.g + Time.deltaTime * fadeSpeed, target.g);
 			currentColor.b = Mathf.Min(currentColor.b + Time.deltaTime * fadeSpeed, target.b);
+			currentColor.a = Mathf.Min(currentColor.a + Time.deltaTime * fadeSpeed, target.a);
 			targetRenderer.color = currentColor;
 			yield return null;
 		}
@@ -308,6 +309,7 @@ public abstract class EncounterPawn : MonoBehaviour
 			currentColor.r = Mathf.Max(currentColor.r - Time.deltaTime * fadeSpeed, target.r);
 			currentColor.g = Mathf.Max(currentColor.g - Time.deltaTime * fadeSpeed, target.g);
 			currentColor.b = Mathf.Max(currentColor.b - Time.deltaTime * fadeSpeed, target.b);
+			currentColor.a = Mathf.Max(currentColor.a - Time.deltaTime * fadeSpeed, target.a);
 			targetRenderer.color = currentColor;
 			yield return null;
 		}

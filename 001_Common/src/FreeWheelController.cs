@@ -59,7 +59,10 @@ public class FreeWheelController : MonoBehaviour
         if(instance == null)
             instance = this;
         else if(instance != this)
+        {
             Destroy(this);
+            return;
+        }
 
     // Must run before the server info is set below, because the production settings use
     // fw_preroll.

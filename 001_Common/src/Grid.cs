@@ -234,7 +234,9 @@ public class Grid : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		inst = null;
+		// Only the Grid that became inst clears it.
+		if (inst == this)
+			inst = null;
 	}
 
 	void GetMesh()

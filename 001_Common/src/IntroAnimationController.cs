@@ -121,6 +121,12 @@ public class IntroAnimationController : MonoBehaviour
 
     private void ResetIntro()
     {
+        // A step still running is stopped, so it cannot go on over the reset.
+        if (_stepCoroutine != null)
+        {
+            StopCoroutine(_stepCoroutine);
+        }
+
         // Step -1 is the house zoom; skipping it starts directly at the first dialogue step.
         _currentStep = _skipHouseZoom ? 0 : -1;
 
@@ -469,11 +475,12 @@ public class IntroAnimationController : MonoBehaviour
     }
 
     /// <summary>
-    /// Taps during a running step are ignored rather than queued.
+    /// Taps during a running step, or once the outro's fade has begun, are ignored rather than
+    /// queued.
     /// </summary>
     public void NextButton()
     {
-        if (_stepCoroutine != null)
+        if (_stepCoroutine != null || _fadeToBlack.blocksRaycasts)
         {
             return;
         }

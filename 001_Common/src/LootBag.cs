@@ -69,11 +69,12 @@ public class LootBag : MonoBehaviour
             {
                 if (_canAnimate)
                 {
+                    // Cleared until the callback below, so the 0.16 second delay throttles
+                    // triggers.
+                    _canAnimate = false;
                     if (_player.Splints > _currentAmount)
                     {
                         _textAnimator.SetTrigger(_upText);
-                        // _canAnimate is never cleared before this callback, so the 0.16 second
-                        // delay does not throttle triggers.
                         StartCoroutine(WaitAndDo(.16f, delegate () { _canAnimate = true; }));
                     }
                     else

@@ -298,8 +298,8 @@ public class ObjectPool : MonoBehaviour
     private IEnumerator DespawnObjectInTime(GameObject obj, float duration)
     {
         yield return Wait(duration);
-        // The object may have been destroyed during the wait.
-        if (obj)
+        // The object may have been destroyed or despawned during the wait.
+        if (obj && obj.activeSelf)
         {
             DespawnObject(obj);
         }

@@ -47,6 +47,8 @@ public class SoundGroup : ScriptableObject
         if (_clips[_playIndex] == null)
         {
             Debug.LogErrorFormat("index {0} of the clips in {1} is null and cannot play", _playIndex, name);
+            // Moves on, so the next call plays the next clip.
+            _playIndex = (int)Mathf.Repeat(_playIndex + 1, _clips.Length);
             return;
         }
 

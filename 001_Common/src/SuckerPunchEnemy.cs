@@ -75,7 +75,7 @@ public class SuckerPunchEnemy : ScriptedEnemy
 
     /// <summary>
     /// Its health is the mean of the other enemies' health, e.g. 0.4 and 0.8 give 0.6; with no
-    /// other enemies Count is zero.
+    /// other enemies it is 0.
     /// </summary>
     private void DisplayHealth()
     {
@@ -86,7 +86,7 @@ public class SuckerPunchEnemy : ScriptedEnemy
         float total = 0;
         enemies.ForEach(n => total += n.Health);
 
-        float health = total / enemies.Count;
+        float health = enemies.Count > 0 ? total / enemies.Count : 0f;
 
         HitPoints.Current = health;
         HitPoints.Maximum = 1;

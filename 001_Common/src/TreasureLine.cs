@@ -42,7 +42,7 @@ public class TreasureLine : MonoBehaviour
         _length = 0;
         for (int i = 0; i < line.Count; i++)
         {
-            if (i > 1)
+            if (i > 0)
                 _length += Vector3.Distance(line[i], line[i - 1]);
 
             _lineRenderer.SetPosition(i, line[i]);

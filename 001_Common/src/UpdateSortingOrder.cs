@@ -24,6 +24,8 @@ public class UpdateSortingOrder : MonoBehaviour
     private void Start()
     {
         FindRenderers();
+        // Applied once at the start, so an object that stays near height zero gets its orders too.
+        UpdateRenderers();
     }
 
     private void Update()

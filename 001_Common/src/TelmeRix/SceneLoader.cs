@@ -93,7 +93,8 @@ namespace TelmeRix
 
 		public void LoadPreviousScene()
 		{
-			if (!string.IsNullOrEmpty(_previousScene))
+			// Like LoadScene, nothing starts while another scene is being loaded.
+			if (!string.IsNullOrEmpty(_previousScene) && _loadSceneEnumerator == null)
 			{
 				_transitionCanvas.SetActive(true);
 				_loadSceneEnumerator = DoLoadScene(_previousScene, _transitionCanvas);

@@ -48,6 +48,8 @@ namespace SeldeTra.EpisodeListenerApp
 
 		void OnDisable()
 		{
+			// The level check's recording ends too, if it was still running.
+			Microphone.End(null);
 			StopListening();
 		}
 

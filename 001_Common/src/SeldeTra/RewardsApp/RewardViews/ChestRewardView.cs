@@ -122,9 +122,11 @@ namespace SeldeTra.RewardsApp.RewardViews
 
                 if (skin != null)
                 {
-                    // A clamped skin from the downloaded set is applied first so the chest shows
-                    // something even when no skin matches this level exactly.
-                    ApplySkin(skin.Skins.ElementAtClamped(level - 1));
+                    // A clamped skin from the downloaded set is applied when no skin matches this
+                    // level exactly, so the chest shows the set's look; its images land over the
+                    // default skin applied below.
+                    if (!skin.HasSkinWithLevel(level))
+                        ApplySkin(skin.Skins.ElementAtClamped(level - 1));
                     if (skin.HasSkinWithLevel(level))
                     {
                         ApplySkin(skin.GetSkinWithLevel(level));
