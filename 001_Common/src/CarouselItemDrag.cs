@@ -55,9 +55,8 @@ public class CarouselItemDrag : MonoBehaviour, IDragHandler, IBeginDragHandler, 
         }
 
 
-        // A screen that reports no dpi is taken at 160 dpi.
-        float dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
-        _pixelThreshold = Mathf.RoundToInt(_dragThreshold * (dpi / 2.54f));
+        // A screen that reports no dpi is taken at ResolutionUtils' fallback dpi.
+        _pixelThreshold = ResolutionUtils.CmToPixels(_dragThreshold);
     }
 
     /// <summary>

@@ -10,8 +10,7 @@ public class DragThreshold : MonoBehaviour
 	private void Awake()
 	{
 		// Converts centimetres to pixels: 0.2 cm at 254 dpi rounds to 20. A screen that reports no
-		// dpi is taken at 160 dpi.
-		float dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
-		GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold = Mathf.RoundToInt(_cmDragThreshold * (dpi / 2.54f));
+		// dpi is taken at ResolutionUtils' fallback dpi.
+		GetComponent<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold = ResolutionUtils.CmToPixels(_cmDragThreshold);
 	}
 }

@@ -22,9 +22,8 @@ public class InteractiveMapElement : MonoBehaviour, IPointerDownHandler, IPointe
     void Start()
     {
         // Converts centimetres to pixels. For example, at 160 dpi: round(0.4 * 160 / 2.54) = 25
-        // px. A screen that reports no dpi is taken at 160 dpi.
-        float dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
-        _maxMovementPixels = Mathf.Round(_maxMovementOffset * (dpi / 2.54f)); 
+        // px. A screen that reports no dpi is taken at ResolutionUtils' fallback dpi.
+        _maxMovementPixels = ResolutionUtils.CmToPixels(_maxMovementOffset);
     }
 
     public void OnPointerDown(PointerEventData eventData)

@@ -255,14 +255,7 @@ public class ObjectPool : MonoBehaviour
 
     private GameObject GetObjectFromPool(int instanceId)
     {
-        for (int i = 0; i < Pools.Count; i++)
-        {
-            if (Pools[i].Prefab.GetInstanceID() == instanceId)
-            {
-                return Pools[i].Prefab;
-            }
-        }
-        // A prefab registered at runtime through ObjectToPool is in no inspector entry.
+        // Holds the inspector's prefabs and those registered at runtime through ObjectToPool alike.
         GameObject prefab;
         _instanceIdToPrefab.TryGetValue(instanceId, out prefab);
         return prefab;
