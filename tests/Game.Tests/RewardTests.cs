@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Common.Download;
 using Common.Repositories;
 using Common.RewardOverlay;
 using Common.Signals;
@@ -20,7 +21,7 @@ namespace Game.Tests
 	/// <summary>The reward overlay: the rewards of backend commands shown one after another.</summary>
 	public class RewardTests : GameTest
 	{
-		private static void Wait(IPromise<EventsResponseVO> promise)
+		private static void Wait<T>(IPromise<T> promise)
 		{
 			bool settled = false;
 			promise.Done(r => settled = true, e => settled = true);
@@ -50,6 +51,10 @@ namespace Game.Tests
 			int rocketLevel = rocket.Level;
 			float splints = Player.Instance.Splints;
 
+			// The chest's skin is in the download cache already, so it is in place when the item after it shows.
+			var bottom = Run.Backend.BaseUrl + "uploads/chests/harbour/bottom_2.png";
+			Wait(Run.Container.Resolve<IAssetDownloader<Texture2D>>().Download(bottom));
+
 			controller.StartListeningToRewardEvents();
 			Wait(backend.SwordExternalUnlock(swords.GetSwordBySlug("anchor").Id));
 			var closed = false;
@@ -62,7 +67,7 @@ namespace Game.Tests
 			Assert.True(Host.RunUntil(() => closed));
 
 			Assert.Equal(new[] { "sword anchor", "sword rocket", "sword anchor", "credits 10, level shown 2", "sword harpoon", "chest 8",
-				"item 31, chest shown " + Run.Backend.BaseUrl + "uploads/chests/harbour/bottom_2.png", "credits 50, level shown 1" }, shown);
+				"item 31, chest shown " + bottom, "credits 50, level shown 1" }, shown);
 			Assert.Equal(new uint[] { 1, 4, 1, 6 }, viewed);
 			Assert.False(SceneManager.GetSceneByName("RewardOverlay").isLoaded);
 			Assert.True(Run.Container.Resolve<PlayerController>().IsItemUnlocked(31));
