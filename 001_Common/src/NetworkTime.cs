@@ -28,9 +28,16 @@ public class NetworkTime
     socket.ReceiveTimeout = 3000;
 
     socket.Send(ntpData);
-    // Overwrites ntpData in place with the reply. It throws if nothing arrives within 3 seconds.
-    socket.Receive(ntpData);
-    socket.Close();
+    // Overwrites ntpData in place with the reply. It throws if nothing arrives within 3 seconds; the
+    // socket is closed either way.
+    try
+    {
+      socket.Receive(ntpData);
+    }
+    finally
+    {
+      socket.Close();
+    }
 
     //Offset to get to the "Transmit Timestamp" field (time at which the reply 
     //departed the server for the client, in 64-bit timestamp format."
