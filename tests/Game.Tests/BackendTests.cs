@@ -25,22 +25,6 @@ namespace Game.Tests
 			RunUntilScene("Login");
 		}
 
-		private static T Wait<T>(IPromise<T> promise)
-		{
-			T result = default(T);
-			bool settled = false;
-			promise.Done(r => { result = r; settled = true; }, e => settled = true);
-			Assert.True(Host.RunUntil(() => settled));
-			return result;
-		}
-
-		private static void Wait(IPromise promise)
-		{
-			bool settled = false;
-			promise.Done(() => settled = true, e => settled = true);
-			Assert.True(Host.RunUntil(() => settled));
-		}
-
 		private Guid SignedIn()
 		{
 			var uuid = Guid.NewGuid();

@@ -15,20 +15,6 @@ namespace Game.Tests
 	/// <summary>The backend's content: synced at login, stored on the device, read into content items.</summary>
 	public class ContentTests : GameTest
 	{
-		private static void Wait(IPromise promise)
-		{
-			bool settled = false;
-			promise.Done(() => settled = true, e => settled = true);
-			Assert.True(Host.RunUntil(() => settled));
-		}
-
-		private static void Wait<T>(IPromise<T> promise)
-		{
-			bool settled = false;
-			promise.Done(r => settled = true, e => settled = true);
-			Assert.True(Host.RunUntil(() => settled));
-		}
-
 		private string[] ContentRequestsSince(int count)
 		{
 			return Run.Backend.Requests.Skip(count).Where(r => r.Contains("/content-api/")).Select(r => r.Substring(r.LastIndexOf('/') + 1)).ToArray();

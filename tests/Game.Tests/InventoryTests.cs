@@ -14,13 +14,6 @@ namespace Game.Tests
 	/// <summary>Swords, health items, trophies and the confirm dialog of a logged-in game.</summary>
 	public class InventoryTests : GameTest
 	{
-		private static void Wait(IPromise promise)
-		{
-			bool settled = false;
-			promise.Done(() => settled = true, e => settled = true);
-			Assert.True(Host.RunUntil(() => settled));
-		}
-
 		[Fact]
 		public void ASwordLevelsUpOnlyWhenThePlayerHasTheSplintsForIt()
 		{

@@ -21,13 +21,6 @@ namespace Game.Tests
 	/// <summary>The reward overlay: the rewards of backend commands shown one after another.</summary>
 	public class RewardTests : GameTest
 	{
-		private static void Wait<T>(IPromise<T> promise)
-		{
-			bool settled = false;
-			promise.Done(r => settled = true, e => settled = true);
-			Assert.True(Host.RunUntil(() => settled));
-		}
-
 		private static string Text(string path)
 		{
 			return Object.FindObjectOfType<RewardMainView>().transform.parent.Find(path).GetComponent<TMP_Text>().text;

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using Example;
+using RSG;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -37,6 +39,24 @@ namespace Game.Tests
 		protected static bool RunUntilScene(string scene)
 		{
 			return Host.RunUntil(() => SceneManager.GetActiveScene().name == scene || SceneManager.GetSceneByName(scene).isLoaded);
+		}
+
+		/// <summary>Lets frames pass until the promise settles, either way.</summary>
+		protected static void Wait(IPromise promise)
+		{
+			bool settled = false;
+			promise.Done(() => settled = true, e => settled = true);
+			Assert.True(Host.RunUntil(() => settled));
+		}
+
+		/// <summary>As Wait, and gives what the promise resolved with (the default when it was rejected).</summary>
+		protected static T Wait<T>(IPromise<T> promise)
+		{
+			T result = default(T);
+			bool settled = false;
+			promise.Done(r => { result = r; settled = true; }, e => settled = true);
+			Assert.True(Host.RunUntil(() => settled));
+			return result;
 		}
 
 		public void Dispose()
