@@ -18,55 +18,55 @@ public class AStar
 {
 	public static List<MapTile> CalculateRoute(MapTile start, MapTile finish, Grid map, bool withClouds = true)
 	{
-		List<AStarItem> list = new List<AStarItem>();
-		List<AStarItem> list2 = new List<AStarItem>();
-		list2.Add(new AStarItem
+		List<AStarItem> closedSet = new List<AStarItem>();
+		List<AStarItem> openSet = new List<AStarItem>();
+		openSet.Add(new AStarItem
 		{
 			Tile = start,
 			Previous = null,
 			GScore = 0f,
 			FScore = CalculateHeuristic(start, finish)
 		});
-		while (list2.Count > 0)
+		while (openSet.Count > 0)
 		{
-			AStarItem aStarItem = GetLowestFScore(list2);
-			if (aStarItem.Tile == finish)
+			AStarItem current = GetLowestFScore(openSet);
+			if (current.Tile == finish)
 			{
-				return GetPath(list, aStarItem);
+				return GetPath(closedSet, current);
 			}
-			list2.Remove(aStarItem);
-			list.Add(aStarItem);
-			List<MapTile> list3 = map.Neighbours(aStarItem.Tile);
-			for (int i = 0; i < list3.Count; i++)
+			openSet.Remove(current);
+			closedSet.Add(current);
+			List<MapTile> neighbours = map.Neighbours(current.Tile);
+			for (int i = 0; i < neighbours.Count; i++)
 			{
-				MapTile mapTile = list3[i];
+				MapTile neighbour = neighbours[i];
 				// Skips blocked tiles, unrevealed tiles when clouds are excluded, closed tiles,
 				// and warp tiles unless the warp is the destination.
-				if (!mapTile.IsWalkable() || (!withClouds && !mapTile.IsRevealed()) || Contains(list, mapTile) || (mapTile != finish && mapTile.IsWarpTile()))
+				if (!neighbour.IsWalkable() || (!withClouds && !neighbour.IsRevealed()) || Contains(closedSet, neighbour) || (neighbour != finish && neighbour.IsWarpTile()))
 				{
 					continue;
 				}
-				AStarItem aStarItem2 = null;
-				float num = aStarItem.GScore + CalculateHeuristic(aStarItem.Tile, mapTile);
-				if (!Contains(list2, mapTile))
+				AStarItem neighbourItem = null;
+				float gScore = current.GScore + CalculateHeuristic(current.Tile, neighbour);
+				if (!Contains(openSet, neighbour))
 				{
-					aStarItem2 = new AStarItem();
-					list2.Add(aStarItem2);
+					neighbourItem = new AStarItem();
+					openSet.Add(neighbourItem);
 				}
 				else
 				{
-					AStarItem aStarItem3 = Get(list2, mapTile);
+					AStarItem openItem = Get(openSet, neighbour);
 					// An open tile is only updated when this route is strictly shorter.
-					if (!(num < aStarItem3.GScore))
+					if (!(gScore < openItem.GScore))
 					{
 						continue;
 					}
-					aStarItem2 = aStarItem3;
+					neighbourItem = openItem;
 				}
-				aStarItem2.Previous = aStarItem.Tile;
-				aStarItem2.Tile = mapTile;
-				aStarItem2.GScore = num;
-				aStarItem2.FScore = aStarItem2.GScore + CalculateHeuristic(mapTile, finish);
+				neighbourItem.Previous = current.Tile;
+				neighbourItem.Tile = neighbour;
+				neighbourItem.GScore = gScore;
+				neighbourItem.FScore = neighbourItem.GScore + CalculateHeuristic(neighbour, finish);
 			}
 		}
 		Debug.Log("NO PATH FOUND");
@@ -79,14 +79,14 @@ public class AStar
 	/// </summary>
 	private static List<MapTile> GetPath(List<AStarItem> set, AStarItem node)
 	{
-		List<MapTile> list = new List<MapTile>();
-		list.Add(node.Tile);
+		List<MapTile> path = new List<MapTile>();
+		path.Add(node.Tile);
 		while (node.Previous != null)
 		{
-			list.Add(node.Previous);
+			path.Add(node.Previous);
 			node = Get(set, node.Previous);
 		}
-		return list;
+		return path;
 	}
 
 	private static bool Contains(List<AStarItem> set, Tile tile)
@@ -118,26 +118,26 @@ public class AStar
 	/// </summary>
 	private static AStarItem GetLowestFScore(List<AStarItem> set)
 	{
-		AStarItem aStarItem = null;
+		AStarItem lowest = null;
 		for (int i = 0; i < set.Count; i++)
 		{
-			AStarItem aStarItem2 = set[i];
-			if (aStarItem == null)
+			AStarItem item = set[i];
+			if (lowest == null)
 			{
-				aStarItem = aStarItem2;
+				lowest = item;
 			}
-			else if (aStarItem2.FScore < aStarItem.FScore)
+			else if (item.FScore < lowest.FScore)
 			{
-				aStarItem = aStarItem2;
+				lowest = item;
 			}
 		}
-		return aStarItem;
+		return lowest;
 	}
 
 	private static float CalculateHeuristic(MapTile tile, MapTile finish)
 	{
-		Vector3 position = tile.transform.position;
-		Vector3 position2 = finish.transform.position;
-		return (position2 - position).magnitude;
+		Vector3 tilePosition = tile.transform.position;
+		Vector3 finishPosition = finish.transform.position;
+		return (finishPosition - tilePosition).magnitude;
 	}
 }
