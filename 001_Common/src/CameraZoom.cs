@@ -28,7 +28,7 @@ public class CameraZoom : MonoBehaviour
 
 	private Vector2 _initialMidpoint;
 
-	private Vector2 _initialSceenMidPoint;
+	private Vector2 _initialWorldMidpoint;
 
 	[SerializeField]
 	private float _minZoom = 3f;
@@ -41,13 +41,13 @@ public class CameraZoom : MonoBehaviour
 
 	private void Awake()
 	{
-		_transform = base.transform;
+		_transform = transform;
 		_cameraBounds = GetComponent<CameraBounds>();
 		_hasBounds = _cameraBounds != null;
 		_camera = GetComponent<Camera>();
 		// Scales touch distances to a 720-pixel reference height so pinch feel does not depend on
 		// resolution.
-		_touchRatio = _referenceHeight / (float)Screen.height;
+		_touchRatio = _referenceHeight / Screen.height;
 	}
 
 	private void Update()
@@ -69,15 +69,14 @@ public class CameraZoom : MonoBehaviour
 			if (rect.Contains(Input.mousePosition))
 			{
 				Vector3 position = _transform.position;
-				Vector3 vector = _camera.ScreenToWorldPoint(Input.mousePosition);
-				vector.z = 0f;
+				Vector3 mouseWorldPosition = _camera.ScreenToWorldPoint(Input.mousePosition);
+				mouseWorldPosition.z = 0f;
 				_camera.orthographicSize -= Input.GetAxis("Mouse ScrollWheel") * _zoomSpeed * 160f;
 				_camera.orthographicSize = Mathf.Clamp(_camera.orthographicSize, _minZoom, _maxZoom);
-				Vector3 vector2 = _camera.ScreenToWorldPoint(Input.mousePosition) - vector;
-				vector2.z = 0f;
-				vector2 *= -1f;
-				Vector3 position2 = position + vector2;
-				_transform.position = position2;
+				Vector3 offset = _camera.ScreenToWorldPoint(Input.mousePosition) - mouseWorldPosition;
+				offset.z = 0f;
+				offset *= -1f;
+				_transform.position = position + offset;
 				if (_hasBounds)
 				{
 					_cameraBounds.CalculateCameraBounds();
@@ -88,35 +87,35 @@ public class CameraZoom : MonoBehaviour
 
 	private void PinchZoom()
 	{
-		Touch touch = Input.GetTouch(0);
-		Touch touch2 = Input.GetTouch(1);
-		Vector2 a = touch.position * _touchRatio;
-		Vector2 a2 = touch2.position * _touchRatio;
+		Touch firstTouch = Input.GetTouch(0);
+		Touch secondTouch = Input.GetTouch(1);
+		Vector2 firstPosition = firstTouch.position * _touchRatio;
+		Vector2 secondPosition = secondTouch.position * _touchRatio;
 		// World units per screen pixel for the current orthographic size.
-		float num = _camera.orthographicSize / ((float)Screen.height / 2f);
-		if (touch.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
+		float unitsPerPixel = _camera.orthographicSize / (Screen.height / 2f);
+		if (firstTouch.phase == TouchPhase.Began || secondTouch.phase == TouchPhase.Began)
 		{
-			_startDistance = Vector3.Distance(a, a2);
-			_previousDistance = Vector3.Distance(a, a2);
+			_startDistance = Vector3.Distance(firstPosition, secondPosition);
+			_previousDistance = Vector3.Distance(firstPosition, secondPosition);
 			_startZoom = _camera.orthographicSize;
-			_initialMidpoint = new Vector2((touch2.position.x + touch.position.x) / 2f - (float)Screen.width / 2f, (touch2.position.y + touch.position.y) / 2f - (float)Screen.height / 2f);
-			_initialSceenMidPoint = new Vector2(_transform.position.x, _transform.position.z) + _initialMidpoint * num;
+			_initialMidpoint = new Vector2((secondTouch.position.x + firstTouch.position.x) / 2f - Screen.width / 2f, (secondTouch.position.y + firstTouch.position.y) / 2f - Screen.height / 2f);
+			_initialWorldMidpoint = new Vector2(_transform.position.x, _transform.position.z) + _initialMidpoint * unitsPerPixel;
 		}
-		Vector2 vector = new Vector2((touch2.position.x + touch.position.x) / 2f - (float)Screen.width / 2f, (touch2.position.y + touch.position.y) / 2f - (float)Screen.height / 2f);
+		Vector2 midpoint = new Vector2((secondTouch.position.x + firstTouch.position.x) / 2f - Screen.width / 2f, (secondTouch.position.y + firstTouch.position.y) / 2f - Screen.height / 2f);
 		Vector3 position = _transform.position;
-		position.x = _initialSceenMidPoint.x - vector.x * num;
-		position.z = _initialSceenMidPoint.y - vector.y * num;
+		position.x = _initialWorldMidpoint.x - midpoint.x * unitsPerPixel;
+		position.z = _initialWorldMidpoint.y - midpoint.y * unitsPerPixel;
 		_transform.position = position;
-		float num2 = Vector3.Distance(a, a2);
-		float num3 = _previousDistance - num2;
-		_previousDistance = num2;
-		float num4 = _startDistance - num2;
+		float distance = Vector3.Distance(firstPosition, secondPosition);
+		float distanceChange = _previousDistance - distance;
+		_previousDistance = distance;
+		float pinchChange = _startDistance - distance;
 		// Ignores distance jitter below 0.05 per frame to avoid zoom flicker.
-		if (Math.Abs(num3) > 0.05f)
+		if (Math.Abs(distanceChange) > 0.05f)
 		{
 			// Zoom follows total distance change from the pinch start: shrinking 100 units at
 			// speed 0.03 adds 3 to the size.
-			_camera.orthographicSize = _startZoom + num4 * _zoomSpeed;
+			_camera.orthographicSize = _startZoom + pinchChange * _zoomSpeed;
 			_camera.orthographicSize = Mathf.Clamp(_camera.orthographicSize, _minZoom, _maxZoom);
 		}
 		// Bounds are refreshed for the new size; clamping is left to the caller.
