@@ -26,7 +26,7 @@ public class CameraBounds : MonoBehaviour
 	private void Awake()
 	{
 		_camera = GetComponent<Camera>();
-		_transform = base.transform;
+		_transform = transform;
 	}
 
 	private void Start()
@@ -57,9 +57,9 @@ public class CameraBounds : MonoBehaviour
 		}
 		_cameraExtent = new Vector3(_camera.orthographicSize * _camera.aspect, 0f, _camera.orthographicSize);
 		// With bounds 56 wide and extent 10, X ranges from -18 to 18 around the offset.
-		_minPosition.x = _offset.x + (0f - _cameraBounds.x) / 2f + _cameraExtent.x;
+		_minPosition.x = _offset.x - _cameraBounds.x / 2f + _cameraExtent.x;
 		_maxPosition.x = _offset.x + _cameraBounds.x / 2f - _cameraExtent.x;
-		_minPosition.z = _offset.z + (0f - _cameraBounds.z) / 2f + _cameraExtent.z;
+		_minPosition.z = _offset.z - _cameraBounds.z / 2f + _cameraExtent.z;
 		_maxPosition.z = _offset.z + _cameraBounds.z / 2f - _cameraExtent.z;
 	}
 
@@ -74,33 +74,33 @@ public class CameraBounds : MonoBehaviour
 
 	private void OnDrawGizmosSelected()
 	{
-		if (!base.enabled)
+		if (!enabled)
 		{
 			return;
 		}
-		Camera component = GetComponent<Camera>();
-		if (!component)
+		Camera camera = GetComponent<Camera>();
+		if (!camera)
 		{
 			return;
 		}
-		Vector3 vector = component.ViewportToWorldPoint(new Vector3(0f, 1f, 10f));
-		Vector3 vector2 = component.ViewportToWorldPoint(new Vector3(1f, 1f, 10f));
-		Vector3 vector3 = component.ViewportToWorldPoint(new Vector3(0f, 0f, 10f));
-		Vector3 vector4 = component.ViewportToWorldPoint(new Vector3(1f, 0f, 10f));
-		vector.y = (vector2.y = (vector3.y = (vector4.y = 10f)));
+		Vector3 topLeft = camera.ViewportToWorldPoint(new Vector3(0f, 1f, 10f));
+		Vector3 topRight = camera.ViewportToWorldPoint(new Vector3(1f, 1f, 10f));
+		Vector3 bottomLeft = camera.ViewportToWorldPoint(new Vector3(0f, 0f, 10f));
+		Vector3 bottomRight = camera.ViewportToWorldPoint(new Vector3(1f, 0f, 10f));
+		topLeft.y = topRight.y = bottomLeft.y = bottomRight.y = 10f;
 		Gizmos.color = Color.red;
-		Gizmos.DrawLine(vector, vector2);
-		Gizmos.DrawLine(vector2, vector4);
-		Gizmos.DrawLine(vector4, vector3);
-		Gizmos.DrawLine(vector3, vector);
-		Vector3 vector5 = new Vector3((0f - _cameraBounds.x) / 2f, 10f, _cameraBounds.z / 2f) + _offset;
-		Vector3 vector6 = new Vector3(_cameraBounds.x / 2f, 10f, _cameraBounds.z / 2f) + _offset;
-		Vector3 vector7 = new Vector3((0f - _cameraBounds.x) / 2f, 10f, (0f - _cameraBounds.z) / 2f) + _offset;
-		Vector3 vector8 = new Vector3(_cameraBounds.x / 2f, 10f, (0f - _cameraBounds.z) / 2f) + _offset;
+		Gizmos.DrawLine(topLeft, topRight);
+		Gizmos.DrawLine(topRight, bottomRight);
+		Gizmos.DrawLine(bottomRight, bottomLeft);
+		Gizmos.DrawLine(bottomLeft, topLeft);
+		Vector3 boundsTopLeft = new Vector3(-_cameraBounds.x / 2f, 10f, _cameraBounds.z / 2f) + _offset;
+		Vector3 boundsTopRight = new Vector3(_cameraBounds.x / 2f, 10f, _cameraBounds.z / 2f) + _offset;
+		Vector3 boundsBottomLeft = new Vector3(-_cameraBounds.x / 2f, 10f, -_cameraBounds.z / 2f) + _offset;
+		Vector3 boundsBottomRight = new Vector3(_cameraBounds.x / 2f, 10f, -_cameraBounds.z / 2f) + _offset;
 		Gizmos.color = Color.green;
-		Gizmos.DrawLine(vector5, vector6);
-		Gizmos.DrawLine(vector6, vector8);
-		Gizmos.DrawLine(vector8, vector7);
-		Gizmos.DrawLine(vector7, vector5);
+		Gizmos.DrawLine(boundsTopLeft, boundsTopRight);
+		Gizmos.DrawLine(boundsTopRight, boundsBottomRight);
+		Gizmos.DrawLine(boundsBottomRight, boundsBottomLeft);
+		Gizmos.DrawLine(boundsBottomLeft, boundsTopLeft);
 	}
 }
