@@ -31,7 +31,7 @@ public class CameraPanning : MonoBehaviour
 
 	private void Awake()
 	{
-		_transform = base.transform;
+		_transform = transform;
 		_camera = GetComponent<Camera>();
 	}
 
@@ -99,15 +99,13 @@ public class CameraPanning : MonoBehaviour
 	{
 		if (_fingerId == fingerId)
 		{
-			Vector3 vector = pos;
 			// Offset is measured from the drag start, not the last frame, so the touched point
 			// stays under the finger.
-			vector = _camera.ScreenToWorldPoint(vector) - _camera.ScreenToWorldPoint(_startTouchPosition);
-			vector.y = 0f;
+			Vector3 offset = _camera.ScreenToWorldPoint(pos) - _camera.ScreenToWorldPoint(_startTouchPosition);
+			offset.y = 0f;
 			// Inverted so the world follows the finger.
-			vector *= -1f;
-			Vector3 position = _startWorldPosition + vector;
-			_transform.position = position;
+			offset *= -1f;
+			_transform.position = _startWorldPosition + offset;
 		}
 		else
 		{
@@ -122,7 +120,7 @@ public class CameraPanning : MonoBehaviour
 	private void DecelerateMovement()
 	{
 		// Unscaled time keeps the glide working when time scale is zero; doubled to speed decay.
-		float num = Time.unscaledDeltaTime * 2f;
+		float deltaTime = Time.unscaledDeltaTime * 2f;
 		if (Input.touchCount > 1)
 		{
 			_velocity = Vector3.zero;
@@ -136,13 +134,13 @@ public class CameraPanning : MonoBehaviour
 				{
 					// Velocity shrinks by inertia^(2dt); at 0.135 it drops to about 2% after one
 					// second.
-					_velocity[i] *= Mathf.Pow(_inertia, num);
+					_velocity[i] *= Mathf.Pow(_inertia, deltaTime);
 					// Cuts tiny velocities to zero so the glide ends.
 					if (Mathf.Abs(_velocity[i]) < 0.1f)
 					{
 						_velocity[i] = 0f;
 					}
-					position[i] += _velocity[i] * num;
+					position[i] += _velocity[i] * deltaTime;
 				}
 				else
 				{
@@ -158,8 +156,8 @@ public class CameraPanning : MonoBehaviour
 		{
 			// While dragging, velocity is smoothed from per-frame movement to give the release
 			// speed.
-			Vector3 a = (base.transform.position - _prevWorldPosition) / num;
-			_velocity = Vector3.Lerp(_velocity, a, num * 10f);
+			Vector3 frameVelocity = (transform.position - _prevWorldPosition) / deltaTime;
+			_velocity = Vector3.Lerp(_velocity, frameVelocity, deltaTime * 10f);
 		}
 		if (_transform.position != _prevWorldPosition)
 		{
@@ -171,11 +169,11 @@ public class CameraPanning : MonoBehaviour
 	{
 		PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
 		pointerEventData.position = pointerPosition;
-		System.Collections.Generic.List<RaycastResult> list = new System.Collections.Generic.List<RaycastResult>();
-		EventSystem.current.RaycastAll(pointerEventData, list);
-		for (int i = 0; i < list.Count; i++)
+		System.Collections.Generic.List<RaycastResult> results = new System.Collections.Generic.List<RaycastResult>();
+		EventSystem.current.RaycastAll(pointerEventData, results);
+		for (int i = 0; i < results.Count; i++)
 		{
-			if (list[i].gameObject.layer == 5)
+			if (results[i].gameObject.layer == 5)
 			{
 				return true;
 			}
