@@ -205,7 +205,7 @@ public class CarouselItemDrag : MonoBehaviour, IDragHandler, IBeginDragHandler, 
             eventData.enterEventCamera,
             out localPointerPosition);
 
-        var dragObj = (GameObject)Instantiate(_dragItem, localPointerPosition, _dragItem.transform.rotation);
+        var dragObj = Instantiate(_dragItem, localPointerPosition, _dragItem.transform.rotation);
         dragObj.transform.SetParent(DragObjectParent.transform, false);
         dragObj.transform.SetAsLastSibling();
         dragObj.GetComponent<RectTransform>().sizeDelta = new Vector2(340, 205);

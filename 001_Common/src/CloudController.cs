@@ -37,7 +37,7 @@ public class CloudController : MonoBehaviour
         for (int i = 0; i < 64; i++)
         {
             GameObject go = _cloudPrefabs.PickElement();
-            GameObject cloneClouds = Instantiate(go) as GameObject;
+            GameObject cloneClouds = Instantiate(go);
             cloneClouds.name = go.name;
             cloneClouds.SetActive(false);
             cloneClouds.transform.SetParent(transform);
@@ -71,12 +71,11 @@ public class CloudController : MonoBehaviour
         GameObject result = _cloudPrefabs.FirstOrDefault(o => o.name == cloudName);
         if (result)
         {
-            return Instantiate(result) as GameObject;
+            return Instantiate(result);
         }
 
         GameObject go = _cloudPrefabs.PickElement();
-        GameObject clone = Instantiate(go) as GameObject;
-        return clone;
+        return Instantiate(go);
     }
 
     private void UpdateClouds()
