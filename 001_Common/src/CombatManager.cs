@@ -307,8 +307,7 @@ public class CombatManager : MonoBehaviour
             // entry leaves that slot empty.
             if (wave.Enemies[i] != null)
             {
-                Enemy prefab = wave.Enemies[i];
-                SpawnEnemy(i, prefab);
+                SpawnEnemy(i, wave.Enemies[i]);
             }
         }
 
@@ -344,7 +343,7 @@ public class CombatManager : MonoBehaviour
 
     public Enemy SpawnEnemy(int slot, Enemy prefab, bool useEffect = false)
     {
-        var enemy = Instantiate(prefab, _enemySpawnpoints[slot].position, _enemySpawnpoints[slot].localRotation) as Enemy;
+        var enemy = Instantiate(prefab, _enemySpawnpoints[slot].position, _enemySpawnpoints[slot].localRotation);
         if (enemy != null)
         {
             enemy.gameObject.name = prefab.name;
