@@ -53,11 +53,11 @@ namespace Common.Login {
 		{
 			// Listens to every change rather than end of edit, so the request follows each
 			// keystroke.
-			_usernameField.onValueChanged.AddListener(OnEndEditUserName);
+			_usernameField.onValueChanged.AddListener(OnEditUserName);
 			_usernameValidator.ValueOnEnable = () => _registrationRequest.Username;
 			_usernameButton.onClick.AddListener(ClaimUsername);
 			
-			_emailField.onValueChanged.AddListener(OnEndEditEmail);
+			_emailField.onValueChanged.AddListener(OnEditEmail);
 			_emailValidator.ValueOnEnable = () => _registrationRequest.Email;
 			
 			_passwordInput.onValueChanged.AddListener(OnEditPassword);
@@ -91,7 +91,7 @@ namespace Common.Login {
 			_pageGroupSequence.Restart(false);
 		}
 		
-		private void OnEndEditUserName(string value)
+		private void OnEditUserName(string value)
 		{
 			_registrationRequest.Username = value;
 		}
@@ -110,7 +110,7 @@ namespace Common.Login {
 			});
 		}
 
-		private void OnEndEditEmail(string value) {
+		private void OnEditEmail(string value) {
 			_registrationRequest.Email = value;
 		}
 
