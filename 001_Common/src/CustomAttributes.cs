@@ -34,9 +34,9 @@ public class StreamingAssetsPathAttribute : PropertyAttribute
 {
     public string Identifier;
     public UnityEngine.Object AssetObject;
-    public StreamingAssetsPathAttribute(string indentifier)
+    public StreamingAssetsPathAttribute(string identifier)
     {
-        Identifier = indentifier;
+        Identifier = identifier;
         AssetObject = new UnityEngine.Object();
     }
 }
