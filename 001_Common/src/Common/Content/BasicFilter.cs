@@ -27,8 +27,7 @@ namespace Common.Content
             // The last detected country code is used, so the result can change after detection
             // reruns.
             var code = _countryDetector.LastDetectedCountryCode;
-            bool include = item.IsPublished() && (_playerController.IsItemUnlocked(item.id) || item.IsAvailableForCountry(code));
-            return include;
+            return item.IsPublished() && (_playerController.IsItemUnlocked(item.id) || item.IsAvailableForCountry(code));
         }
     }
 }

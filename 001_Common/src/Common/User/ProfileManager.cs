@@ -88,8 +88,7 @@ namespace Common.User
          try
          {
             string json = File.ReadAllText(destination);
-            T deserialized = _jsonDeserializer.Deserialize<T>(json);
-            return deserialized;
+            return _jsonDeserializer.Deserialize<T>(json);
          }
          catch (Exception ex)
          {
