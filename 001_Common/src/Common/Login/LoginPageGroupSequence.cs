@@ -10,7 +10,7 @@ namespace Common.Login
         /// <summary>
         /// Starts with an empty handler, so invoking it never needs a null check.
         /// </summary>
-        public event Action<int> StepDidActivate = (int a) => { };
+        public event Action<int> StepDidActivate = (int step) => { };
 
         [SerializeField] private PageGroup _pageGroup;
 
