@@ -38,12 +38,12 @@ public class ExperienceBar : MonoBehaviour
 
 	public void Show()
 	{
-		SetAnimatorShow(value: true);
+		SetAnimatorShow(true);
 	}
 
 	public void Hide()
 	{
-		SetAnimatorShow(value: false);
+		SetAnimatorShow(false);
 	}
 
 	public void UpdateProgress()
@@ -58,7 +58,7 @@ public class ExperienceBar : MonoBehaviour
 	private IEnumerator AnimateProgress(float end)
 	{
 		// A target below the current fill means a level was passed, so fill to the end first.
-		float target = ((!(end < _currentProgress)) ? end : 1f);
+		float target = end < _currentProgress ? 1f : end;
 		// Also fills to full when the level rose but the new fraction is still higher.
 		if (end > _currentProgress && _currentLevel < TelmeRix.Player.Instance.Party.Level)
 		{
@@ -83,7 +83,7 @@ public class ExperienceBar : MonoBehaviour
 			_animator.SetTrigger(_levelUpHash);
 			if (!_rewardBanner.gameObject.activeSelf)
 			{
-				_rewardBanner.gameObject.SetActive(value: true);
+				_rewardBanner.gameObject.SetActive(true);
 			}
 			_rewardBanner.ShowLevel(TelmeRix.Player.Instance.Party.LevelDisplay);
 			yield return new WaitForSeconds(2.6f);
@@ -116,9 +116,9 @@ public class ExperienceBar : MonoBehaviour
 		float experience = TelmeRix.Player.Instance.Party.Experience;
 		int level = TelmeRix.Player.Instance.Party.Level;
 		float requiredExp = Balancing.GetRequiredExp(level);
-		float num = Balancing.GetRequiredExp(level + 1) - requiredExp;
-		float num2 = experience - requiredExp;
-		return num2 / num;
+		float levelExp = Balancing.GetRequiredExp(level + 1) - requiredExp;
+		float gainedExp = experience - requiredExp;
+		return gainedExp / levelExp;
 	}
 
 	private void SetAnimatorShow(bool value)
