@@ -171,12 +171,10 @@ public class Enemy : EncounterPawn {
 
         // The scaled values replace the stored maximum HP and Attack, so each Engage call scales
         // from the previous result.
-        float health = Balancing.GetEnemyHealth(HitPoints.Maximum, level);
-		HitPoints.Maximum = health;
+        HitPoints.Maximum = Balancing.GetEnemyHealth(HitPoints.Maximum, level);
 		HitPoints.Current = HitPoints.Maximum;
 
-		float attack = Balancing.GetEnemyAttack(Attack, level);
-		Attack = attack;
+		Attack = Balancing.GetEnemyAttack(Attack, level);
 
 		
 		// The health bar must already be given through Set.
@@ -469,12 +467,10 @@ public class Enemy : EncounterPawn {
 	{
 		foreach (Transform child in _confusor.transform)
 		{
-			var c = child;
-
-			if(!c.gameObject.name.Equals("Ring"))
+			if(!child.gameObject.name.Equals("Ring"))
 			{
 				const float offset = 200f;
-				c.localPosition += new Vector3(0, value ? -offset : offset);
+				child.localPosition += new Vector3(0, value ? -offset : offset);
 			}
 		}
 	}
