@@ -102,11 +102,11 @@ public abstract class EncounterPawn : MonoBehaviour
 		if(Duff != null)
 		{
 			// Engaged without indicator OR not engaged and the duff ignores engaged mode
-			bool case1 = IsEngaged && !HasIndicator || !IsEngaged && Duff.IgnoreEngagedMode;
+			bool shouldCountDown = IsEngaged && !HasIndicator || !IsEngaged && Duff.IgnoreEngagedMode;
 
 			// && binds tighter than ||, so this reads (engaged and no indicator) or (not engaged
 			// and duff ignores engaged mode).
-			if(case1) 
+			if(shouldCountDown) 
 			{
 				_duffTimer -= Time.deltaTime;
 				if (DuffIndicator)
