@@ -137,15 +137,15 @@ public class EncounterChestCutsceneController : MonoBehaviour
     /// Swords are hidden while running and shown when stopped, so they only appear during the
     /// attack part.
     /// </summary>
-    private void SetRun(bool b)
+    private void SetRun(bool running)
     {
-        _prohyasAnimator.SetBool(_animationRun, b);
-        _vambreAnimator.SetBool(_animationRun, b);
+        _prohyasAnimator.SetBool(_animationRun, running);
+        _vambreAnimator.SetBool(_animationRun, running);
 
-        _prohyasSword.SetActive(!b);
-        _vambreSword.SetActive(!b);
+        _prohyasSword.SetActive(!running);
+        _vambreSword.SetActive(!running);
 
-        if (b)
+        if (running)
         {
             _prohyasDustParticleSystem.Play();
             _vambreDustParticleSystem.Play();
@@ -189,10 +189,10 @@ public class EncounterChestCutsceneController : MonoBehaviour
     /// </summary>
     public void ClickChest()
     {
-        Ray r = _camera.ScreenPointToRay(Input.mousePosition);
+        Ray ray = _camera.ScreenPointToRay(Input.mousePosition);
         // The tap effect is placed one unit along the camera ray from the pointer, in front of the
         // camera.
-        Vector3 clickPos = r.origin + r.direction;
+        Vector3 clickPos = ray.origin + ray.direction;
 
         Instantiate(_fingerTapPrefab, clickPos, Quaternion.identity);
 
