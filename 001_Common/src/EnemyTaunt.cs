@@ -53,8 +53,8 @@ public class EnemyTaunt : MonoBehaviour
         // Range's upper bound is exclusive, so this gives 0 to 3; the same index picks the text
         // and the voice clip, which keeps them matched.
         Int32 audioIndex = UnityEngine.Random.Range(0, 4);
-        String tag = Localizer.Localize("[" + tags[taunt] + audioIndex.ToString() + "]");
-        _textfield.text = tag;
+        String text = Localizer.Localize("[" + tags[taunt] + audioIndex.ToString() + "]");
+        _textfield.text = text;
         
         switch(taunt)
         {
@@ -70,13 +70,13 @@ public class EnemyTaunt : MonoBehaviour
                 break;
         }
 
-        Vector3 localPoint;
+        Vector3 worldPoint;
         // Projects the world position to the screen, then back onto the canvas plane; the balloon
         // only moves if that hits the canvas rectangle.
-        Vector2 wordlScreen = RectTransformUtility.WorldToScreenPoint(_camera, position);
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(_canvas, wordlScreen, _camera, out localPoint))
+        Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint(_camera, position);
+        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(_canvas, screenPoint, _camera, out worldPoint))
         {
-            _balloon.position = localPoint;
+            _balloon.position = worldPoint;
         }
 
         _animator.SetBool(showBoolHash, true);
