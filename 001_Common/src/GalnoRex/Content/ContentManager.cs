@@ -75,15 +75,13 @@ namespace GalnoRex.Content
 
         public IPromise<T> GetSingleContentItem<T>(ContentType contentType, string languageCodeOverride = null)
         {
-            var promise = SyncContent(contentType, languageCodeOverride).Then(json => _jsonDeserializer.Deserialize<T>(json));
-            return promise;
+            return SyncContent(contentType, languageCodeOverride).Then(json => _jsonDeserializer.Deserialize<T>(json));
         }
 
         public IPromise<List<T>> GetContentData<T>(ContentType contentType, string languageCodeOverride = null)
         {
-            var promise = SyncContent(contentType, languageCodeOverride)
+            return SyncContent(contentType, languageCodeOverride)
                 .Then(json => _jsonDeserializer.Deserialize<List<T>>(json));
-            return promise;
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace GalnoRex.Content
         {
             if (_countryCodeOverride != null)
             {
-                var promise = Promise<string>.Resolved(_countryCodeOverride);
-                return promise;
+                return Promise<string>.Resolved(_countryCodeOverride);
             }
 
             return _countryDetector.DetectCountry();

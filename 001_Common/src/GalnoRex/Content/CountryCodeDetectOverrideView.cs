@@ -14,7 +14,7 @@ namespace GalnoRex.Content
 
         private System.Collections.IEnumerator Start()
         {
-            while (this.enabled)
+            while (enabled)
             {
                 yield return null;
 
