@@ -103,31 +103,25 @@ namespace GalnoRex
 
         public bool IsValidEmail(string email)
         {
-            bool isValid = !string.IsNullOrEmpty(email)
+            return !string.IsNullOrEmpty(email)
             && Regex.IsMatch(email, "^([\\w\\.\\+\\-]+)@([\\w\\-]+)((\\.(\\w){2,})+)$");
-
-            return isValid;
         }
 
         public bool IsValidUserName(string username)
         {
-            bool isValid = !string.IsNullOrEmpty(username)
-                           && Regex.IsMatch(username, "^([\\w_]+)$")
-                           && username.Length >= 4;
-
-            return isValid;
+            return !string.IsNullOrEmpty(username)
+                   && Regex.IsMatch(username, "^([\\w_]+)$")
+                   && username.Length >= 4;
         }
 
         public bool IsValidPin(string pin)
         {
-            bool isvalid = !string.IsNullOrEmpty(pin) && Regex.IsMatch(pin, "^(\\d){4}$");
-            return isvalid;
+            return !string.IsNullOrEmpty(pin) && Regex.IsMatch(pin, "^(\\d){4}$");
         }
 
         public bool IsValidToken(string text)
         {
-            bool isValid = Regex.IsMatch(text, "^(\\w{7})$");
-            return isValid;
+            return Regex.IsMatch(text, "^(\\w{7})$");
         }
 
         [Obsolete]
