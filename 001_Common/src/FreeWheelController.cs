@@ -70,7 +70,7 @@ public class FreeWheelController : MonoBehaviour
 
         // Unity delivers plug-in messages by GameObject name, so renaming this object or this
         // method stops the callbacks from arriving.
-        FreeWheel.Init(this.gameObject.name, "OnFreeWheelMessage");
+        FreeWheel.Init(gameObject.name, "OnFreeWheelMessage");
 
     if(server.Equals(FreeWheelServer.DEMO))
     {
