@@ -41,9 +41,9 @@ public class HqController : MonoBehaviour
 
     #region Dependencies
     [Inject]
-    private AppDictSignal.Trigger _appPageTrigger;
+    private AppDictSignal.Trigger _appDictTrigger;
     [Inject]
-    private AppPageSignal.Trigger _pageTrigger;
+    private AppPageSignal.Trigger _appPageTrigger;
     #endregion
 
     private void Awake()
@@ -73,12 +73,12 @@ public class HqController : MonoBehaviour
     private void SetPageAnalytic()
     {
         Dictionary<String, System.Object> data = new Dictionary<String, System.Object>{ {"user_rank", Player.Instance.Party.Level.ToString()} };
-        _appPageTrigger.Fire("ctn:surely_you_quest:home", AnalyticsSection.prequest, AnalyticsSubSection.none, data);
+        _appDictTrigger.Fire("ctn:surely_you_quest:home", AnalyticsSection.prequest, AnalyticsSubSection.none, data);
     }
 
     private void SetSwordPageAnalytic()
     {
-        _pageTrigger.Fire("ctn:surely_you_quest:sword collection", AnalyticsSection.swords, AnalyticsSubSection.none);
+        _appPageTrigger.Fire("ctn:surely_you_quest:sword collection", AnalyticsSection.swords, AnalyticsSubSection.none);
     }
 
     /// <summary>
