@@ -16,13 +16,13 @@ public class HqCanvasScaler : MonoBehaviour
             return;
         }
 
-        float v = _camera.aspect;
+        float aspect = _camera.aspect;
         // Only landscape aspects above 1 are resized; portrait keeps its authored size.
-        if (v > 1.0f)
+        if (aspect > 1.0f)
         {
-            RectTransform t = GetComponent<RectTransform>();
+            RectTransform rectTransform = GetComponent<RectTransform>();
             // Example: height 1080 at aspect 1.78 gives width about 1922.
-            t.sizeDelta = new Vector2(t.sizeDelta.y * v, t.sizeDelta.y);
+            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.y * aspect, rectTransform.sizeDelta.y);
         }
     }
 }
