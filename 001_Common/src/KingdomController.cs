@@ -100,7 +100,7 @@ public class KingdomController : MonoBehaviour
 
     public void CreateTown(MapTile owner, int townId)
     {
-        GameObject townGo = Instantiate(_townPrefab) as GameObject;
+        GameObject townGo = Instantiate(_townPrefab);
         // Parented without keeping world position so the town sits at the tile's origin.
         townGo.transform.SetParent(owner.transform, false);
         townGo.transform.localPosition = Vector3.zero;
@@ -117,7 +117,7 @@ public class KingdomController : MonoBehaviour
         // Warp tiles only appear once the story has progressed enough for the target kingdom.
         if (CanWarptoKingdom(targetKingdom))
         {
-            GameObject go = Instantiate(_warpPrefab) as GameObject;
+            GameObject go = Instantiate(_warpPrefab);
             go.transform.SetParent(owner.transform, false);
             go.transform.localPosition = Vector3.zero;
 
@@ -199,7 +199,7 @@ public class KingdomController : MonoBehaviour
 
             if (_healParticle != null)
             {
-                GameObject healGo = Instantiate(_healParticle) as GameObject;
+                GameObject healGo = Instantiate(_healParticle);
                 healGo.transform.position = town.transform.position;
             }
         }
