@@ -161,14 +161,13 @@ public class ItemIndicator : MonoBehaviour
 
         targetPosition += _screenCenter;
 
-        Vector3 targetPos = _camera.ScreenToWorldPoint(targetPosition);
+        Vector3 worldPosition = _camera.ScreenToWorldPoint(targetPosition);
         // The indicator lives in world space on the ground plane, so height is flattened after
         // converting back from screen.
-        targetPos.y = 0;
-        _transform.position = targetPos;
+        worldPosition.y = 0;
+        _transform.position = worldPosition;
 
-        Quaternion q = Quaternion.Euler(new Vector3(0, 0, -90 + angle * Mathf.Rad2Deg));
-        _arrow.localRotation = q;
+        _arrow.localRotation = Quaternion.Euler(new Vector3(0, 0, -90 + angle * Mathf.Rad2Deg));
 
         if (!_arrow.gameObject.activeSelf)
         {
