@@ -53,7 +53,7 @@ public class GameOverScreen : MonoBehaviour
         _closeButton.GetComponent<Button>().onClick.AddListener(Continue);
         _watchAdButton.GetComponent<Button>().onClick.AddListener(HandleVideoAd);
         // The ad button is hidden when no ad is ready at start.
-        _watchAdButton.gameObject.SetActive(_adController.IsReadyForAd());
+        _watchAdButton.SetActive(_adController.IsReadyForAd());
     }
 
     public void ShowGameOverScreen()
