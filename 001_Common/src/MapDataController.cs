@@ -20,7 +20,7 @@ public class MapDataController : MonoBehaviour, IArchivable
     private CubeIndex _lastVisitedTown;
     private Kingdom _lastVisitedKingdom;
 
-    private EncounterResult _mapState;
+    private EncounterResult _encounterResult;
 
     private string[] _townData;
     private string[] _tileData;
@@ -158,7 +158,7 @@ public class MapDataController : MonoBehaviour, IArchivable
 
     public void SetEncounterResult(EncounterResult result)
     {
-        _mapState = result;
+        _encounterResult = result;
         if (result == EncounterResult.Fail)
         {
             // After a failed encounter, the player goes back to the last visited town.
@@ -187,8 +187,8 @@ public class MapDataController : MonoBehaviour, IArchivable
     /// </summary>
     public EncounterResult GetMapState()
     {
-        EncounterResult state = _mapState;
-        _mapState = EncounterResult.None;
+        EncounterResult state = _encounterResult;
+        _encounterResult = EncounterResult.None;
         return state;
     }
 
