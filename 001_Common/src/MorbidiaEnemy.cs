@@ -38,7 +38,7 @@ public class MorbidiaEnemy : ScriptedEnemy
         float time = 1;
         float end = 4;
 
-        float duration = (end - time) / multiplier;
+        float spacing = (end - time) / multiplier;
 
         for (int i = 0; i < multiplier; i ++)
         {
@@ -47,7 +47,7 @@ public class MorbidiaEnemy : ScriptedEnemy
                 // Each hit deals Attack / 4 with integer division if Attack is an int, so five
                 // hits total about 1.25 × Attack.
                 combatManager.Attack(this, Element.Type.None, Attack/(multiplier-1), combatManager.ActiveHero);
-            }, time+(i*duration)));
+            }, time+(i*spacing)));
         }
 
         StartCoroutine(DoAttack(() =>
@@ -63,19 +63,19 @@ public class MorbidiaEnemy : ScriptedEnemy
             // Heals all living enemies at 4.5s only if no ability has destroyed the bats by then.
             if(_batsAnimation != null)
             {
-                var heroes = new System.Collections.Generic.List<EncounterPawn>();
+                var healTargets = new System.Collections.Generic.List<EncounterPawn>();
 
                 foreach (Enemy enemy in combatManager.AliveEnemies)
                 {
-                    heroes.Add(enemy);
+                    healTargets.Add(enemy);
                 }
 
-                _heal.Apply(combatManager, null, heroes.ToArray());
+                _heal.Apply(combatManager, null, healTargets.ToArray());
             }
         }, 4.5f));
 
         // Created now, before the delayed callbacks run, so the heal check sees it.
-        _batsAnimation = Instantiate(_bats, combatManager.ActiveHero.HitPoint.position, Quaternion.identity) as GameObject;
+        _batsAnimation = Instantiate(_bats, combatManager.ActiveHero.HitPoint.position, Quaternion.identity);
 
         Animator.SetTrigger(_specialHash);
     }
