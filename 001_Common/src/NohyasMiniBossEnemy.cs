@@ -21,7 +21,7 @@ public class NohyasMiniBossEnemy : ScriptedEnemy
 
     [SerializeField] private SVGImporter.SVGRenderer _sword;
 
-    private Vector3 position;
+    private Vector3 _startPosition;
 
     private int _attackHash = Animator.StringToHash("Attack");
 
@@ -80,10 +80,10 @@ public class NohyasMiniBossEnemy : ScriptedEnemy
         }
 
         // Start position is saved so OnSpecialDone can slide back to it.
-        position = transform.position;
+        _startPosition = transform.position;
 
         // Moves 10 units right at 15 units per second, about 0.67s.
-        StartCoroutine(MoveTo(position + Vector3.right * 10, 15));
+        StartCoroutine(MoveTo(_startPosition + Vector3.right * 10, 15));
 
         StartCoroutine(DoAttack(() =>
         {
@@ -94,7 +94,7 @@ public class NohyasMiniBossEnemy : ScriptedEnemy
 
     private void OnSpecialDone()
     {
-        StartCoroutine(MoveTo(position, 15));
+        StartCoroutine(MoveTo(_startPosition, 15));
     }
 
     /// <summary>
