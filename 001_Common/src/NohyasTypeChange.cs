@@ -50,8 +50,8 @@ public class NohyasTypeChange : MonoBehaviour
 			return;
 		}
 		
-		var questDuff = EncounterManager.StoryQuest;
-		if(questDuff != null)
+		var storyQuest = EncounterManager.StoryQuest;
+		if(storyQuest != null)
 		{
 			return;
 		}
