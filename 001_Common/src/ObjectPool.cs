@@ -162,7 +162,7 @@ public class ObjectPool : MonoBehaviour
             if (pool.Count == 0)
             {
                 // When the pool is empty, a new copy is made of the prefab it was registered with.
-                GameObject prefab = GetObjectFromPool(objectInstanceId);
+                GameObject prefab = GetPrefab(objectInstanceId);
                 obj = Instantiate(prefab);
                 obj.name = prefab.name;
             }
@@ -253,7 +253,7 @@ public class ObjectPool : MonoBehaviour
         AddObjectToPool(pool.Prefab, pool.PreloadAmount, pool.IsParticleSystem, pool.IsRecyclingParticles);
     }
 
-    private GameObject GetObjectFromPool(int instanceId)
+    private GameObject GetPrefab(int instanceId)
     {
         // Holds the inspector's prefabs and those registered at runtime through ObjectToPool alike.
         GameObject prefab;
