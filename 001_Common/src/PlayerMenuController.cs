@@ -57,15 +57,13 @@ public class PlayerMenuController : MonoBehaviour
 
     private void UpdatePlayerPosition()
     {
-        Camera cam = _camera;
-
         Vector3 position = transform.position;
         // Both curves are keyed on the camera aspect ratio, so wider screens can place and size
         // the characters differently.
-        position.x = _positionCurve.Evaluate(cam.aspect); //Setting the x-position of the players on screen
+        position.x = _positionCurve.Evaluate(_camera.aspect); //Setting the x-position of the players on screen
         transform.position = position;
 
-        Vector3 scale = Vector3.one * _scaleCurve.Evaluate(cam.aspect);
+        Vector3 scale = Vector3.one * _scaleCurve.Evaluate(_camera.aspect);
         // Negating x mirrors the whole character group horizontally.
         scale.x *= -1;
         transform.localScale = scale;
@@ -137,7 +135,7 @@ public class PlayerMenuController : MonoBehaviour
 
     private void SetSwapTrue()
     {
-        this._canSwap = true;
+        _canSwap = true;
     }
 
     private IEnumerator WaitAndDo(float duration, Action callback)
@@ -162,16 +160,16 @@ public class PlayerMenuController : MonoBehaviour
         {
             timer += Time.deltaTime;
 
-            this._camera.orthographicSize = Mathf.Lerp(5f, 4f, timer / 0.5f);
-            this._transitionCanvas.alpha = Mathf.Lerp(1f, 0f, timer / 0.5f);
+            _camera.orthographicSize = Mathf.Lerp(5f, 4f, timer / 0.5f);
+            _transitionCanvas.alpha = Mathf.Lerp(1f, 0f, timer / 0.5f);
 
             yield return null;
         }
 
         // Snaps to the end values, because the last frame can overshoot or stop short of exactly
         // 0.5 seconds.
-        this._transitionCanvas.alpha = 0;
-        this._camera.orthographicSize = 4f;
+        _transitionCanvas.alpha = 0;
+        _camera.orthographicSize = 4f;
         _inventories[0].Show();
         _inventories[1].Show();
     }
