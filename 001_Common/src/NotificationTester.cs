@@ -28,13 +28,13 @@ public class NotificationTester : MonoBehaviour
     public void ScheduleDaily(int seconds)
     {
         DateTime dateTime = DateTime.Now + TimeSpan.FromSeconds(seconds);
-        var id = _notifications.ScheduleDailyNotification(dateTime, _notificationText, _notificationTitle);
+        _notifications.ScheduleDailyNotification(dateTime, _notificationText, _notificationTitle);
     }
 
     public void Schedule(int seconds)
     {
         DateTime dateTime = DateTime.Now + TimeSpan.FromSeconds(seconds);
-        var id = _notifications.ScheduleNotification(dateTime, _notificationText, _notificationTitle);
+        _notifications.ScheduleNotification(dateTime, _notificationText, _notificationTitle);
     }
 
     public void Cancel()
