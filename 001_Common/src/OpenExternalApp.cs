@@ -38,14 +38,14 @@ public class OpenExternalApp : MonoBehaviour
 		string packageName = _androidUrl;
 
 		// The Java objects are only released at the end, so the early returns below skip Dispose.
-		var up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		var ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-		if (ca == null)
+		var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		if (currentActivity == null)
 		{
 			return;
 		}
 
-		var packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+		var packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 		if (packageManager == null)
 		{
 			return;
@@ -69,11 +69,11 @@ public class OpenExternalApp : MonoBehaviour
 		}
 		else
 		{
-			ca.Call("startActivity", intent);
+			currentActivity.Call("startActivity", intent);
 		}
 
-		up.Dispose();
-		ca.Dispose();
+		unityPlayer.Dispose();
+		currentActivity.Dispose();
 		packageManager.Dispose();
 		if (intent != null)
 		{
