@@ -156,13 +156,13 @@ namespace Miteza.Analytics
             {
                 return;
             }
-            var s = _swordRepository.GetSwordBySlug(sword.Slug);
-            if(s != null) 
+            var contentSword = _swordRepository.GetSwordBySlug(sword.Slug);
+            if(contentSword != null) 
             {
                 var swordBeingViewed = new Dictionary<string, object>(_defaultDictionary)
                 {
                     {"page", page},
-                    {"sword_name", s.Name},
+                    {"sword_name", contentSword.Name},
                     {"event_pageview", "1"}
                 };
                 HandleSwordSignal("ctn:surely_you_quest:sword detail", AnalyticsSection.swords, swordBeingViewed);
@@ -228,8 +228,7 @@ namespace Miteza.Analytics
         /// </summary>
         void Init()
         {
-            Kochava.AttributionCallback callback = AttributionCallback;
-            Kochava.SetAttributionCallback(callback);
+            Kochava.SetAttributionCallback(AttributionCallback);
             _appDidInitializeSignal.Event -= Init;
         }
 
