@@ -40,8 +40,8 @@ public class PanelUpgradeContainer : MonoBehaviour {
             SetButtonText(splints);
 
             //Attack
-            float value = sword.GetUpgradedAttackValue() - sword.Attack;
-            _nextAttackValue.text = value.FormatBigNumber();
+            float attackGain = sword.GetUpgradedAttackValue() - sword.Attack;
+            _nextAttackValue.text = attackGain.FormatBigNumber();
         } else {
             // The cost and attack texts are left as they were for a null sword.
             _upgradeButton.interactable = false;

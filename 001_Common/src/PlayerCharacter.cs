@@ -78,13 +78,13 @@ public class PlayerCharacter : MonoBehaviour {
         _animator.SetTrigger(_drinkTrigger);
     }
 
-    private void ChangeColor(Color c) {
+    private void ChangeColor(Color color) {
         if (_renderers == null) return;
 
         for (int i = 0; i < _renderers.Length; i++) {
             // Renderers with overrideSorter set keep their own colour.
             if (!_renderers[i].overrideSorter) {
-                _renderers[i].color = c;
+                _renderers[i].color = color;
             }
         }
     }
