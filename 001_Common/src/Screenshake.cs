@@ -22,18 +22,18 @@ public class Screenshake : MonoBehaviour
 		{
 			return;
 		}
-		float num = Random.Range(-1f, 1f);
-		float num2 = Random.Range(-1f, 1f);
+		float offsetX = Random.Range(-1f, 1f);
+		float offsetY = Random.Range(-1f, 1f);
 		// Offset fades linearly with remaining time; power 0.2 at half of 0.1s gives at most 0.1
 		// per axis.
-		Vector3 vector = _startPosition + new Vector3(num, num2, 0f) * (_shakePower * (_shakeTime / _maxShakeTime));
+		Vector3 position = _startPosition + new Vector3(offsetX, offsetY, 0f) * (_shakePower * (_shakeTime / _maxShakeTime));
 		_shakeTime -= Time.deltaTime;
 		// The last frame snaps back exactly so no random offset is left behind.
 		if (_shakeTime <= 0f)
 		{
-			vector = _startPosition;
+			position = _startPosition;
 		}
-		transform.position = vector;
+		transform.position = position;
 	}
 
 	public void DoPunch(float shakePower = 0.2f)
