@@ -20,7 +20,7 @@ public class Simulator : MonoBehaviour
 		{
 			int heroSwordIndex = 0;
 			int enemyIndex = 0;
-			float num2 = 0f;
+			float bestMultiplier = 0f;
 			int[] swordIndices = hero.SwordIndices;
 			for (int i = 0; i < swordIndices.Length; i++)
 			{
@@ -29,17 +29,17 @@ public class Simulator : MonoBehaviour
 					Sword sword = SwordCollection.Instance.GetSword(swordIndices[i]);
 					float multiplier = Element.GetMultiplier(sword.ElementType, combatManager.AliveEnemies[j].CurrentForm.ElementType);
 					// Strictly greater keeps the first pair found on ties.
-					if (multiplier > num2)
+					if (multiplier > bestMultiplier)
 					{
 						heroSwordIndex = i;
 						enemyIndex = j;
-						num2 = multiplier;
+						bestMultiplier = multiplier;
 					}
 				}
 			}
 			// With no positive multiplier, null is returned rather than falling back to the normal
 			// selection.
-			if (num2 > 0f)
+			if (bestMultiplier > 0f)
 			{
 				// The winning sword comes to hand when it is not there already.
 				if (heroSwordIndex != hero.PrimarySword)
@@ -58,8 +58,8 @@ public class Simulator : MonoBehaviour
 
 	public void HeroesWin()
 	{
-		TelmeRix.Player instance = TelmeRix.Player.Instance;
-		Party party = instance.Party;
+		TelmeRix.Player player = TelmeRix.Player.Instance;
+		Party party = player.Party;
 		if (_healthRestore)
 		{
 			for (int i = 0; i < party.Heroes.Length; i++)
@@ -70,16 +70,16 @@ public class Simulator : MonoBehaviour
 		int swordIndex = -1;
 		int heroIndex = -1;
 		// Finds the sword across the whole party with the lowest LevelSplints cost to level up.
-		float num = float.MaxValue;
+		float lowestLevelSplints = float.MaxValue;
 		for (int j = 0; j < party.Heroes.Length; j++)
 		{
 			Hero hero = party.Heroes[j];
 			for (int k = 0; k < hero.SwordIndices.Length; k++)
 			{
 				float levelSplints = hero.GetSword(k).LevelSplints;
-				if (levelSplints < num)
+				if (levelSplints < lowestLevelSplints)
 				{
-					num = levelSplints;
+					lowestLevelSplints = levelSplints;
 					heroIndex = j;
 					swordIndex = k;
 				}
@@ -87,7 +87,7 @@ public class Simulator : MonoBehaviour
 		}
 		Sword sword = party.Heroes[heroIndex].GetSword(swordIndex);
 		// Levels only when the player holds enough splints; nothing is deducted here.
-		if (instance.Splints >= sword.LevelSplints)
+		if (player.Splints >= sword.LevelSplints)
 		{
 			sword.LevelUp();
 			Debug.LogFormat(" Hero {1} Sword {2} at {0}: {3}", TelmeRix.Player.Instance.EncountersWon, heroIndex, sword.Name, sword.Level);
