@@ -21,8 +21,8 @@ public abstract class ScriptedEnemy : Enemy
 	protected override void AttackCaller(CombatManager combatManager)
 	{
 		// Order must match the AttackType enum values, since the cast value indexes this array.
-		Action<CombatManager>[] array = new Action<CombatManager>[4] { NoneAction, AttackAction, SpecialAction, ChargeAction };
-		array[(int)_attackSequence[_eventIndex].AttackType](combatManager);
+		Action<CombatManager>[] actions = new Action<CombatManager>[4] { NoneAction, AttackAction, SpecialAction, ChargeAction };
+		actions[(int)_attackSequence[_eventIndex].AttackType](combatManager);
 		// Wraps around; an empty sequence would throw before reaching here.
 		_eventIndex = (_eventIndex + 1) % _attackSequence.Length;
 	}
@@ -62,11 +62,11 @@ public abstract class ScriptedEnemy : Enemy
 	{
 		StartCoroutine(DoAttack(delegate
 		{
-			combatManager.Attack(this, Element.Type.None, base.Attack, combatManager.ActiveHero);
+			combatManager.Attack(this, Element.Type.None, Attack, combatManager.ActiveHero);
 		}, 0.3f));
 		// Trigger fires now while damage lands 0.3s of engaged time later, letting the animation
 		// lead the hit.
-		base.Animator.SetTrigger("Attack");
+		Animator.SetTrigger("Attack");
 	}
 
 	protected virtual void SpecialAction(CombatManager combatManager)

@@ -16,7 +16,7 @@ public class SimpleEnemy : Enemy
 		// Falls back to a child named "Visual" when the field is not assigned.
 		if (_visual == null)
 		{
-			_visual = base.transform.FindChild("Visual");
+			_visual = transform.FindChild("Visual");
 		}
 		_visual.DOPunchPosition(Vector3.left * 1.4f, 0.3f, 10);
 		SoundManager.PlaySfx(_anounceAttackSFX);
