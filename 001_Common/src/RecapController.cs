@@ -12,9 +12,9 @@ public class RecapController : MonoBehaviour
     /// <summary>
     /// Chance per offline hour added to the base drop chance.
     /// </summary>
-    private const Single SwordDropChangePerHour = 0.03f;
-    private const Single LowestSwordUpgradeChange = 0.65f;
-    private const Single BaseSwordDropChange = 0.01f;
+    private const Single SwordDropChancePerHour = 0.03f;
+    private const Single LowestSwordUpgradeChance = 0.65f;
+    private const Single BaseSwordDropChance = 0.01f;
     [SerializeField]
     private CanvasGroup _transitionCanvas;
     [SerializeField]
@@ -74,8 +74,7 @@ public class RecapController : MonoBehaviour
         // LastTime is.
         try
         {
-            DateTime date = NetworkTime.GetTime();
-            now = date.ToUniversalTime();
+            now = NetworkTime.GetTime().ToUniversalTime();
         }
         catch (Exception)
         {
@@ -106,7 +105,7 @@ public class RecapController : MonoBehaviour
         Sword[] swords = SwordCollection.Instance.GetAllSwords();
         // About 35% of the time the highest-level sword is picked (the first one wins a tie),
         // otherwise any sword at random. Needs at least one sword.
-        if (UnityEngine.Random.value > LowestSwordUpgradeChange)
+        if (UnityEngine.Random.value > LowestSwordUpgradeChance)
         {
             Sword selected = swords[0];
             for (Int32 i = 0; i < swords.Length; ++i)
@@ -131,7 +130,7 @@ public class RecapController : MonoBehaviour
     {
         // Example: 10 hours gives 0.01 + 0.30 = 31% chance; 33 hours or more always succeeds.
         // Never true with no swords.
-        if (SwordCollection.Instance.GetAllSwords().Length > 0 && UnityEngine.Random.value < BaseSwordDropChange + (_hours * SwordDropChangePerHour))
+        if (SwordCollection.Instance.GetAllSwords().Length > 0 && UnityEngine.Random.value < BaseSwordDropChance + (_hours * SwordDropChancePerHour))
         {
             return true;
         }
