@@ -101,12 +101,12 @@ public class RewardScreen : MonoBehaviour
     /// Content items and credits have no graphics of their own and reuse the chest view with level
     /// -1.
     /// </summary>
-    private void ShowContentReward(GalnoRex.EventsResponseVO.Event.ContentItemUnlockData obj)
+    private void ShowContentReward(GalnoRex.EventsResponseVO.Event.ContentItemUnlockData contentData)
     {
         ShowChestReward(-1);
     }
 
-    private void ShowCreditsReward(GalnoRex.EventsResponseVO.Event.CreditsData obj)
+    private void ShowCreditsReward(GalnoRex.EventsResponseVO.Event.CreditsData creditsData)
     {
         ShowChestReward(-1);
     }

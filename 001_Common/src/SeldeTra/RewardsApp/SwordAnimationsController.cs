@@ -130,9 +130,8 @@ namespace SeldeTra.RewardsApp
 
         private void CheckLevel(uint swordId, int gainedXp)
         {
-            var xpGained = gainedXp;
             _currentXp = _playerController.GetXpOfSword(swordId);
-            _previousXp = _currentXp - xpGained;
+            _previousXp = _currentXp - gainedXp;
 
             // A zero previous XP is replaced with the gained XP, so the first unlock starts from
             // the level the gained XP gives rather than from zero.
@@ -146,7 +145,7 @@ namespace SeldeTra.RewardsApp
             _currentLevel = XpUtils.SwordLevelFromXp(_currentXp);
 
             Debug.LogFormat("xp to add:{0}, currentXp:{1}, previousXp:{2}, previousLevel:{3}, currentLevel{4}", 
-                xpGained, 
+                gainedXp, 
                 _currentXp, 
                 _previousXp,
                 _previousLevel,

@@ -23,8 +23,8 @@ namespace SeldeTra.RewardsApp.RewardViews
         [Inject]
         private void Construct(SwordUnlockData swordData, SwordRepository swordRepository, ImageDownloadSpinner imageDownloader)
         {
-            var sw = swordRepository.GetSwordById(swordData.swordId);
-            imageDownloader.DownloadTo(sw.ImageUrl, _swordImage);
+            var sword = swordRepository.GetSwordById(swordData.swordId);
+            imageDownloader.DownloadTo(sword.ImageUrl, _swordImage);
         }
     }
 }
