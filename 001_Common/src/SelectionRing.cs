@@ -17,7 +17,7 @@ public class SelectionRing : MonoBehaviour
 	private void Awake()
 	{
 		_transform = GetComponent<Transform>();
-		SetVisible(value: false);
+		SetVisible(false);
 	}
 
 	private void Start()
