@@ -18,7 +18,7 @@ namespace SeldeTra.EpisodeListenerApp
 		EpisodeListenerController _controller;
 		EpisodeDetectedSignal _episodeDetectedSignal;
 		EpisodeListenerMainView _mainView;
-		Coroutine _timer;
+		Coroutine _listeningRoutine;
 		EpisodeDetectionFailedSignal _episodeFailedSignal;
 		EpisodeDetectionFailedSignal.Trigger _episodeFailedTrigger;
 		CooldownController _cooldownController;
@@ -43,7 +43,7 @@ namespace SeldeTra.EpisodeListenerApp
 
 		void OnEnable()
 		{
-			_timer = StartCoroutine(ListeningRoutine());
+			_listeningRoutine = StartCoroutine(ListeningRoutine());
 		}
 
 		void OnDisable()
@@ -136,9 +136,9 @@ namespace SeldeTra.EpisodeListenerApp
 		{
 			// StopCoroutine from a handler stops the running routine too, so the timeout "None" is
 			// never fired after a result.
-			if(_timer != null)
+			if(_listeningRoutine != null)
 			{
-				StopCoroutine(_timer);
+				StopCoroutine(_listeningRoutine);
 			}
 			_episodeDetectedSignal.Event -= HandleEpisodeDetected;
 			_episodeFailedSignal.Event -= HandleEpisodeFailed;
