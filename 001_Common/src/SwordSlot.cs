@@ -42,7 +42,7 @@ public class SwordSlot : MonoBehaviour
 		// Heroes with fewer than two swords have no slot; the object is hidden.
 		if (_pawn.Hero.SwordIndices.Length < 2)
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 		// Refreshes only when the primary sword changes, so per-frame cost stays low.
 		if (_pawn.Hero.PrimarySword != _currentPrimarySword && _pawn.Hero.SwordIndices.Length > 1)
@@ -54,7 +54,7 @@ public class SwordSlot : MonoBehaviour
 	private void Set()
 	{
 		Hero hero = _pawn.Hero;
-		Sword sword = ((_slotBack != null) ? hero.GetSword(hero.PrimarySword) : hero.GetSword(hero.SecondarySword));
+		Sword sword = _slotBack != null ? hero.GetSword(hero.PrimarySword) : hero.GetSword(hero.SecondarySword);
 		_image.vectorGraphics = sword.UiGraphic;
 		_slotTag.color = SwordCollection.Instance.GetColorOfType(sword.ElementType);
 		if (_elementIcon != null)
