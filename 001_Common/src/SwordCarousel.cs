@@ -174,7 +174,7 @@ public class SwordCarousel : Carousel
 
     private bool IsOdd(int value)
     {
-        return !(value % 2 == 0);
+        return value % 2 != 0;
     }
 
     public void OnSelectSword(Sword sword)
