@@ -66,8 +66,7 @@ public class SwordCollection : MonoBehaviour, IArchivable
 	/// </summary>
 	public void Load(Archive archive)
 	{
-		int totalSwords;
-		totalSwords = archive.LoadInt("totalSwords", 0);
+		int totalSwords = archive.LoadInt("totalSwords", 0);
 		_inventorySwords = new List<Sword>(totalSwords);
 		for (int i = 0; i < totalSwords; i++)
 		{
@@ -171,12 +170,12 @@ public class SwordCollection : MonoBehaviour, IArchivable
 			if (_inventorySwords[i] == sword)
 			{
 				// Try to find a level to propogate. 
-				var heighestLevel = GetHeighestLevelOfType(sword.ElementType);
+				var highestLevelSword = GetHeighestLevelOfType(sword.ElementType);
 				// A duplicate jumps to the highest level owned in its element; if it is already
 				// at that level it gains one level.
-				if (heighestLevel && heighestLevel.Level > sword.Level)
+				if (highestLevelSword && highestLevelSword.Level > sword.Level)
 				{
-					_inventorySwords[i].ApplyLevel(heighestLevel.Level);
+					_inventorySwords[i].ApplyLevel(highestLevelSword.Level);
 				}
 				else
 					_inventorySwords[i].ApplyLevel(_inventorySwords[i].Level + 1);
@@ -203,9 +202,9 @@ public class SwordCollection : MonoBehaviour, IArchivable
 		{
 			// Try to find a level to propogate.
 			int newLevel = 0;
-			var heighestLevel = GetHeighestLevelOfType(sword.ElementType);
-			if (heighestLevel)
-				newLevel = heighestLevel.Level;
+			var highestLevelSword = GetHeighestLevelOfType(sword.ElementType);
+			if (highestLevelSword)
+				newLevel = highestLevelSword.Level;
 			sword.ApplyLevel(newLevel);
 		}
 	}
@@ -214,14 +213,14 @@ public class SwordCollection : MonoBehaviour, IArchivable
 	/// Returns null when no owned sword of that element is above level 0; ties keep the first
 	/// found.
 	/// </summary>
-	Sword GetHeighestLevelOfType(Element.Type t)
+	Sword GetHeighestLevelOfType(Element.Type elementType)
 	{
 		int level = 0;
 		Sword foundSword = null;
 
 		for (int i = 0; i < _inventorySwords.Count; i++)
 		{
-			if (_inventorySwords[i].ElementType == t && _inventorySwords[i].Level > level)
+			if (_inventorySwords[i].ElementType == elementType && _inventorySwords[i].Level > level)
 			{
 				level = _inventorySwords[i].Level;
 				foundSword = _inventorySwords[i];
@@ -235,8 +234,8 @@ public class SwordCollection : MonoBehaviour, IArchivable
 	{
 		// Without internet a dialog is shown and the unlock is retried when it is closed,
 		// repeating until a connection is found.
-		_internetReachabilityChecker.CheckReachability().Done((onSucces) => {
-			if (onSucces)
+		_internetReachabilityChecker.CheckReachability().Done((isReachable) => {
+			if (isReachable)
 			{
 				Common.Content.Sword repoSword = _swordRepository.GetSwordBySlug(sword.Slug);
 				if (repoSword != null)
