@@ -50,9 +50,9 @@ public class UpgradeWeaponPopup : MonoBehaviour
     void Start()
     {
         TelmeRix.Sword[] swords = GetSwords();
-        float[] randoms = GenerateRandoms();
+        float[] percentages = GenerateEqualPercentages();
         SetSpinners(
-            percentages: randoms,
+            percentages: percentages,
             swords: swords
         );
 
@@ -96,7 +96,7 @@ public class UpgradeWeaponPopup : MonoBehaviour
     /// <summary>
     /// Three equal slices; SetSpinners and GetSwords both assume exactly three entries.
     /// </summary>
-    float[] GenerateRandoms()
+    float[] GenerateEqualPercentages()
     {
         float[] values = new float[3];
 
@@ -160,14 +160,14 @@ public class UpgradeWeaponPopup : MonoBehaviour
 
         // Pick the lowest level sword among the remaining ones
         {
-            var list = SwordCollection.Instance.GetAllSwordsList(true);
-            list.Remove(result[0]);
-            list.Remove(result[1]);
+            var remainingSwords = SwordCollection.Instance.GetAllSwordsList(true);
+            remainingSwords.Remove(result[0]);
+            remainingSwords.Remove(result[1]);
 
             TelmeRix.Sword lowestSword = null;
-            for (int i = 0; i < list.Count; ++i)
+            for (int i = 0; i < remainingSwords.Count; ++i)
             {
-                var sword = list[i];
+                var sword = remainingSwords[i];
                 // The strict comparison keeps the first sword when levels are equal. An empty list
                 // leaves result[2] null.
                 if (lowestSword == null || lowestSword.Level > sword.Level)
