@@ -140,12 +140,12 @@ namespace TelmeRix
 			_onLevelLoaded.Invoke(sceneName);
 		}
 
-		IEnumerator DoLoadScene(string sceneName, GameObject _transitionObject, bool showTransition = true)
+		IEnumerator DoLoadScene(string sceneName, GameObject transitionObject, bool showTransition = true)
 		{
 			var activeScene = SceneManager.GetActiveScene().name;
 			_previousScene = activeScene;
 
-			_transitionObject.SetActive(showTransition);
+			transitionObject.SetActive(showTransition);
 			SaveProgress(activeScene);
 
 			// One frame lets the transition screen draw before the unload stalls the game.
@@ -161,7 +161,7 @@ namespace TelmeRix
 			// One frame after activation before hiding the transition, so the new scene has drawn.
 			yield return null;
 
-			_transitionObject.SetActive(false);
+			transitionObject.SetActive(false);
 			_loadSceneEnumerator = null;
 			_onLevelLoaded.Invoke(sceneName);
 		}
