@@ -35,9 +35,8 @@ public class UpdateSortingOrder : MonoBehaviour
 
     private void FindRenderers()
     {
-        Transform _parent = transform;
-        _transform = _parent;
-        _characterRenderers = _parent.GetComponentsInChildren<SVGRenderer>(true);
+        _transform = transform;
+        _characterRenderers = _transform.GetComponentsInChildren<SVGRenderer>(true);
 
         // save sorting orders in array
         _baseSortingOrder = new int[_characterRenderers.Length];
@@ -50,13 +49,13 @@ public class UpdateSortingOrder : MonoBehaviour
     private void CheckRenderers()
     {
         // position of object
-        float number = _useZ ? _transform.position.z : _transform.position.y;
+        float position = _useZ ? _transform.position.z : _transform.position.y;
 
         // if our distance of location is larger than the offset
         // then update the sorting order
-        if (Mathf.Abs(number - _previousY) > _offsetY)
+        if (Mathf.Abs(position - _previousY) > _offsetY)
         {
-            _previousY = number;
+            _previousY = position;
             UpdateRenderers();
         }
     }
