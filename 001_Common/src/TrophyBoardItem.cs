@@ -30,11 +30,11 @@ public class TrophyBoardItem : MonoBehaviour, IPointerClickHandler
             _icon.vectorGraphics = trophy.Graphic;
         }
         _progress.text = TrophyController.Instance.GetProgress(trophy);
-        RectTransform t = _graphic.GetComponent<RectTransform>();
-        Vector3 ea = t.localEulerAngles;
+        RectTransform graphicTransform = _graphic.GetComponent<RectTransform>();
+        Vector3 eulerAngles = graphicTransform.localEulerAngles;
         // A random tilt of up to ±5 degrees so the board looks hand-hung.
-        ea.z = UnityEngine.Random.Range(-5.0f, 5.0f);
-        t.localEulerAngles = ea;
+        eulerAngles.z = UnityEngine.Random.Range(-5.0f, 5.0f);
+        graphicTransform.localEulerAngles = eulerAngles;
     }
 
     public void OnPointerClick(PointerEventData eventData)
