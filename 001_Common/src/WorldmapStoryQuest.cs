@@ -11,13 +11,13 @@ public class WorldmapStoryQuest : MonoBehaviour
         _portal.SetActive(TelmeRix.Player.Instance.StoryIndex >= 25);
         _canvas.SetActive(TelmeRix.Player.Instance.StoryIndex < 25);
         
-        Vector3 StoryQuestPosition = MapDataController.Instance.StoryQuestPosition;
+        Vector3 storyQuestPosition = MapDataController.Instance.StoryQuestPosition;
         // A zero position means there is no story quest to show.
-        if (StoryQuestPosition == Vector3.zero)
+        if (storyQuestPosition == Vector3.zero)
         {
             Destroy(gameObject);
             return;
         }
-        transform.position = StoryQuestPosition;
+        transform.position = storyQuestPosition;
     }
 }
