@@ -44,8 +44,8 @@ public class ToPlayerMenuButton : MonoBehaviour
         {
             timer += Time.deltaTime;
 
-            this._TransitionCanvas.alpha = Mathf.Lerp(0f, 1f, timer / 0.5f);
-            this._camera.orthographicSize = Mathf.Lerp(beginZoom, beginZoom / 2, timer / 0.5f);
+            _TransitionCanvas.alpha = Mathf.Lerp(0f, 1f, timer / 0.5f);
+            _camera.orthographicSize = Mathf.Lerp(beginZoom, beginZoom / 2, timer / 0.5f);
 
             yield return null;
         }
