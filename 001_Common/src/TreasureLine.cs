@@ -30,14 +30,14 @@ public class TreasureLine : MonoBehaviour
 
     private void Draw(List<Vector3> path)
     {
-        List<Vector3> list = new List<Vector3>();
+        List<Vector3> paddedPath = new List<Vector3>();
         // Repeating the first and last points gives the end segments control points, so the curve
         // passes through every original point. The path needs at least one point.
-        list.Add(path[0]);
-        list.AddRange(path);
-        list.Add(path[path.Count - 1]);
+        paddedPath.Add(path[0]);
+        paddedPath.AddRange(path);
+        paddedPath.Add(path[path.Count - 1]);
 
-        List<Vector3> line = GetSpline(list);
+        List<Vector3> line = GetSpline(paddedPath);
         _lineRenderer.SetVertexCount(line.Count);
         _length = 0;
         for (int i = 0; i < line.Count; i++)
@@ -51,9 +51,9 @@ public class TreasureLine : MonoBehaviour
         // For example, a length of 10 with segments of 0.5 gives 20 dashes. A 20% gap then gives
         // (100 - 20) / 20 = 4.
         float amount = _length / _segmentLength;
-        float probability = (100 - _percentageGap) / amount;
+        float gapSize = (100 - _percentageGap) / amount;
         _lineRenderer.material.SetFloat("_Frequency", amount);
-        _lineRenderer.material.SetFloat("_GapSize", probability);
+        _lineRenderer.material.SetFloat("_GapSize", gapSize);
         _lineRenderer.material.SetColor("_Color", _color);
     }
 
@@ -116,7 +116,6 @@ public class TreasureLine : MonoBehaviour
         Vector3 c = 0.5f * (2f * p0 - 5f * p1 + 4f * p2 - p3);
         Vector3 d = 0.5f * (-p0 + 3f * p1 - 3f * p2 + p3);
 
-        Vector3 results = a + b * t + c * t * t + d * t * t * t;
-        return results;
+        return a + b * t + c * t * t + d * t * t * t;
     }
 }
