@@ -9,17 +9,17 @@ public class SoundToggle : MonoBehaviour
     /// <summary>
     /// 1 means sound on and 0 means muted, matching SoundManager's saved keys.
     /// </summary>
-    private int _isMuted = 1;
+    private int _soundOn = 1;
 
     private void Start()
     {
         // Key is "Muted" plus the enum name, e.g. "MutedMusic", so enum names must match
         // SoundManager's keys.
-        _isMuted = PlayerPrefs.GetInt(string.Format("Muted{0}",_audio), 1);
+        _soundOn = PlayerPrefs.GetInt(string.Format("Muted{0}",_audio), 1);
 
         var toggle = GetComponent<SlideToggle>();
 
-        toggle.Set(_isMuted == 1, false);
+        toggle.Set(_soundOn == 1, false);
 
         toggle.OnValueChanged.AddListener(OnToggle);
     }
@@ -27,13 +27,13 @@ public class SoundToggle : MonoBehaviour
     private void OnDisable()
     {
         // The choice is written only here, without PlayerPrefs.Save.
-        PlayerPrefs.SetInt(string.Format("Muted{0}", _audio), _isMuted);
+        PlayerPrefs.SetInt(string.Format("Muted{0}", _audio), _soundOn);
     }
 
     private void OnToggle(bool value)
     {
         // Ignores value and flips 1 ↔ 0.
-        _isMuted = Mathf.Abs(_isMuted - 1);
+        _soundOn = Mathf.Abs(_soundOn - 1);
 
         SetMute();
     }
@@ -43,13 +43,13 @@ public class SoundToggle : MonoBehaviour
         switch (_audio)
         {
             case AudioMixers.Music:
-                SoundManager.MuteMusic(_isMuted == 0);
+                SoundManager.MuteMusic(_soundOn == 0);
                 break;
             case AudioMixers.Sfx:
-                SoundManager.MuteSfx(_isMuted == 0);
+                SoundManager.MuteSfx(_soundOn == 0);
                 break;
             case AudioMixers.Voice:
-                SoundManager.MuteVoice(_isMuted == 0);
+                SoundManager.MuteVoice(_soundOn == 0);
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
