@@ -214,15 +214,15 @@ namespace Assets.Scripts.UI
         /// Returns the index of the closest point. On a tie the first wins because of the strict
         /// comparison, and an empty list gives 0.
         /// </summary>
-        private static int FindNearest(float f, System.Collections.Generic.IList<float> array)
+        private static int FindNearest(float position, System.Collections.Generic.IList<float> points)
         {
-            var fInit = Mathf.Infinity;                            // Initialise to the highest number out there
+            var nearestDistance = Mathf.Infinity;                  // Initialise to the highest number out there
             var index = 0;                                         // Default 0
-            for (var i = 0; i < array.Count; i++)                      // Start the for loop            
+            for (var i = 0; i < points.Count; i++)                     // Start the for loop            
             {
-                if (Mathf.Abs(array[i] - f) < fInit)                    // Check if this is the lowest distance from any panel yet
+                if (Mathf.Abs(points[i] - position) < nearestDistance)  // Check if this is the lowest distance from any panel yet
                 {
-                    fInit = Mathf.Abs(array[i] - f);                      // Update the Init to this distance
+                    nearestDistance = Mathf.Abs(points[i] - position);    // Update the nearest distance
                     index = i;                                      // Save index of that panel
                 }
             }
