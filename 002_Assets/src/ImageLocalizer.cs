@@ -39,12 +39,12 @@ public class ImageLocalizer : MonoBehaviour
         // Only the first two letters of the language id fill the placeholder, so "en-US" loads
         // "Logos/en_Logo" with the default pattern.
         var filename = string.Format(_resourcesString, Localizer.CurrentLanguageId.Substring(0,2));
-        var path = Resources.Load<Sprite>(filename);
+        var sprite = Resources.Load<Sprite>(filename);
 
         // If no sprite exists for that language, the current sprite stays.
-        if (path)
+        if (sprite)
         {
-            _image.sprite = path;
+            _image.sprite = sprite;
             _image.SetNativeSize();
         }
 
