@@ -103,9 +103,7 @@ public class Localizer : ScriptableObject
             Debug.LogError("<color=red>Localizer.SetLanguage(): can't find lcid '" + languageId + "'.</color>");
         }
 
-        var tags = file != null ? file.text : string.Empty;
-
-        return tags;
+        return file != null ? file.text : string.Empty;
     }
 
     public static string GetDefaultLanguageId()
@@ -212,22 +210,22 @@ public class Localizer : ScriptableObject
         }
     }
 
-    private static Dictionary<string, string> CreateDictonaryFromText(string file)
+    private static Dictionary<string, string> CreateDictonaryFromText(string text)
     {
         var dict = new Dictionary<string, string>();
-        var lines = file.Split('\n');
+        var lines = text.Split('\n');
 
         foreach (var line in lines)
         {
             // Lines starting with "//" and blank lines are skipped.
             if(line.StartsWith("//") || line.Trim() == string.Empty)
                 continue;
-            var s = line.Split('|');
+            var parts = line.Split('|');
             // A line without a separator holds no tag.
-            if (s.Length < 2)
+            if (parts.Length < 2)
                 continue;
-            var key = s[0];
-            var value = s[1];
+            var key = parts[0];
+            var value = parts[1];
             // The first occurrence of a key wins, and later duplicates are logged and ignored.
             if (dict.ContainsKey(key))
             {
