@@ -185,7 +185,7 @@ public class MapDataController : MonoBehaviour, IArchivable
     /// <summary>
     /// Read-once: the state is cleared, so a second call returns None.
     /// </summary>
-    public EncounterResult GetMapState()
+    public EncounterResult GetEncounterResult()
     {
         EncounterResult state = _encounterResult;
         _encounterResult = EncounterResult.None;

@@ -172,7 +172,7 @@ public class QuestController : MonoBehaviour
         List<CubeIndex> activeQuests = MapDataController.ActiveQuestTiles;
 
         // Read once: only the first generation after an encounter sees its result.
-        if (MapDataController.Instance.GetMapState() == EncounterResult.Succes)
+        if (MapDataController.Instance.GetEncounterResult() == EncounterResult.Succes)
         {
             activeQuests.Remove(playerPosition);
 
