@@ -61,7 +61,7 @@ public class DialogueCharacterController : MonoBehaviour
 
         // Keeps the background behind the character instances, which are added as last siblings.
         _background.transform.SetAsFirstSibling();
-        IsActiveCharacter(true);
+        SetActiveCharacter(true);
     }
 
     public void ClearCache()
@@ -80,7 +80,7 @@ public class DialogueCharacterController : MonoBehaviour
         _animator.SetBool(_isShownHash, _isShown);
     }
 
-    public void IsActiveCharacter(bool value)
+    public void SetActiveCharacter(bool value)
     {
         _holderAnimator.SetBool(_isActiveHash, value);
     }

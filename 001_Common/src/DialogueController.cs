@@ -91,12 +91,12 @@ public class DialogueController : MonoBehaviour
         if (info.IsLeft)
         {
             _leftCharacter.Show(info);
-            _rightCharacter.IsActiveCharacter(false);
+            _rightCharacter.SetActiveCharacter(false);
         }
         else
         {
             _rightCharacter.Show(info);
-            _leftCharacter.IsActiveCharacter(false);
+            _leftCharacter.SetActiveCharacter(false);
         }
 
         if (_disableCanvas)
