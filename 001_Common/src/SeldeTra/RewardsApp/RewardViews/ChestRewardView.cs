@@ -122,16 +122,15 @@ namespace SeldeTra.RewardsApp.RewardViews
 
                 if (skin != null)
                 {
-                    // A clamped skin from the downloaded set is applied when no skin matches this
-                    // level exactly, so the chest shows the set's look; its images land over the
-                    // default skin applied below.
-                    if (!skin.HasSkinWithLevel(level))
-                        ApplySkin(skin.Skins.ElementAtClamped(level - 1));
                     if (skin.HasSkinWithLevel(level))
                     {
                         ApplySkin(skin.GetSkinWithLevel(level));
                         return;
                     }
+                    // With no skin for this level exactly, a clamped skin from the downloaded set
+                    // gives the chest the set's look; its images land over the default skin
+                    // applied below.
+                    ApplySkin(skin.Skins.ElementAtClamped(level - 1));
                 }
             }
 
